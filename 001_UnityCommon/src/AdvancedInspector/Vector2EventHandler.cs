@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace AdvancedInspector
+{
+    /// <summary>
+    ///		Represents a method named Changed that will perform an action of type Vector2.
+    /// </summary>
+    /// <param name="sender">Object that sends the event.</param>
+    /// <param name="value">Value.</param>
+    public delegate void Vector2EventHandler(object sender, Vector2 value);
+}

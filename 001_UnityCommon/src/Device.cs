@@ -1,0 +1,136 @@
+using UnityEngine;
+
+/// <summary>
+/// Static helpers that query device identifiers and details through Unity and JNI. Most of them
+/// only work on Android.
+/// </summary>
+public class Device
+{
+    public Device ()
+    {
+    }
+
+    public static string getDeviceId ()
+    {
+        return SystemInfo.deviceUniqueIdentifier;
+    }
+
+    public static string getAuthDeviceId ()
+    {
+        // Looks up a static Java method by its JNI signature. The signature strings must exactly
+        // match the Java declarations, or GetStaticMethodID fails.
+        System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
+
+        class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);            
+
+        System.IntPtr methodID_getDeviceId = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getDeviceId", "(Landroid/content/Context;)Ljava/lang/String;");
+                
+        AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activityObject = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject applicationObject = activityObject.Call<AndroidJavaObject>("getApplicationContext");
+        
+        jvalue[] passThru = new jvalue[1];
+        // Passes the application context rather than the activity, so the Java side does not hold
+        // onto an activity reference.
+        passThru[0].l = applicationObject.GetRawObject();
+        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getDeviceId, passThru);
+    }
+
+    public static string getDeviceType ()
+    {
+        return "android";
+    }
+
+    public static string GetDetailedDeviceInfo ()
+    {
+        return getDetailedAndroidInfo ();
+    }
+
+    public static string getDeviceAdId ()
+    {
+        return getAndroidAdId ();
+    }
+
+    /// <summary>
+    /// The advertising-id lookup can throw, for example when Play Services is unavailable. Any
+    /// failure yields an empty string.
+    /// </summary>
+    static string getAndroidAdId ()
+    {
+        try {                                      
+            AndroidJavaClass playerClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject activityObject = playerClass.GetStatic<AndroidJavaObject> ("currentActivity");
+            AndroidJavaClass adInfoClass = new AndroidJavaClass ("com.google.android.gms.ads.identifier.AdvertisingIdClient");
+            AndroidJavaObject infoObject = adInfoClass.CallStatic<AndroidJavaObject> ("getAdvertisingIdInfo", activityObject);
+            return infoObject.Call<string> ("getId").ToString ();
+        } catch (System.Exception) {
+            return string.Empty;
+        }
+    }  
+
+    public static string getDeviceModel ()
+    {
+        System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
+
+        class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        System.IntPtr methodID_getModelName = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getModelName", "()Ljava/lang/String;");      
+        jvalue[] passThru = new jvalue[0];
+        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getModelName, passThru);
+    }  
+
+    public static string getDeviceVendor ()
+    {
+        System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
+
+        class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        System.IntPtr methodID_getManufacturer = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getManufacturer", "()Ljava/lang/String;");                
+        jvalue[] passThru = new jvalue[0];
+        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getManufacturer, passThru);
+    }
+
+    public static string getDeviceOS ()
+    {
+        System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
+
+        class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        System.IntPtr methodID_getReleaseVersion = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getReleaseVersion", "()Ljava/lang/String;");                        
+        jvalue[] passThru = new jvalue[0];
+        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getReleaseVersion, passThru);
+    }
+	
+	/// <summary>
+	/// Reads Settings.Secure "android_id" through the activity's content resolver. Any failure
+	/// yields an empty string.
+	/// </summary>
+	public static string getAndroidDeviceId()
+	{
+		try {                                      
+			AndroidJavaClass playerClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject activityObject = playerClass.GetStatic<AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject androidID = activityObject.Call<AndroidJavaObject> ("getContentResolver");			
+			AndroidJavaClass adInfoClass = new AndroidJavaClass ("android.provider.Settings$Secure");
+			string id = (string)adInfoClass.CallStatic<string> ("getString", androidID, "android_id");
+			return id;
+		} catch (System.Exception) {
+			return string.Empty;
+		}
+	}
+		
+    static string getDetailedAndroidInfo ()
+    {
+        System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
+
+        class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        System.IntPtr methodID_getAndroidDeviceInfo = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getAndroidDeviceInfo", "(Ljava/lang/String;)Ljava/lang/String;");                        
+        jvalue[] passThru = new jvalue[1];        
+        // Creates a new Java string as a JNI local reference and passes it as the single String
+        // argument.
+        passThru[0].l = AndroidJNI.NewStringUTF("android");
+        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getAndroidDeviceInfo, passThru);       
+    }
+
+    static string getDetailedIosInfo ()
+    {
+        return string.Empty;
+    }   
+}

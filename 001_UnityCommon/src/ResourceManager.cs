@@ -10,16 +10,6 @@ using UnityEngine;
 using sys;
 
 
-public interface IResourceFile
-{
-	string Name {get;}
-	Stream GetStream();
-
-	void  Release();
-
-	void Initialize(String name);
-}
-
 public class ResourceManager <T> : SingletonStatic<ResourceManager<T>> where T : IResourceFile,new() 
 {
 	private class ResourcePair

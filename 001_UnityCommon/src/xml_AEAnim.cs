@@ -8,6 +8,7 @@ using System;
 using sys.res;
 using UnityEngine;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 [Serializable]
 public class xml_AEAnim:ScriptableObject

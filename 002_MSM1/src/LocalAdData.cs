@@ -7,7 +7,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UnityCommon.Data;
 using UnityCommon.Util;
 using javax.json;
 

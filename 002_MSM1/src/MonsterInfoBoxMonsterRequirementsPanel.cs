@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DataModel;
 
 /// <summary>
 /// Lists the monsters required to unlock a boxed monster, with a toggle between the normal

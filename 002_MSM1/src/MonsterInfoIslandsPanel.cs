@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DataModel;
 
 public class MonsterInfoIslandsPanel : MenuPanel {
 	public IslandListItem islandItemPrefab;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using DataModel;
 
 /// <summary>
 /// Script for each monster in the Monster Info's Likes list

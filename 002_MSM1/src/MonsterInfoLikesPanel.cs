@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataModel;
 
 public class MonsterInfoLikesPanel : MenuPanel {
 	public MonsterInfoLikes monsterLikesPrefab;

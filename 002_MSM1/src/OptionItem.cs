@@ -4,7 +4,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using DG.Tweening;
 
 public class OptionItem : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System;
-using dbg;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityCommon.Singleton;

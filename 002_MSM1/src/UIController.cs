@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DLC;
-using Messages;
 using metrics;
 using UnityCommon.Singleton;
 using UnityEngine;

@@ -475,12 +475,24 @@ namespace res {
         public AEComp[]             Compositions;
         public Dictionary<string, Dictionary<string, Sprite>>    Sheets;
 
+        /// <summary>The file is parsed from its asset by Initialize and keeps no raw data.</summary>
+        public Stream GetStream()
+        {
+            throw new System.NotSupportedException("AEFile keeps no raw data once parsed");
+        }
+
+        /// <summary>Hands this file back to the shared AE resources.</summary>
+        public void Release()
+        {
+            AEResources.Ref().Release(this);
+        }
+
         public void Initialize(string filename)
         {
             Name = filename;
             // Loaded from Resources by file name only, so the directory and extension in filename
             // are ignored.
-            sys.res.xml_AEAnim anim = Resources.Load<sys.res.xml_AEAnim>(Path.GetFileNameWithoutExtension(filename));
+            xml_AEAnim anim = Resources.Load<xml_AEAnim>(Path.GetFileNameWithoutExtension(filename));
 
             Compositions = new AEComp[anim.animComp.Length];
             Footage = new string[anim.animImage.Length];

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.IO;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
-using UnityCommon.Util.std;
+using std;
 using System.Text;
 
 namespace UnityCommon.Midi

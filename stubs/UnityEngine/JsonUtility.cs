@@ -1,0 +1,94 @@
+// Stand-in for the Unity engine: JsonUtility with the engine's rules (public and [SerializeField]
+// fields of [Serializable] types, lists and arrays, no dictionaries or properties,
+// ISerializationCallbackReceiver called), handed on to Newtonsoft.Json.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        class UnityContractResolver : DefaultContractResolver
+        {
+            protected override JsonContract CreateContract(Type type)
+            {
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type.IsArray
+                    || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                    return base.CreateContract(type);
+                var contract = CreateObjectContract(type);
+                if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(type))
+                {
+                    contract.OnSerializingCallbacks.Add((o, c) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
+                    contract.OnDeserializedCallbacks.Add((o, c) => ((ISerializationCallbackReceiver)o).OnAfterDeserialize());
+                }
+                if (!type.IsValueType && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    contract.DefaultCreator = () => Activator.CreateInstance(type, true);
+                return contract;
+            }
+
+            protected override List<MemberInfo> GetSerializableMembers(Type type)
+            {
+                return SerializedCopy.SerializedFields(type)
+                    .Where(f => Serializable(f.FieldType))
+                    .Cast<MemberInfo>().ToList();
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                property.Readable = true;
+                property.Writable = true;
+                return property;
+            }
+
+            static bool Serializable(Type t)
+            {
+                if (t.IsArray)
+                    return Serializable(t.GetElementType());
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                    return Serializable(t.GetGenericArguments()[0]);
+                if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract)
+                    return false;
+                return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsDefined(typeof(SerializableAttribute), false);
+            }
+        }
+
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings
+        {
+            ContractResolver = new UnityContractResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
+            MissingMemberHandling = MissingMemberHandling.Ignore,
+            NullValueHandling = NullValueHandling.Include,
+        };
+
+        public static string ToJson(object obj) { return ToJson(obj, false); }
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null)
+                return "";
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+        }
+
+        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
+        public static object FromJson(string json, Type type)
+        {
+            if (typeof(Object).IsAssignableFrom(type))
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+            if (string.IsNullOrEmpty(json))
+                return null;
+            return JsonConvert.DeserializeObject(json, type, settings);
+        }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (!string.IsNullOrEmpty(json))
+                JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+        }
+    }
+}

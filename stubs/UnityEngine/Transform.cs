@@ -1,0 +1,192 @@
+// Stand-in for the Unity engine: the transform hierarchy (every object has a RectTransform, so
+// UI code that casts its transform works).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentValue;
+        internal readonly List<Transform> children = new List<Transform>();
+
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public override Transform transform { get { return this; } }
+        public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
+        public Transform root { get { return parentValue == null ? this : parentValue.root; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+
+        public Vector3 position
+        {
+            get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+            set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
+            set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+        }
+        public Vector3 lossyScale
+        {
+            get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            var s = lossyScale;
+            var local = Quaternion.Inverse(rotation) * (p - position);
+            return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
+        }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
+        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+        }
+        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays) { SetParent(p, worldPositionStays, true); }
+
+        internal void SetParent(Transform p, bool worldPositionStays, bool notify)
+        {
+            if (p == parentValue)
+                return;
+            bool wasActive = gameObject.activeInHierarchy;
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            if (parentValue != null)
+                parentValue.children.Remove(this);
+            parentValue = p;
+            if (p != null)
+                p.children.Add(this);
+            else
+                PlayerLoop.Register(gameObject);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                var ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(ps.x == 0 ? 0 : scale.x / ps.x, ps.y == 0 ? 0 : scale.y / ps.y, ps.z == 0 ? 0 : scale.z / ps.z);
+            }
+            if (notify && wasActive != gameObject.activeInHierarchy)
+                PlayerLoop.Activate(this, !wasActive);
+        }
+
+        public Transform Find(string path)
+        {
+            var t = this;
+            foreach (var part in path.Split('/'))
+            {
+                Transform next = null;
+                foreach (var child in t.children)
+                    if (child.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                if (next == null)
+                    return null;
+                t = next;
+            }
+            return t;
+        }
+        public Transform FindChild(string path) { return Find(path); }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (var t = this; t != null; t = t.parentValue)
+                if (t == p)
+                    return true;
+            return false;
+        }
+
+        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
+        public void SetSiblingIndex(int index)
+        {
+            if (parentValue == null)
+                return;
+            var list = parentValue.children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void DetachChildren()
+        {
+            foreach (var child in children.ToArray())
+                child.SetParent(null, true);
+        }
+
+        internal virtual void CopyTransformTo(Transform other)
+        {
+            other.localPosition = localPosition;
+            other.localRotation = localRotation;
+            other.localScale = localScale;
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public enum Axis { Horizontal, Vertical }
+        public enum Edge { Left, Right, Top, Bottom }
+
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        /// <summary>No layout runs here: the size is the size delta, placed around the pivot.</summary>
+        public Rect rect
+        {
+            get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
+        }
+
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            var r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
+            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
+            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
+        }
+
+        internal override void CopyTransformTo(Transform other)
+        {
+            base.CopyTransformTo(other);
+            var r = (RectTransform)other;
+            r.anchorMin = anchorMin;
+            r.anchorMax = anchorMax;
+            r.pivot = pivot;
+            r.sizeDelta = sizeDelta;
+        }
+    }
+}

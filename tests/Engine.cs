@@ -15,6 +15,8 @@ namespace Tests
     {
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "guide-tests-" + Guid.NewGuid().ToString("N"));
         public static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
+        public static readonly string Repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+        public static readonly string AppAssets = Path.Combine(Repo, "002_MSM1", "Assets");
 
         [ModuleInitializer]
         internal static void Init()
@@ -24,6 +26,9 @@ namespace Tests
             Application.streamingAssetsPath = Path.Combine(Root, "streaming");
             Directory.CreateDirectory(Application.persistentDataPath);
             Directory.CreateDirectory(Application.streamingAssetsPath);
+            // The installed package: its assets folder holds the app's streaming assets.
+            Directory.CreateDirectory(Application.dataPath);
+            Directory.CreateSymbolicLink(Path.Combine(Application.dataPath, "assets"), Path.Combine(AppAssets, "StreamingAssets"));
             Resources.Folders.Add(Path.Combine(Data, "Resources"));
             PlayerLoop.Paced = false;
         }
@@ -38,6 +43,20 @@ namespace Tests
                 PlayerLoop.Frame();
                 System.Threading.Thread.Sleep(1);
             }
+        }
+
+        /// <summary>Runs a coroutine on the given behaviour until it ends.</summary>
+        public static void Run(MonoBehaviour owner, System.Collections.IEnumerator routine, double seconds = 20)
+        {
+            bool done = false;
+            owner.StartCoroutine(Then(routine, () => done = true));
+            RunUntil(() => done, seconds);
+        }
+
+        static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action end)
+        {
+            yield return routine;
+            end();
         }
 
         /// <summary>Records what is logged while it lives.</summary>

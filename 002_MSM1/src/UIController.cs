@@ -163,7 +163,7 @@ public class UIController : SingletonBehaviour<UIController>
 
         // Waits for onDownloadDLC to retry after an error, until the lookup manager reports no
         // error.
-        while (GlobalLookupManager.Instance.error != GlobalLookupManager.DLCError.NONE)
+        while (GlobalLookupManager.Instance.error != GlobalLookupManager.DLCError.None)
         {
             yield return null;
         }
@@ -304,7 +304,7 @@ public class UIController : SingletonBehaviour<UIController>
 
         Debug.LogFormat("UpdateDlc Coroutine returned");
 
-        if (GlobalLookupManager.Instance.error != GlobalLookupManager.DLCError.NONE)
+        if (GlobalLookupManager.Instance.error != GlobalLookupManager.DLCError.None)
         {
             errorPopup.Init("DLC_DOWNLOAD_ERROR", false);
             errorPopup.gameObject.SetActive(true);

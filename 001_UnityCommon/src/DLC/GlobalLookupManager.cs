@@ -766,6 +766,65 @@ namespace DLC
             }
             save();
         }
+
+        /// <summary>
+        /// Brings the content to the server's revision: the server manifest (the bundle named after
+        /// the platform), the lookup and bundle data of the master bundle, then the bundles not yet
+        /// cached, the preloaded ones first and the rest when loadRemaining is set. Startup must
+        /// have run. A failure leaves its error set and stops the update.
+        /// </summary>
+        public IEnumerator UpdateDLC(int revision, string url, bool loadRemaining)
+        {
+            setError(DLCError.None);
+            bool dlcIsNew = revision != serverVersion;
+            currentDLCURL = url;
+            serverVersion = revision;
+
+            AssetBundleManifest manifest = null;
+            var coroutine = StartCoroutine(bundleCoroutine(platform, false, false, revision, (WWW www) =>
+            {
+                manifest = www.assetBundle.LoadAsset("AssetBundleManifest", typeof(AssetBundleManifest)) as AssetBundleManifest;
+                www.assetBundle.Unload(false);
+            }));
+            coroutines.Add(coroutine);
+            yield return coroutine;
+            coroutines.Remove(coroutine);
+            if (manifest == null)
+            {
+                setError(DLCError.RemoteManifest);
+                yield break;
+            }
+            serverManifest = manifest;
+
+            IEnumerator loading = LoadBundleAsync(MASTER_BUNDLE, false);
+            while (loading.MoveNext())
+                yield return loading.Current;
+            if (error != DLCError.None)
+                yield break;
+            AssetBundle masterBundle = this[MASTER_BUNDLE].getBundle();
+            globalData = masterBundle.LoadAsset<GlobalLookupData>(GLOBAL_LOOKUP_DATA_ASSET);
+            globalBundleData = masterBundle.LoadAsset<GlobalBundleData>(GLOBAL_BUNDLE_DATA_ASSET);
+            buildGuidCache();
+
+            List<string> initial, remaining;
+            GetBundleCollections(globalData, serverManifest, out initial, out remaining);
+            if (loadRemaining)
+                initial.AddRange(remaining);
+            for (int i = 0; i < initial.Count; i++)
+            {
+                loading = LoadBundleAsync(initial[i], true);
+                while (loading.MoveNext())
+                    yield return loading.Current;
+                if (error != DLCError.None)
+                    yield break;
+                DoStatusUpdate("DLC_PREPARING_CONTENT", i + 1, initial.Count);
+            }
+
+            save();
+            if (OnDLCEnded != null)
+                OnDLCEnded(dlcIsNew, serverVersion);
+        }
+
         public static event OnDLCEndedDelegate OnDLCEnded;
         public delegate void OnDLCEndedDelegate(bool dlcIsNew, int version);
     }

@@ -30,6 +30,12 @@ public class LambdaDLCRequest
     private string gameClientVersion;
 
 	public bool Error;
+
+	/// <summary>
+	/// Scheme and host of the DLC lookup service.
+	/// </summary>
+	public static string Host = "https://dlc-lookup.example";
+
     public LambdaDLCRequest(int gameId, string clientVersion, bool tester)
     {
         this.gameId = gameId;
@@ -57,8 +63,8 @@ public class LambdaDLCRequest
 #endif
         string clientVersionString = gameClientVersion;
         Version clientVersion = new Version(clientVersionString);
-        string url = String.Format("https://dlc-lookup.example/DlcLookup?game_id={0}&platform={1}&client_version={2}", 
-            gameId, clientPlatform, clientVersion.ToString());
+        string url = String.Format("{0}/DlcLookup?game_id={1}&platform={2}&client_version={3}", 
+            Host, gameId, clientPlatform, clientVersion.ToString());
 
 		if (tester)
 		{

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 public interface IGameContext
 {
     GameData Data { get; }
-    SQLite4Unity3d.SQLiteConnection DB { get; }
+    SQLite.SQLiteConnection DB { get; }
 
     // DATA API
     List<FilterGroupData> GetFilterGroupData();

@@ -9,9 +9,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using System;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityCommon.Singleton;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Panel holding the localized description; Init can be called again to swap in another structure's

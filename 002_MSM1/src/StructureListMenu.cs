@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DLC;
 using System;
-using Condition = DLC.condition;
 using UnityEngine.Networking;
 
 using UnityCommon;

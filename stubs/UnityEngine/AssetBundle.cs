@@ -143,7 +143,7 @@ namespace UnityEngine
                 return new Object[0];
             var key = file + "|" + type.FullName;
             if (!loaded.TryGetValue(key, out var objects))
-                loaded[key] = objects = AssetFiles.Load(file, read(file), type);
+                loaded[key] = objects = AssetFiles.Load(file, read(file), type, (path, t) => AssetFiles.Pick(path, t, LoadAll) ?? Resources.Load(path, t));
             return objects;
         }
 
@@ -180,7 +180,15 @@ namespace UnityEngine
         static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg", ".psd", ".tga" };
         static readonly string[] audioExtensions = { ".wav", ".ogg", ".mp3" };
 
-        public static Object[] Load(string path, byte[] data, Type type)
+        /// <summary>The asset a reference names: "path", or "path|name" for a sub-asset.</summary>
+        public static Object Pick(string reference, Type type, Func<string, Type, Object[]> loadAll)
+        {
+            var parts = reference.Split('|');
+            var all = loadAll(parts[0], type);
+            return parts.Length > 1 ? all.FirstOrDefault(o => o.name == parts[1]) : all.FirstOrDefault();
+        }
+
+        public static Object[] Load(string path, byte[] data, Type type, Func<string, Type, Object> resolve)
         {
             string name = Path.GetFileNameWithoutExtension(path);
             string ext = Path.GetExtension(path).ToLowerInvariant();
@@ -199,7 +207,16 @@ namespace UnityEngine
             if (scriptType != null)
             {
                 var so = ScriptableObject.CreateInstance(scriptType);
-                JsonUtility.FromJsonOverwrite(text, so);
+                var outer = JsonUtility.Resolve;
+                JsonUtility.Resolve = resolve;
+                try
+                {
+                    JsonUtility.FromJsonOverwrite(text, so);
+                }
+                finally
+                {
+                    JsonUtility.Resolve = outer;
+                }
                 so.name = name;
                 return Named(so, name, type);
             }

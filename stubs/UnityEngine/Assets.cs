@@ -218,6 +218,10 @@ namespace UnityEngine
         public int sortingLayerID { get; set; }
         public Bounds bounds { get; set; }
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public bool receiveShadows { get; set; } = true;
+        public Rendering.LightProbeUsage lightProbeUsage { get; set; } = Rendering.LightProbeUsage.BlendProbes;
+        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
+        public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; } = Rendering.ReflectionProbeUsage.BlendProbes;
         MaterialPropertyBlock block;
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties; }
         public void GetPropertyBlock(MaterialPropertyBlock dest)
@@ -286,6 +290,7 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public Color startColor { get; set; } = Color.white;
         public float startSize { get; set; } = 1;
+        public float emissionRate { get; set; } = 10;
         public void Play() { isPlaying = true; }
         public void Play(bool withChildren) { isPlaying = true; }
         public void Stop() { isPlaying = false; }
@@ -370,7 +375,11 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        /// <summary>True in the frame the left mouse button is released over the button (GUI y counts from the top).</summary>
+        public static bool Button(Rect position, string text)
+        {
+            return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
+        }
         public static void Label(Rect position, string text) { }
     }
 }
@@ -379,4 +388,7 @@ namespace UnityEngine.Rendering
 {
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
     public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
+    public enum LightProbeUsage { Off, BlendProbes }
+    public enum ShadowCastingMode { Off, On }
+    public enum ReflectionProbeUsage { Off, BlendProbes }
 }

@@ -34,7 +34,7 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type type)
             {
                 return SerializedCopy.SerializedFields(type)
-                    .Where(f => Serializable(f.FieldType))
+                    .Where(f => Serializable(f.FieldType) || typeof(Object).IsAssignableFrom(Element(f.FieldType)))
                     .Cast<MemberInfo>().ToList();
             }
 
@@ -43,7 +43,19 @@ namespace UnityEngine
                 var property = base.CreateProperty(member, memberSerialization);
                 property.Readable = true;
                 property.Writable = true;
+                var type = ((FieldInfo)member).FieldType;
+                if (typeof(Object).IsAssignableFrom(type))
+                    property.Converter = references;
+                else if (typeof(Object).IsAssignableFrom(Element(type)))
+                    property.ItemConverter = references;
                 return property;
+            }
+
+            static Type Element(Type t)
+            {
+                if (t.IsArray)
+                    return t.GetElementType();
+                return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t;
             }
 
             static bool Serializable(Type t)
@@ -57,6 +69,30 @@ namespace UnityEngine
                 return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsDefined(typeof(SerializableAttribute), false);
             }
         }
+
+        /// <summary>
+        /// Asset files name the objects they reference by asset path ("path" or "path|sub-asset");
+        /// the loader of the file resolves them. Written out, a reference is null.
+        /// </summary>
+        class ReferenceConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.String && Resolve != null)
+                    return Resolve((string)reader.Value, objectType);
+                reader.Skip();
+                return null;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { writer.WriteNull(); }
+        }
+
+        static readonly ReferenceConverter references = new ReferenceConverter();
+
+        [ThreadStatic]
+        internal static Func<string, Type, Object> Resolve;
 
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings
         {

@@ -112,6 +112,21 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        /// <summary>Turns from onto to; opposite directions turn half a turn about an axis square to from.</summary>
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        {
+            var axis = Vector3.Cross(from, to);
+            float angle = (float)(Math.Atan2(axis.magnitude, Vector3.Dot(from, to)) * Mathf.Rad2Deg);
+            if (axis.sqrMagnitude < 1e-12f)
+                axis = Vector3.Cross(from, Math.Abs(from.x) < 0.9f ? Vector3.right : Vector3.up);
+            return AngleAxis(angle, axis);
+        }
+        /// <summary>Looks along forward with the world up kept up (no roll).</summary>
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            var f = forward.normalized;
+            return Euler((float)(-Math.Asin(f.y) * Mathf.Rad2Deg), (float)(Math.Atan2(f.x, f.z) * Mathf.Rad2Deg), 0);
+        }
 
         public Vector3 eulerAngles
         {
@@ -223,6 +238,7 @@ namespace UnityEngine
         public Vector3 max { get { return center + extents; } }
         public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
         public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
+        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
         public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
     }
 

@@ -42,7 +42,7 @@ namespace UnityEngine
             return live.FindAll(g => g.transform.parent == null);
         }
 
-        /// <summary>Runs one frame: Start, Update, invokes, coroutines, LateUpdate, destruction.</summary>
+        /// <summary>Runs one frame: Start, Update, invokes, coroutines, LateUpdate, OnGUI, destruction.</summary>
         public static void Frame()
         {
             if (Paced)
@@ -81,6 +81,7 @@ namespace UnityEngine
                         c.Step();
 
             Broadcast(behaviours, "LateUpdate");
+            Broadcast(behaviours, "OnGUI");
 
             foreach (var pair in destroyQueue.ToArray())
                 if (pair.Value <= Time.time)

@@ -34,8 +34,14 @@ namespace UnityEngine
         {
             var key = file + "|" + type.FullName;
             if (!loaded.TryGetValue(key, out var objects) || objects.Any(o => !o))
-                loaded[key] = objects = AssetFiles.Load(file, File.ReadAllBytes(file), type);
+                loaded[key] = objects = AssetFiles.Load(file, File.ReadAllBytes(file), type, (path, t) => AssetFiles.Pick(path, t, LoadAllAt));
             return objects;
+        }
+
+        static Object[] LoadAllAt(string path, Type type)
+        {
+            var file = Find(path);
+            return file == null ? new Object[0] : LoadFile(file, type);
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }

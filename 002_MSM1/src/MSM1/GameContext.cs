@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using SQLite4Unity3d;
+using SQLite;
 using System.IO;
 
 namespace MSM1 {

@@ -1,6 +1,5 @@
 #pragma warning disable 0162, 0219, 0414
 using UnityEngine;
-using SQLite = SQLite4Unity3d;
 
 namespace MSM1 
 { 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using SQLite4Unity3d;
+using SQLite;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,8 +26,8 @@ namespace MSM2
 		private List<RecipeListItem> recipeListItems;
 		private List<CurrencyListItem> currencyListItems;
 
-		private SQLite4Unity3d.SQLiteConnection _databaseConnection;
-		private SQLite4Unity3d.SQLiteConnection _guideDatabaseConnection;
+		private SQLite.SQLiteConnection _databaseConnection;
+		private SQLite.SQLiteConnection _guideDatabaseConnection;
 		
 		[Table("monsters")]
 		public class Monster

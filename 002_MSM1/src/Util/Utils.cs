@@ -1,7 +1,6 @@
 using System;
 using UnityCommon.Singleton;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 

@@ -10,7 +10,6 @@
 namespace metrics
 {
 	using UnityEngine;
-	using UnityEngine.SceneManagement;
 	using System;
 	using System.Collections.Generic;
 

@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
+        /// <summary>A prefab asset: outside the scene, so it never runs; its clones do.</summary>
+        internal bool asset;
         readonly Transform transformValue;
 
         public GameObject() : this("New Game Object") { }
@@ -42,7 +44,7 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || !activeSelfValue)
+                if (destroyed || !activeSelfValue || asset)
                     return false;
                 var parent = transformValue.parent;
                 return parent == null || parent.gameObject.activeInHierarchy;

@@ -14,6 +14,7 @@ public class CSRSupport : SingletonBehaviour<CSRSupport>
 {	
 	public delegate void	CSRResponse(int responseCode, string request);
 	public static CSRResponse OnCSRResponse;
+	public static string Host = "https://csr.example";
 
 	/// <summary>
 	/// Each entry has the form "key:path!base64(content)", and entries are joined with '|'. The
@@ -115,7 +116,7 @@ public class CSRSupport : SingletonBehaviour<CSRSupport>
 		
 		bytesToEncode = encoder.GetBytes(cmdInput.build().toString());
 		
-		SOLVEDEXWebRequest request = new SOLVEDEXWebRequest("POST", "https://csr.example/dev/csr_email", bytesToEncode);
+		SOLVEDEXWebRequest request = new SOLVEDEXWebRequest("POST", Host + "/dev/csr_email", bytesToEncode);
 		request.headers.Add("Content-Type", "application/json;charset=UTF-8");
 		request.Send(CSRResponseHandler);
 	}

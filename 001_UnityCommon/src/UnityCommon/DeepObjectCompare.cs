@@ -331,8 +331,10 @@ namespace UnityCommon {
 			// visited is fresh per call so pairings from an earlier comparison do not leak in.
 			visited = new Dictionary<object, object>();
 			int count = deepCompare( p1.GetType().Name + ":", p1, p2, t);
+			// The differences are reported in the log, the only way the caller learns of them.
 			if (count > 0)
 			{
+				UnityEngine.Debug.LogWarning(message + ": " + count + " difference(s)");
 			}
 			visited = null;
 		}

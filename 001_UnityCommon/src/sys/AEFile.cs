@@ -25,9 +25,8 @@ namespace res {
         public static AEData<float> tween(ref AEData<float> previous, ref AEData<float> next, float needed, float passed)
         {
             AEData<float> val = new AEData<float>();
-            // Single values choose the curve by the next key's mode, while the XY and rect
-            // overloads use the previous key's.
-            switch (next.interpolation)
+            // Like the XY and rect overloads, the curve is the previous key's mode.
+            switch (previous.interpolation)
             {
                 case InterpType.INTERP_NONE:
                     val.valueA = previous.valueA;

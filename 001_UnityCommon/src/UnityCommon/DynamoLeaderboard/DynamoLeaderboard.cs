@@ -25,6 +25,7 @@ namespace UnityCommon.DynamoLeaderboard
         /// </summary>
         private static string URL_ = String.Empty;
         private static string URL { get { return URL_; } }
+        public static string DevelopmentHost = "https://leaderboard-dev.example", ProductionHost = "https://leaderboard.example";
         private static javax.json.JsonBuilderFactory JsonFactory = new javax.json.JsonBuilderFactory();
         public class LeaderboardData
         {
@@ -394,11 +395,11 @@ namespace UnityCommon.DynamoLeaderboard
             switch(env)
             {
                 case Environment.Development:
-                    URL_ = "https://leaderboard-dev.example/dev/db";
+                    URL_ = DevelopmentHost + "/dev/db";
                     break;
                 case Environment.Production:
                 default:
-                    URL_ = "https://leaderboard.example/production/db";
+                    URL_ = ProductionHost + "/production/db";
                     break;
             }
         }

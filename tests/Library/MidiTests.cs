@@ -1,0 +1,83 @@
+// JOBS 35: MIDI: reading a file, the manager playing a track instance's notes on AudioSources.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityCommon.Midi;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Library
+{
+    public class MidiTests
+    {
+        static byte[] Chunk(string id, params byte[] data)
+        {
+            var bytes = new List<byte>(Encoding.ASCII.GetBytes(id));
+            bytes.AddRange(new[] { (byte)(data.Length >> 24), (byte)(data.Length >> 16), (byte)(data.Length >> 8), (byte)data.Length });
+            bytes.AddRange(data);
+            return bytes.ToArray();
+        }
+
+        /// <summary>Format 1, 96 ticks a beat: a tempo track (120 bpm) and "Piano" playing notes 60 and 62, a beat each.</summary>
+        static byte[] Song()
+        {
+            var header = Chunk("MThd", 0, 1, 0, 2, 0, 96);
+            var tempo = Chunk("MTrk", 0, 0xFF, 0x51, 3, 0x07, 0xA1, 0x20, 0, 0xFF, 0x2F, 0);
+            var piano = Chunk("MTrk", 0, 0xFF, 3, 5, (byte)'P', (byte)'i', (byte)'a', (byte)'n', (byte)'o',
+                0, 0x90, 60, 100, 96, 0x80, 60, 64, 0, 0x90, 62, 100, 96, 0x80, 62, 64, 0, 0xFF, 0x2F, 0);
+            return header.Concat(tempo).Concat(piano).ToArray();
+        }
+
+        static List<AudioSource.PlayRecord> Played(AudioClip clip)
+        {
+            return Resources.FindObjectsOfTypeAll<AudioSource>().SelectMany(s => s.Played)
+                .Where(p => p.clip == clip).OrderBy(p => p.dspTime).ToList();
+        }
+
+        [Fact]
+        public void ManagerPlaysTrackInstanceNotes()
+        {
+            var folder = Path.Combine(Engine.Root, "midi-resources");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "song.bytes"), Song());
+            Resources.Folders.Add(folder);
+            var clip = AudioClip.Create("piano", 44100, 1, 44100, false);
+
+            var player = new GameObject("player").AddComponent<MidiTrackInstance>();
+            player.NoteConfig = new MidiNoteTrackConfig
+            {
+                TrackName = "Piano",
+                notes = new[] { new MidiNoteConfig { note = 60, instrument = clip }, new MidiNoteConfig { note = 62, instrument = clip } },
+            };
+            player.AnimConfig = new MidiAnimTrackConfig();
+            player.Init();
+            var manager = MidiManager.Instance;
+            manager.Load(Resources.Load<TextAsset>("song"));
+
+            var midi = manager.Midi;
+            Assert.Equal((2, 120f), (midi.tracks(), midi.BPM));
+            Assert.Equal("Piano", player.audiotrack.name());
+            Assert.Equal(new[] { 0x9, 0x8, 0x9, 0x8 }, player.audiotrack.events_.Select(e => e.type));
+
+            Engine.RunUntil(() => Played(clip).Count >= 2);
+            var notes = Played(clip);
+            Assert.Equal(0.5, notes[1].dspTime - notes[0].dspTime, 2);
+            Assert.Equal(1f, notes[0].volume);
+            Assert.NotEmpty(player.GetComponentsInChildren<AudioSource>());
+
+            manager.SetVolume(0.5f);
+            manager.Stop();
+            for (int i = 0; i < 60; i++)
+                PlayerLoop.Frame();
+            Assert.Equal(2, Played(clip).Count);
+
+            manager.Play();
+            Engine.RunUntil(() => Played(clip).Count >= 3);
+            Assert.Equal(0.5f, Played(clip).Last().volume);
+
+            Object.DestroyImmediate(player);
+            Assert.Equal(MidiState.STOPPED, midi.State);
+        }
+    }
+}

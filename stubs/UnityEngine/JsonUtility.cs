@@ -21,6 +21,7 @@ namespace UnityEngine
                     || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                     return base.CreateContract(type);
                 var contract = CreateObjectContract(type);
+                contract.OnDeserializedCallbacks.Add((o, c) => FillNulls(o, 0));
                 if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(type))
                 {
                     contract.OnSerializingCallbacks.Add((o, c) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
@@ -51,7 +52,7 @@ namespace UnityEngine
                 return property;
             }
 
-            static Type Element(Type t)
+            internal static Type Element(Type t)
             {
                 if (t.IsArray)
                     return t.GetElementType();
@@ -90,6 +91,34 @@ namespace UnityEngine
         }
 
         static readonly ReferenceConverter references = new ReferenceConverter();
+
+        /// <summary>
+        /// The engine keeps no null in a serialized array, list or [Serializable] class field: each
+        /// gets an empty one (nested up to the engine's depth limit of 10).
+        /// </summary>
+        internal static void FillNulls(object o, int depth)
+        {
+            if (depth >= 10)
+                return;
+            foreach (var f in SerializedCopy.SerializedFields(o.GetType()))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(UnityContractResolver.Element(t)) || t == typeof(string))
+                    continue;
+                object value = null;
+                if (t.IsArray)
+                    value = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                    value = Activator.CreateInstance(t);
+                else if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    value = Activator.CreateInstance(t, true);
+                    FillNulls(value, depth + 1);
+                }
+                if (value != null)
+                    f.SetValue(o, value);
+            }
+        }
 
         [ThreadStatic]
         internal static Func<string, Type, Object> Resolve;

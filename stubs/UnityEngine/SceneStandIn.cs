@@ -1,7 +1,8 @@
 // Stand-in for the engine's scene and prefab loading. Scenes and prefabs are not written: a
 // component is created "as the editor set it up", each null serialized field of a Component or
 // GameObject type getting a new child object (named after the field) that holds such a component,
-// filled the same way in turn (a type appears once per path; arrays stay as they are). A field
+// filled the same way in turn (a type appears once per path); arrays, lists and [Serializable]
+// class fields left null get empty ones, as the editor keeps them. A field
 // whose name says it holds a prefab gets a prefab asset instead of a child.
 using System;
 using System.Collections.Generic;
@@ -45,6 +46,7 @@ namespace UnityEngine
 
         static void Fill(Component owner, List<Type> path)
         {
+            JsonUtility.FillNulls(owner, 0);
             foreach (var field in SerializedCopy.SerializedFields(owner.GetType()))
             {
                 var type = field.FieldType;

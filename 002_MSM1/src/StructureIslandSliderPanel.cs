@@ -33,9 +33,10 @@ public class StructureIslandSliderPanel: MenuPanel {
         this.islands = islands;
         index = 0;
         num_islands = islands.Count;
-        // The maximum is the island count, and OnIslandChanged maps value v to index v - 1.
+        // The maximum is the island count, and OnIslandChanged maps value v to index v - 1, so
+        // index 0 sits at value 1.
         slider.maxValue = num_islands;
-        slider.value = index;
+        slider.value = index + 1;
         if (islandSprites[index] != null)
         {
             handle.sprite = islandSprites[index];

@@ -120,16 +120,17 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>The object itself is always searched; its children only while active, unless includeInactive.</summary>
         List<T> Collect<T>(bool children, bool includeInactive, bool firstOnly)
         {
             var list = new List<T>();
-            Collect(this, children, includeInactive, firstOnly, list);
+            Collect(this, children, includeInactive, firstOnly, list, true);
             return list;
         }
 
-        static void Collect<T>(GameObject go, bool children, bool includeInactive, bool firstOnly, List<T> list)
+        static void Collect<T>(GameObject go, bool children, bool includeInactive, bool firstOnly, List<T> list, bool self)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!self && !includeInactive && !go.activeSelf)
                 return;
             foreach (var c in go.components)
                 if (c is T t && !c.destroyed)
@@ -141,7 +142,7 @@ namespace UnityEngine
             if (children)
                 foreach (var child in go.transformValue.children.ToArray())
                 {
-                    Collect(child.gameObject, true, includeInactive, firstOnly, list);
+                    Collect(child.gameObject, true, includeInactive, firstOnly, list, false);
                     if (firstOnly && list.Count > 0)
                         return;
                 }

@@ -212,6 +212,11 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(from.GetType()))
                 f.SetValue(to, Copy(f.GetValue(from), map));
+            // The engine's own components keep their state in fields of their own.
+            for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(Object) && t != null; t = t.BaseType)
+                if (t.Assembly == typeof(Object).Assembly)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(to, Copy(f.GetValue(from), map));
         }
 
         static object Copy(object value, Dictionary<object, object> map)

@@ -2,7 +2,7 @@
 // component is created "as the editor set it up", each null serialized field of a Component or
 // GameObject type getting a new child object (named after the field) that holds such a component,
 // filled the same way in turn (a type appears once per path); arrays, lists and [Serializable]
-// class fields left null get empty ones, as the editor keeps them. A field
+// class fields left null get empty ones, as the editor keeps them; a button gets its text label. A field
 // whose name says it holds a prefab gets a prefab asset instead of a child.
 using System;
 using System.Collections.Generic;
@@ -63,6 +63,8 @@ namespace UnityEngine
                     var go = new GameObject(field.Name);
                     go.transform.SetParent(owner.transform, false);
                     made = isObject || type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
+                    if (made is UI.Button)
+                        new GameObject("Text", typeof(UI.Text)).transform.SetParent(go.transform, false);
                     path.Add(type);
                     Fill(made, path);
                     path.RemoveAt(path.Count - 1);

@@ -153,9 +153,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : Behaviour
     {
-        public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
-        public bool vertical { get; set; } = true;
-        public bool horizontal { get; set; }
+        public RectTransform content;
     }
 }

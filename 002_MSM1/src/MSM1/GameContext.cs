@@ -579,13 +579,12 @@ namespace MSM1 {
         }
 
         /// <summary>
-        /// Throws when no structure has this entity, because FirstOrDefault gives null before .id
-        /// is read.
+        /// Returns -1 when no structure has this entity, as GetMonsterFromEntity does.
         /// </summary>
         public int GetStructureFromEntity(int entity_id) {
             return DB.Table<Structure>()
                     .FirstOrDefault(x => x.entity_id == entity_id)
-                    .id;
+                    ?.id ?? -1;
         }
 
         /// <summary>

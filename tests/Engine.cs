@@ -15,20 +15,12 @@ namespace Tests
     {
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "guide-tests-" + Guid.NewGuid().ToString("N"));
         public static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
-        public static readonly string Repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
-        public static readonly string AppAssets = Path.Combine(Repo, "002_MSM1", "Assets");
+        public static readonly string AppAssets = AppScene.AppAssets;
 
         [ModuleInitializer]
         internal static void Init()
         {
-            Application.persistentDataPath = Path.Combine(Root, "persistent");
-            Application.dataPath = Path.Combine(Root, "data");
-            Application.streamingAssetsPath = Path.Combine(Root, "streaming");
-            Directory.CreateDirectory(Application.persistentDataPath);
-            Directory.CreateDirectory(Application.streamingAssetsPath);
-            // The installed package: its assets folder holds the app's streaming assets.
-            Directory.CreateDirectory(Application.dataPath);
-            Directory.CreateSymbolicLink(Path.Combine(Application.dataPath, "assets"), Path.Combine(AppAssets, "StreamingAssets"));
+            AppScene.Configure(Root, null);
             Resources.Folders.Add(Path.Combine(Data, "Resources"));
             PlayerLoop.Paced = false;
         }

@@ -65,7 +65,7 @@ namespace Tests.Library
             var content = Path.Combine(Engine.Root, "content-without-data");
             Directory.CreateDirectory(Path.Combine(content, "Android"));
             File.WriteAllText(Path.Combine(content, "Android", "AssetBundleManifest"),
-                File.ReadAllText(Path.Combine(ServerContent, "Android", "AssetBundleManifest")).Replace("64617461000000000000000000000001", "64617461000000000000000000000009"));
+                File.ReadAllText(Path.Combine(ServerContent, "Android", "AssetBundleManifest")).Replace("64617461000000000000000000000002", "64617461000000000000000000000009"));
             using (var server = new ServerProcess("--content", content, "--dlc-version", "3"))
             {
                 var manager = Update(server.Url.TrimEnd('/'), 3);

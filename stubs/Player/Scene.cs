@@ -81,7 +81,9 @@ public static class AppScene
         ui.menuPrefabs = typeof(UIController).Assembly.GetTypes()
             .Where(t => t.IsSubclassOf(typeof(MenuBehaviour)) && !t.IsAbstract)
             .Select(t => (MenuBehaviour)SceneStandIn.Prefab(t, t.Name)).ToArray();
-        // Each menu scrolls its content.
+        // Each menu scrolls its content; the monster list's ad row is a sponsored-ad button.
+        foreach (var list in Resources.FindObjectsOfTypeAll<MonsterListMenu>())
+            list.monsterListAdsPrefab = SceneStandIn.Prefab<SponsoredAdsButton>("monsterListAdsPrefab").gameObject;
         foreach (var menu in ui.menuPrefabs)
         {
             var content = new GameObject("content");

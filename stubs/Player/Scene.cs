@@ -83,7 +83,10 @@ public static class AppScene
             .Select(t => (MenuBehaviour)SceneStandIn.Prefab(t, t.Name)).ToArray();
         // Each menu scrolls its content; the monster list's ad row is a sponsored-ad button.
         foreach (var list in Resources.FindObjectsOfTypeAll<MonsterListMenu>())
+        {
             list.monsterListAdsPrefab = SceneStandIn.Prefab<SponsoredAdsButton>("monsterListAdsPrefab").gameObject;
+            list.filterPopup.gameObject.SetActive(false);
+        }
         foreach (var menu in ui.menuPrefabs)
         {
             var content = new GameObject("content");

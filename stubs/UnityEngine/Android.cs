@@ -42,7 +42,6 @@ namespace UnityEngine
         public T Get<T>(string fieldName) { return AndroidBridge.Convert<T>(AndroidBridge.Read(type, instance, fieldName)); }
         public T GetStatic<T>(string fieldName) { return AndroidBridge.Convert<T>(AndroidBridge.Read(type, null, fieldName)); }
         public IntPtr GetRawObject() { return AndroidJNI.Handle(instance); }
-        public IntPtr GetRawClass() { return AndroidJNI.Handle(type); }
         public override string ToString() { return instance == null ? type.FullName : instance.ToString(); }
         public void Dispose() { }
     }

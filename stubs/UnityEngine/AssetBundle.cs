@@ -61,7 +61,6 @@ namespace UnityEngine
             return bundles.TryGetValue(assetBundleName, out var b) ? b.Value : new string[0];
         }
 
-        public string[] GetAllAssetBundles() { return bundles.Keys.ToArray(); }
     }
 
     public class AssetBundle : Object
@@ -134,7 +133,6 @@ namespace UnityEngine
         }
 
         public bool Contains(string assetName) { return Find(assetName) != null; }
-        public string[] GetAllAssetNames() { return files.Select(f => f.ToLowerInvariant()).ToArray(); }
 
         Object[] LoadAll(string assetName, Type type)
         {
@@ -157,7 +155,6 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string assetName, Type type) { return new AssetBundleRequest { allAssets = LoadAll(assetName, type).Take(1).ToArray() }; }
         public AssetBundleRequest LoadAssetAsync<T>(string assetName) { return LoadAssetAsync(assetName, typeof(T)); }
         public AssetBundleRequest LoadAssetWithSubAssetsAsync<T>(string assetName) { return new AssetBundleRequest { allAssets = LoadAll(assetName, typeof(T)) }; }
-        public Object[] LoadAssetWithSubAssets(string assetName, Type type) { return LoadAll(assetName, type); }
 
         /// <summary>The first asset of the bundle.</summary>
         public Object mainAsset { get { return files.Length > 0 ? LoadAsset(files[0]) : null; } }

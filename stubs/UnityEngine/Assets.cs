@@ -14,9 +14,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
         public float mipMapBias { get; set; }
         public Vector2 texelSize { get { return new Vector2(1f / width, 1f / height); } }
     }
@@ -106,7 +103,6 @@ namespace UnityEngine
                 return s;
             }
         }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public class Material : Object
@@ -133,8 +129,6 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { properties[name] = value; }
         public Texture GetTexture(string name) { return properties.TryGetValue(name, out var v) ? (Texture)v : null; }
         public void SetFloat(string name, float value) { properties[name] = value; }
-        public float GetFloat(string name) { return properties.TryGetValue(name, out var v) ? (float)v : 0f; }
-        public bool HasProperty(string name) { return properties.ContainsKey(name); }
     }
 
     public sealed class MaterialPropertyBlock
@@ -156,9 +150,7 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return vertices.Length; } }
         public int subMeshCount
         {
             get { return subMeshes.Count; }
@@ -175,7 +167,6 @@ namespace UnityEngine
             get { var all = new List<int>(); foreach (var s in subMeshes) all.AddRange(s); return all.ToArray(); }
             set { subMeshes.Clear(); subMeshes.Add(value); }
         }
-        public int[] GetTriangles(int submesh) { return subMeshes[submesh]; }
         public void SetTriangles(int[] triangles, int submesh) { subMeshes[submesh] = triangles; }
         public void SetTriangles(List<int> triangles, int submesh) { subMeshes[submesh] = triangles.ToArray(); }
         public void MarkDynamic() { }
@@ -215,22 +206,13 @@ namespace UnityEngine
         public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
         public Bounds bounds { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public bool receiveShadows { get; set; } = true;
         public Rendering.LightProbeUsage lightProbeUsage { get; set; } = Rendering.LightProbeUsage.BlendProbes;
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
         public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; } = Rendering.ReflectionProbeUsage.BlendProbes;
         MaterialPropertyBlock block;
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties; }
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-            if (block != null)
-                foreach (var p in block.values)
-                    dest.values[p.Key] = p.Value;
-        }
     }
 
     public class MeshRenderer : Renderer { }
@@ -243,8 +225,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class Camera : Behaviour
@@ -252,8 +232,6 @@ namespace UnityEngine
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
         public float orthographicSize { get; set; } = 5;
         public bool orthographic { get; set; } = true;
-        public Color backgroundColor { get; set; }
-        public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 
         /// <summary>An orthographic camera looking down +z at its position.</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)
@@ -261,11 +239,6 @@ namespace UnityEngine
             float unit = Screen.height / (2f * orthographicSize);
             var local = p - transform.position;
             return new Vector3(Screen.width / 2f + local.x * unit, Screen.height / 2f + local.y * unit, local.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            float unit = Screen.height / (2f * orthographicSize);
-            return transform.position + new Vector3((p.x - Screen.width / 2f) / unit, (p.y - Screen.height / 2f) / unit, p.z);
         }
     }
 
@@ -289,7 +262,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public Color startColor { get; set; } = Color.white;
-        public float startSize { get; set; } = 1;
         public float emissionRate { get; set; } = 10;
         public void Play() { isPlaying = true; }
         public void Play(bool withChildren) { isPlaying = true; }
@@ -320,7 +292,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public int timeSamples { get; set; }
         public AudioRolloffMode rolloffMode { get; set; }
         public float minDistance { get; set; } = 1;
@@ -357,14 +328,12 @@ namespace UnityEngine
         }
         public void SetScheduledEndTime(double dspTime) { scheduledEnd = dspTime; }
         public void Stop() { startedAt = -1; }
-        public void Pause() { startedAt = -1; }
     }
 
     public static class AudioSettings
     {
         /// <summary>The audio clock follows the game clock.</summary>
         public static double dspTime { get { return Time.unscaledTime; } }
-        public static int outputSampleRate { get { return 44100; } }
     }
 
     public sealed class GUIText : Behaviour

@@ -11,9 +11,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -26,8 +24,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static Touch[] touches { get; private set; } = new Touch[0];
-        public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
 
         public static bool GetKeyDown(KeyCode key) { return System.Array.IndexOf(keysDown, key) >= 0; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseNow; }

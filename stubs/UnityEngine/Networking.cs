@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public uint u0, u1, u2, u3;
         public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { u0 = u32_0; u1 = u32_1; u2 = u32_2; u3 = u32_3; }
-        public bool isValid { get { return (u0 | u1 | u2 | u3) != 0; } }
         public override string ToString() { return string.Format("{0:x8}{1:x8}{2:x8}{3:x8}", u0, u1, u2, u3); }
         public static Hash128 Parse(string hex)
         {
@@ -197,7 +196,6 @@ namespace UnityEngine
             }
         }
         public string text { get { return isDone && (Result.data != null || Result.folder != null) ? Encoding.UTF8.GetString(bytes) : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return isDone ? Result.headers : new Dictionary<string, string>(); } }
 
         /// <summary>The bundle the download holds: a folder, or a zip of one.</summary>
         public AssetBundle assetBundle
@@ -269,14 +267,9 @@ namespace UnityEngine.Networking
         public bool isDone { get { return response != null; } }
         public long responseCode { get { return response == null ? 0 : response.code; } }
         public bool isNetworkError { get { return response != null && response.code == 0; } }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public string error { get { return response == null ? null : response.error; } }
 
         public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
-        public string GetResponseHeader(string name)
-        {
-            return response != null && response.headers.TryGetValue(name.ToUpperInvariant(), out var v) ? v : null;
-        }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

@@ -37,8 +37,6 @@ namespace UnityEngine
         }
         public static void SetInt(string key, int value) { Values[key] = (long)value; }
         public static void SetString(string key, string value) { Values[key] = value; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static void Save()
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public struct Keyframe
@@ -59,7 +58,6 @@ namespace UnityEngine
         {
             return duration <= 0 ? to : Mathf.Lerp(from, to, (Time.unscaledTime - start) / duration);
         }
-        public void SetAlpha(float alpha) { FadeTo(alpha, 0); }
         public Color GetColor() { return tint; }
         public void SetColor(Color color) { tint = color; }
         Color tint = Color.white;
@@ -80,7 +78,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
         public Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
 
         public CanvasRenderer canvasRenderer
         {
@@ -103,14 +100,11 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public bool preserveAspect { get; set; }
-        public float fillAmount { get; set; } = 1;
     }
 
     public class RawImage : Graphic

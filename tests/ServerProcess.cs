@@ -15,9 +15,12 @@ namespace Tests
         public readonly int Port;
         public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
 
-        public ServerProcess(params string[] options)
+        public ServerProcess(params string[] options) : this(0, options) { }
+
+        /// <summary>On the given port, or a free one for 0.</summary>
+        public ServerProcess(int port, params string[] options)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();

@@ -1,42 +1,103 @@
-// JOBS 1, 2 and 18 the way a user meets them: the player run twice on one phone.
+// JOBS 1-4 and 18 the way a user meets them: the player run on one phone, once or twice.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace Tests.App
 {
     public class StartTests
     {
-        static string RunPlayer(string dataDir, string commands)
+        /// <summary>The player as a process, fed commands and read as it prints.</summary>
+        sealed class Player : IDisposable
         {
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--data", dataDir })
-                info.ArgumentList.Add(arg);
-            using (var player = Process.Start(info))
+            readonly Process process;
+            readonly StringBuilder output = new StringBuilder();
+
+            public Player(string phone, params string[] options)
             {
-                player.StandardInput.Write(commands);
-                player.StandardInput.Close();
-                string output = player.StandardOutput.ReadToEnd();
-                Assert.True(player.WaitForExit(120000));
-                return output;
+                var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+                info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+                info.ArgumentList.Add("--data");
+                info.ArgumentList.Add(Path.Combine(Engine.Root, phone));
+                foreach (var option in options)
+                    info.ArgumentList.Add(option);
+                process = Process.Start(info);
+                process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                process.BeginOutputReadLine();
+            }
+
+            public string Output { get { lock (output) return output.ToString(); } }
+
+            public void Send(string commands) { process.StandardInput.Write(commands); process.StandardInput.Flush(); }
+
+            public void WaitFor(string text)
+            {
+                var end = DateTime.UtcNow.AddSeconds(60);
+                while (!Output.Contains(text))
+                {
+                    Assert.True(DateTime.UtcNow < end, "the player never printed " + text);
+                    Thread.Sleep(50);
+                }
+            }
+
+            public void Dispose()
+            {
+                process.StandardInput.Close();
+                Assert.True(process.WaitForExit(60000));
+                process.Dispose();
             }
         }
 
         [Fact]
         public void ConsentIsAskedOnceAndTheLastGameReopens()
         {
-            var phone = Path.Combine(Engine.Root, "phone");
-            string first = RunPlayer(phone,
-                "frames 30\nscreen\ncall (singleton) UIController/gdprMenu Agree\nframes 300\nscreen\n" +
-                "call (singleton) UIController/navigator SwitchGame\nframes 30\nquit\n");
-            Assert.Contains("gdprMenu/message: ", first);
-            Assert.Contains("MonsterListMenu(Clone)/content/monsterListItemPrefab(Clone)/monsterName: Pebblet", first);
+            using (var first = new Player("phone"))
+            {
+                first.Send("frames 30\nscreen\ncall (singleton) UIController/gdprMenu Agree\nframes 150\nscreen\n");
+                first.WaitFor("monsterName: Pebblet");
+                Assert.Contains("gdprMenu/message: ", first.Output);
+                first.Send("call (singleton) UIController/navigator SwitchGame\nframes 10\nquit\n");
+            }
+            using (var second = new Player("phone"))
+            {
+                second.Send("frames 150\nscreen\nquit\n");
+                second.WaitFor("monsterName: Bloomba");
+                Assert.DoesNotContain("gdprMenu/message: ", second.Output);
+                Assert.DoesNotContain("monsterName: Pebblet", second.Output);
+            }
+        }
 
-            string second = RunPlayer(phone, "frames 300\nscreen\nquit\n");
-            Assert.DoesNotContain("gdprMenu/message: ", second);
-            Assert.Contains("monsterName: Bloomba", second);
-            Assert.DoesNotContain("monsterName: Pebblet", second);
+        [Fact]
+        public void TitleScreenLinksOpenTheirPages()
+        {
+            using (var player = new Player("links"))
+            {
+                player.Send("frames 5\ncall (singleton) UIController/titleScreen ShowPrivacyPolicy\ncall (singleton) UIController/titleScreen ShowTermsOfService\nquit\n");
+                player.WaitFor("[open url] https://guide.example/terms");
+                Assert.Contains("[open url] https://guide.example/privacy", player.Output);
+            }
+        }
+
+        [Fact]
+        public void FailedLookupShowsRetryAndStartUpGoesOn()
+        {
+            int port;
+            using (var probe = new ServerProcess())
+                port = probe.Port;
+            using (var player = new Player("offline", "--lookup-host", "http://127.0.0.1:" + port))
+            {
+                player.Send("frames 5\ncall (singleton) UIController/gdprMenu Agree\nframes 60\nscreen\n");
+                player.WaitFor("errorPopup/message: Could not reach the content server.");
+                using (new ServerProcess(port, "--content", Path.Combine(Engine.AppAssets, "DLC"), "--dlc-version", "2"))
+                {
+                    player.Send("call (singleton) UIController/errorPopup OnRetry\nframes 150\nscreen\n");
+                    player.WaitFor("monsterName: Pebblet");
+                    player.Send("quit\n");
+                }
+            }
         }
     }
 }

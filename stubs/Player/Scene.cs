@@ -87,6 +87,9 @@ public static class AppScene
             list.monsterListAdsPrefab = SceneStandIn.Prefab<SponsoredAdsButton>("monsterListAdsPrefab").gameObject;
             list.filterPopup.gameObject.SetActive(false);
         }
+        // A monster row's gene icon is an image.
+        foreach (var row in Resources.FindObjectsOfTypeAll<MonsterListItem>())
+            row.genePrefab = SceneStandIn.Prefab<Image>("genePrefab").gameObject;
         foreach (var menu in ui.menuPrefabs)
         {
             var content = new GameObject("content");
@@ -109,6 +112,16 @@ public static class AppScene
         {
             panel.happinessSprites = Placeholders("happiness_", 5);
             panel.fadeCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            // The ethereal figures sit in their fading group inside a row that shows only for
+            // monsters earning ethereal currency (the code turns on the group's grandparent).
+            var row = new GameObject("etherealRow");
+            row.transform.SetParent(panel.transform, false);
+            row.SetActive(false);
+            var figures = new GameObject("ethereal");
+            figures.transform.SetParent(row.transform, false);
+            panel.etherealCanvasGroup.transform.SetParent(figures.transform, false);
+            panel.etherealPerMinuteValue.transform.SetParent(panel.etherealCanvasGroup.transform, false);
+            panel.etherealMaxValue.transform.SetParent(panel.etherealCanvasGroup.transform, false);
         }
         foreach (var panel in Resources.FindObjectsOfTypeAll<StructureUpgradeSliderPanel>())
         {

@@ -16,6 +16,8 @@ namespace Tests.App
         public readonly UIController UI;
         /// <summary>Frames the app ran while the consent was still open.</summary>
         public readonly bool StartedBeforeConsent;
+        /// <summary>The texts start-up left on view (the tests move on from there).</summary>
+        public readonly List<string> StartScreen;
 
         public AppFixture()
         {
@@ -28,6 +30,7 @@ namespace Tests.App
             UI.gdprMenu.Agree();
             Engine.RunUntil(() => UI.CurrentMenu is MonsterListMenu, 60);
             Settle();
+            StartScreen = Texts();
         }
 
         /// <summary>Lets the frames run that the last tap set off.</summary>

@@ -32,7 +32,7 @@ namespace Tests.App
             Assert.NotEmpty(app.UI.MSM2Context.GetMonsterListItems());
             Assert.NotEmpty(app.UI.MSM2Context.GetRecipeListItems());
             Assert.True(app.UI.titleScreen == null);
-            Assert.Contains("Pebblet", app.Texts());
+            Assert.Contains("Pebblet", app.StartScreen);
         }
     }
 }

@@ -117,13 +117,6 @@ namespace UnityEngine
             }
         }
 
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (Directory.Exists(path))
-                return FromFolder(path, path);
-            return File.Exists(path) ? FromZip(File.ReadAllBytes(path), path) : null;
-        }
-
         /// <summary>The asset file a name stands for: its path, or its file name with or without extension.</summary>
         string Find(string assetName)
         {

@@ -349,7 +349,6 @@ namespace UnityEngine
         {
             return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
         }
-        public static void Label(Rect position, string text) { }
     }
 }
 

@@ -208,8 +208,6 @@ namespace UnityEngine
             }
         }
 
-        public Texture2D texture { get { return new Texture2D(2, 2); } }
-
         public void Dispose() { }
     }
 }

@@ -33,13 +33,16 @@ namespace Tests.App
 
             public void Send(string commands) { process.StandardInput.Write(commands); process.StandardInput.Flush(); }
 
+            /// <summary>Waits until the player prints text, asking for the screen again each second.</summary>
             public void WaitFor(string text)
             {
                 var end = DateTime.UtcNow.AddSeconds(60);
-                while (!Output.Contains(text))
+                for (int i = 1; !Output.Contains(text); i++)
                 {
                     Assert.True(DateTime.UtcNow < end, "the player never printed " + text);
                     Thread.Sleep(50);
+                    if (i % 20 == 0)
+                        Send("screen\n");
                 }
             }
 
@@ -63,8 +66,9 @@ namespace Tests.App
             }
             using (var second = new Player("phone"))
             {
-                second.Send("frames 150\nscreen\nquit\n");
+                second.Send("frames 150\nscreen\n");
                 second.WaitFor("monsterName: Bloomba");
+                second.Send("quit\n");
                 Assert.DoesNotContain("gdprMenu/message: ", second.Output);
                 Assert.DoesNotContain("monsterName: Pebblet", second.Output);
             }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityCommon.Singleton;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -52,10 +51,9 @@ namespace Tests.App
             return (root ?? UI.CurrentMenu).GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.Length > 0).ToList();
         }
 
+        /// <summary>The app stays as it is (its singletons live for the whole run); the server stops.</summary>
         public void Dispose()
         {
-            SingletonBehaviourBase.WillRecreate = true;
-            PlayerLoop.Reset();
             Server.Dispose();
         }
     }

@@ -147,7 +147,7 @@ namespace UnityEngine
         internal static void Activate(Transform t, bool becameActive)
         {
             var go = t.gameObject;
-            if (becameActive ? !go.activeInHierarchy : !go.activeSelf)
+            if (becameActive && !go.activeInHierarchy)
                 return;
             foreach (var c in go.components.ToArray())
                 if (c is MonoBehaviour b)
@@ -158,7 +158,8 @@ namespace UnityEngine
                         Sleep(b);
                 }
             foreach (var child in t.children.ToArray())
-                Activate(child, becameActive);
+                if (becameActive || child.gameObject.activeSelf)
+                    Activate(child, becameActive);
         }
 
         static void Sleep(MonoBehaviour b)

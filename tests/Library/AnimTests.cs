@@ -58,6 +58,22 @@ namespace Tests.Library
             Object.Destroy(renderer.gameObject);
         }
 
+        [Fact]
+        public void DeactivatedRendererReleasesItsController()
+        {
+            var renderer = new GameObject("anim").AddComponent<AnimRenderer2D>();
+            renderer.SetAnimData(MovingSprite());
+            var held = renderer.AnimController;
+
+            renderer.gameObject.SetActive(false);
+            Assert.Null(renderer.AnimController);
+            // The last user released it, so enabling again makes a new one.
+            renderer.gameObject.SetActive(true);
+            Assert.NotNull(renderer.AnimController);
+            Assert.NotSame(held, renderer.AnimController);
+            Object.Destroy(renderer.gameObject);
+        }
+
         static byte[] Chunk(string id, params byte[][] parts)
         {
             var body = parts.SelectMany(p => p).ToArray();

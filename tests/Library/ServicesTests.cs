@@ -84,6 +84,7 @@ namespace Tests.Library
         public void DeviceAndClientVersionAnswer()
         {
             Assert.Equal(Application.version, ClientVersion.GetClientVersionString());
+            Assert.Equal(android.app.Activity.VersionCode.ToString(), ClientVersion.GetClientBuild());
             Assert.Equal("android", Device.getDeviceType());
             Assert.Equal(com.rentalia.deviceinfo.DeviceInfo.Model, Device.getDeviceModel());
             Assert.Equal(com.rentalia.deviceinfo.DeviceInfo.Release, Device.getDeviceOS());

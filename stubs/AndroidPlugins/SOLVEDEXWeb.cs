@@ -1,6 +1,6 @@
 // Stand-in for the Android plugin class com.rentalia.SOLVEDEXWeb: HTTP requests by id, sent in the
 // background over HttpClient and polled for being finished, status code, body text and headers.
-// A request that gets no answer finishes with status 0 and no body; asking about a removed id throws.
+// A request that gets no answer finishes with status 0 and no body; a removed id answers the same way.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -55,10 +55,11 @@ namespace com.rentalia
             });
         }
 
-        public static bool isRequestFinished(long id) { return requests[id].task?.IsCompleted == true; }
-        public static long getRequestStatusCode(long id) { return requests[id].status; }
-        public static string getRequestData(long id) { return requests[id].data; }
-        public static string getRequestHeader(long id, string name) { return requests[id].headers.TryGetValue(name, out var value) ? value : null; }
+        static Request Find(long id) { return requests.TryGetValue(id, out var request) ? request : new Request { task = Task.CompletedTask }; }
+        public static bool isRequestFinished(long id) { return Find(id).task?.IsCompleted == true; }
+        public static long getRequestStatusCode(long id) { return Find(id).status; }
+        public static string getRequestData(long id) { return Find(id).data; }
+        public static string getRequestHeader(long id, string name) { return Find(id).headers.TryGetValue(name, out var value) ? value : null; }
         public static void removeRequest(long id) { requests.TryRemove(id, out _); }
         public static void removeAllRequests() { requests.Clear(); }
 

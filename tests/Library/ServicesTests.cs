@@ -1,7 +1,9 @@
 // JOBS 27, 28, 29, 32: leaderboard, support tickets and plugin web requests through the stand-in
 // server; device and client version answers through the Android stand-ins.
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using UnityCommon;
@@ -78,6 +80,25 @@ namespace Tests.Library
                 Assert.Contains("newest_dlc", System.Text.Encoding.UTF8.GetString(request.response.Bytes));
                 Assert.StartsWith("application/json", request.response.headers.Get("Content-Type"));
             }
+        }
+
+        [Fact]
+        public void PluginWebRequestTimesOut()
+        {
+            // A listener that takes the connection and never answers.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            using (var log = new Engine.LogRecorder())
+            {
+                var request = new SOLVEDEXWebRequest("GET", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/") { timeout = 1 };
+                request.Send();
+                Engine.RunUntil(() => request.isDone);
+                PlayerLoop.Frame();
+
+                Assert.IsType<System.TimeoutException>(request.exception);
+                Assert.DoesNotContain(log.Messages, m => m.StartsWith("Exception"));
+            }
+            listener.Stop();
         }
 
         [Fact]

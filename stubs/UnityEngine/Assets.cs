@@ -326,7 +326,7 @@ namespace UnityEngine
         {
             Played.Add(new PlayRecord { clip = c, dspTime = AudioSettings.dspTime, volume = volume * volumeScale, pitch = pitch });
         }
-        public void SetScheduledEndTime(double dspTime) { scheduledEnd = dspTime; }
+        public void SetScheduledEndTime(double dspTime) { if (isPlaying) scheduledEnd = dspTime; }
         public void Stop() { startedAt = -1; }
     }
 

@@ -19,13 +19,13 @@ namespace Tests.Library
             return bytes.ToArray();
         }
 
-        /// <summary>Format 1, 96 ticks a beat: a tempo track (120 bpm) and "Piano" playing notes 60 and 62, a beat each.</summary>
-        static byte[] Song()
+        /// <summary>Format 1, 96 ticks a beat: a tempo track (120 bpm) and "Piano" with the given note events.</summary>
+        static byte[] Song(params byte[] notes)
         {
             var header = Chunk("MThd", 0, 1, 0, 2, 0, 96);
             var tempo = Chunk("MTrk", 0, 0xFF, 0x51, 3, 0x07, 0xA1, 0x20, 0, 0xFF, 0x2F, 0);
-            var piano = Chunk("MTrk", 0, 0xFF, 3, 5, (byte)'P', (byte)'i', (byte)'a', (byte)'n', (byte)'o',
-                0, 0x90, 60, 100, 96, 0x80, 60, 64, 0, 0x90, 62, 100, 96, 0x80, 62, 64, 0, 0xFF, 0x2F, 0);
+            var piano = Chunk("MTrk", new byte[] { 0, 0xFF, 3, 5, (byte)'P', (byte)'i', (byte)'a', (byte)'n', (byte)'o' }
+                .Concat(notes).Concat(new byte[] { 0, 0xFF, 0x2F, 0 }).ToArray());
             return header.Concat(tempo).Concat(piano).ToArray();
         }
 
@@ -40,7 +40,8 @@ namespace Tests.Library
         {
             var folder = Path.Combine(Engine.Root, "midi-resources");
             Directory.CreateDirectory(folder);
-            File.WriteAllBytes(Path.Combine(folder, "song.bytes"), Song());
+            // Notes 60 and 62, a beat each.
+            File.WriteAllBytes(Path.Combine(folder, "song.bytes"), Song(0, 0x90, 60, 100, 96, 0x80, 60, 64, 0, 0x90, 62, 100, 96, 0x80, 62, 64));
             Resources.Folders.Add(folder);
             var clip = AudioClip.Create("piano", 44100, 1, 44100, false);
 
@@ -78,6 +79,40 @@ namespace Tests.Library
 
             Object.DestroyImmediate(player);
             Assert.Equal(MidiState.STOPPED, midi.State);
+        }
+
+        [Fact]
+        public void NoteEndsAtItsNoteOff()
+        {
+            var folder = Path.Combine(Engine.Root, "midi-resources");
+            Directory.CreateDirectory(folder);
+            // Note 60 for 100 ticks, then note 62 from tick 120 to 197: its note-off comes just after
+            // note 60 has ended (notes sound half a second after their events). An empty text event
+            // 128 ticks later keeps the song from looping before the checks.
+            File.WriteAllBytes(Path.Combine(folder, "offs.bytes"), Song(0, 0x90, 60, 100, 100, 0x80, 60, 64, 20, 0x90, 62, 100, 77, 0x80, 62, 64, 0x81, 0, 0xFF, 1, 0));
+            Resources.Folders.Add(folder);
+            AudioClip c = AudioClip.Create("c", 44100, 1, 44100, false), d = AudioClip.Create("d", 44100, 1, 44100, false);
+
+            var player = new GameObject("player").AddComponent<MidiTrackInstance>();
+            player.NoteConfig = new MidiNoteTrackConfig
+            {
+                TrackName = "Piano",
+                notes = new[] { new MidiNoteConfig { note = 60, instrument = c }, new MidiNoteConfig { note = 62, instrument = d } },
+            };
+            player.AnimConfig = new MidiAnimTrackConfig();
+            MidiManager.Instance.Load(Resources.Load<TextAsset>("offs"));
+            player.Init();
+
+            Engine.RunUntil(() => Played(c).Count > 0);
+            double on = Played(c)[0].dspTime;
+            var source = Resources.FindObjectsOfTypeAll<AudioSource>().First(s => s.Played.LastOrDefault().clip == c);
+            // Note 60 sounds 98 ticks (0.51 seconds): note-ons come a tick late, note-offs a tick early.
+            Engine.RunUntil(() => AudioSettings.dspTime >= on + 0.45);
+            Assert.True(source.isPlaying);
+            Engine.RunUntil(() => AudioSettings.dspTime >= on + 0.6);
+            Assert.False(source.isPlaying);
+
+            Object.DestroyImmediate(player);
         }
     }
 }

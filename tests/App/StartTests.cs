@@ -103,5 +103,25 @@ namespace Tests.App
                 }
             }
         }
+
+        [Fact]
+        public void FailedDownloadShowsRetryAndStartUpGoesOn()
+        {
+            int contentPort;
+            using (var probe = new ServerProcess())
+                contentPort = probe.Port;
+            using (var lookup = new ServerProcess("--dlc-url", "http://127.0.0.1:" + contentPort + "/", "--dlc-version", "2"))
+            using (var player = new Player("no-content", "--lookup-host", "http://127.0.0.1:" + lookup.Port))
+            {
+                player.Send("frames 5\ncall (singleton) UIController/gdprMenu Agree\nframes 60\nscreen\n");
+                player.WaitFor("errorPopup/message: Could not download the latest content.");
+                using (new ServerProcess(contentPort, "--content", Path.Combine(Engine.AppAssets, "DLC"), "--dlc-version", "2"))
+                {
+                    player.Send("call (singleton) UIController/errorPopup OnRetry\nframes 150\nscreen\n");
+                    player.WaitFor("monsterName: Pebblet");
+                    player.Send("quit\n");
+                }
+            }
+        }
     }
 }

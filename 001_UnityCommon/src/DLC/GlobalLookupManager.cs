@@ -342,7 +342,7 @@ namespace DLC
                         // Checked after every dependency, and an error left over from earlier also
                         // aborts here. This bundle's state is still LOADING at that point, so
                         // later callers for it wait on a state that nothing changes.
-                        if (error != DLCError.None)
+                        if (failure != DLCError.None)
                         {
                             abs.useCount--;
                             yield break;
@@ -567,6 +567,9 @@ namespace DLC
         }
 
         public DLCError error { get; private set; }
+        // The failure the loads check. A retried update clears only this when it starts, so error
+        // keeps reporting the earlier failure until the update has ended well.
+        private DLCError failure;
         public delegate void DLCErrorDelegate(DLCError error);
 
         /// <summary>
@@ -576,6 +579,7 @@ namespace DLC
         public void setError(DLCError error)
         {
             this.error = error;
+            failure = error;
             if (error != DLCError.None)
             {
                 if (OnError != null)
@@ -775,7 +779,7 @@ namespace DLC
         /// </summary>
         public IEnumerator UpdateDLC(int revision, string url, bool loadRemaining)
         {
-            setError(DLCError.None);
+            failure = DLCError.None;
             bool dlcIsNew = revision != serverVersion;
             currentDLCURL = url;
             serverVersion = revision;
@@ -799,7 +803,7 @@ namespace DLC
             IEnumerator loading = LoadBundleAsync(MASTER_BUNDLE, false);
             while (loading.MoveNext())
                 yield return loading.Current;
-            if (error != DLCError.None)
+            if (failure != DLCError.None)
                 yield break;
             AssetBundle masterBundle = this[MASTER_BUNDLE].getBundle();
             globalData = masterBundle.LoadAsset<GlobalLookupData>(GLOBAL_LOOKUP_DATA_ASSET);
@@ -815,11 +819,12 @@ namespace DLC
                 loading = LoadBundleAsync(initial[i], true);
                 while (loading.MoveNext())
                     yield return loading.Current;
-                if (error != DLCError.None)
+                if (failure != DLCError.None)
                     yield break;
                 DoStatusUpdate("DLC_PREPARING_CONTENT", i + 1, initial.Count);
             }
 
+            setError(DLCError.None);
             save();
             if (OnDLCEnded != null)
                 OnDLCEnded(dlcIsNew, serverVersion);

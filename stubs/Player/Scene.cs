@@ -92,6 +92,12 @@ public static class AppScene
             row.genePrefab = SceneStandIn.Prefab<Image>("genePrefab").gameObject;
         foreach (var menu in ui.menuPrefabs)
         {
+            // The tab each menu belongs to, as the tab bar numbers them: monsters, structures,
+            // islands, More (the menus it opens share it), options.
+            menu.tabId = menu is MonsterListMenu || menu is MonsterInfoMenu ? 0
+                : menu is StructureListMenu || menu is StructureInfoMenu ? 1
+                : menu is IslandListMenu || menu is IslandInfoMenu ? 2
+                : menu is OptionsMenu || menu is CreditsMenu ? 4 : 3;
             var content = new GameObject("content");
             content.transform.SetParent(menu.transform, false);
             menu.gameObject.AddComponent<ScrollRect>().content = (RectTransform)content.transform;
@@ -122,6 +128,9 @@ public static class AppScene
             panel.etherealCanvasGroup.transform.SetParent(figures.transform, false);
             panel.etherealPerMinuteValue.transform.SetParent(panel.etherealCanvasGroup.transform, false);
             panel.etherealMaxValue.transform.SetParent(panel.etherealCanvasGroup.transform, false);
+            // The coin figures sit in their own fading group.
+            panel.coinPerMinuteValue.transform.SetParent(panel.coinCanvasGroup.transform, false);
+            panel.coinMaxValue.transform.SetParent(panel.coinCanvasGroup.transform, false);
         }
         foreach (var panel in Resources.FindObjectsOfTypeAll<StructureUpgradeSliderPanel>())
         {

@@ -176,7 +176,8 @@ namespace Tests.App
             panel.OnHappinessChanged(2);
             Assert.Equal("0 0 4 30", figures());
             Assert.True(panel.etherealMaxValue.gameObject.activeInHierarchy);
-            Assert.Equal(0, panel.coinCanvasGroup.alpha);
+            // The coin figures are not on view.
+            Assert.Contains(panel.coinMaxValue.GetComponentsInParent<CanvasGroup>(), g => g.alpha == 0);
         }
 
         [Fact]

@@ -19,11 +19,14 @@ namespace Tests.App
             app.UI.tabMenu.ShowStructures();
             app.Settle();
             Assert.IsType<StructureListMenu>(app.UI.CurrentMenu);
+            Assert.Equal(Color.white, app.UI.tabMenu.menuTabs[1].color);
+            Assert.Equal(Color.black, app.UI.tabMenu.menuTabs[0].color);
 
             Input.FeedKey(KeyCode.Escape);
             app.Settle();
             Assert.IsType<MonsterListMenu>(app.UI.CurrentMenu);
             Assert.Equal(240f, app.UI.CurrentMenu.ScrollValue);
+            Assert.Equal(Color.white, app.UI.tabMenu.menuTabs[0].color);
 
             app.UI.PopAllMenus();
             Input.FeedKey(KeyCode.Escape);

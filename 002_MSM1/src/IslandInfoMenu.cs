@@ -5,7 +5,8 @@ using UnityEngine.UI;
 /// <summary>
 /// One island: name, description and image, its genes, its monsters (a mirror island shows its
 /// source island's) and its structures, the castle first and its upgrades left to the castle's own
-/// menu. Rows are the list rows; a tap opens the monster or structure.
+/// menu. Rows are the list rows; a tap opens the monster or structure. Level and cost rows carry the
+/// structure info's labels, and the island's extras follow as extra panels.
 /// </summary>
 public class IslandInfoMenu : MenuBehaviour
 {
@@ -16,6 +17,9 @@ public class IslandInfoMenu : MenuBehaviour
     public Image geneIconPrefab;
     public RectTransform monsterRoot;
     public RectTransform structureRoot;
+    public RectTransform infoRoot;
+    public IslandInfoItem infoItemPrefab;
+    public ExtraInfoPanel extraInfoPanelPrefab;
 
     private ScrollRect scrollRect;
     private IGameContext context;
@@ -38,6 +42,18 @@ public class IslandInfoMenu : MenuBehaviour
         description.text = context.GetLocalizedText(island.description);
         Helpers.LoadRef(image, island.image, this);
 
+        AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_AVAILABILITY") + "   ",
+            string.Format("{0} {1}", SOLVEDEXLocalization.Instance.getString("LABEL_LEVEL"), island.level), false);
+        if (island.cost_coins > 0)
+            AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_COST"), island.cost_coins.ToString(), true);
+        if (island.cost_diamonds > 0)
+            AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_COST"), island.cost_diamonds.ToString(), false);
+        foreach (ExtraData extra in context.Data.extras)
+        {
+            if (island.extras.Contains(extra.id))
+                Instantiate(extraInfoPanelPrefab, scrollRect.content, false).Init(extra, context);
+        }
+
         foreach (string geneId in context.GetGenesForIsland(island.id))
         {
             GeneData gene = context.Data.GetGene(geneId);
@@ -59,6 +75,15 @@ public class IslandInfoMenu : MenuBehaviour
             if (structure != null && structure.structureType != "castle")
                 AddStructure(structure);
         }
+    }
+
+    void AddInfoItem(string label, string value, bool coins)
+    {
+        IslandInfoItem item = Instantiate(infoItemPrefab, infoRoot, false);
+        item.Label.text = label;
+        item.Value.text = value;
+        item.coinImage.sprite = item.coinSprite;
+        item.coinImage.gameObject.SetActive(coins);
     }
 
     void AddStructure(StructureData structure)

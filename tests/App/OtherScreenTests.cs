@@ -45,6 +45,20 @@ namespace Tests.App
         }
 
         [Fact]
+        public void IslandInfoShowsLevelCostAndExtras()
+        {
+            foreach (var (id, rows, extras) in new[] {
+                (2, "Available:   Level 9,Cost:25000 coins", ""),
+                (6, "Available:   Level 15,Cost:100", ""),
+                (101, "Available:   Level 25", "Mirror islands") })
+            {
+                app.Open("IslandInfoMenu", One, "island", One.Data.GetIsland(id));
+                Assert.Equal(rows, app.Rows<IslandInfoItem>(r => r.Label.text + r.Value.text + (r.coinImage.gameObject.activeSelf ? " coins" : "")));
+                Assert.Equal(extras, app.Rows<ExtraInfoPanel>(p => p.title.text));
+            }
+        }
+
+        [Fact]
         public void ItemListAndItemInfoWithItsRecipes()
         {
             More(Two, "Items");

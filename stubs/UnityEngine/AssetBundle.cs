@@ -193,6 +193,9 @@ namespace UnityEngine
             if (type == typeof(TextAsset))
                 return Named(new TextAsset(data), name, type);
 
+            if (ext == ".prefab")
+                return Named(Prefab(text), name, type);
+
             var scriptType = ScriptType(type, text);
             if (scriptType != null)
             {
@@ -257,15 +260,23 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (script == null)
-                return null;
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                var t = assembly.GetType(script);
-                if (t != null && requested.IsAssignableFrom(t))
-                    return t;
-            }
-            return null;
+            var t = script == null ? null : FindType(script);
+            return t != null && requested.IsAssignableFrom(t) ? t : null;
+        }
+
+        static Type FindType(string fullName)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName)).FirstOrDefault(t => t != null);
+        }
+
+        /// <summary>A prefab asset with no art: a GameObject holding the components its JSON names,
+        /// {"components": ["AEAnimInfo", "UnityEngine.Animator"]}; it never runs, its clones do.</summary>
+        static GameObject Prefab(string json)
+        {
+            var go = new GameObject { asset = true };
+            foreach (var component in JObject.Parse(json)["components"].ToObject<string[]>())
+                go.AddComponent(FindType(component));
+            return go;
         }
     }
 }

@@ -25,5 +25,18 @@ namespace Tests.App
             Assert.NotEqual(start, renderer.AnimController.CurrentTime);
             Assert.NotEqual(first, renderer.AnimController.Mesh.vertices[0]);
         }
+
+        [Fact]
+        public void Msm1PanelPlaysThePrefabAndFadesItIn()
+        {
+            foreach (var (id, state) in new[] { (14, "Store"), (2, "Idle") })
+            {
+                app.Push("MonsterInfoMenu", new Dictionary<string, object> { { "monster", app.UI.MSM1Context.Data.GetMonster(id) }, { "context", app.UI.MSM1Context } });
+                app.Settle(30);
+                var previews = app.UI.animControllers[0].GetComponentsInChildren<AEAnimInfo>();
+                Assert.Equal(state, Assert.Single(previews).GetComponentInChildren<Animator>().playing);
+                Assert.Equal(1f, app.UI.CurrentMenu.GetComponentInChildren<MonsterInfoPanel>().animTarget.canvasRenderer.GetAlpha());
+            }
+        }
     }
 }

@@ -31,6 +31,7 @@ public class IslandListMenu : MenuBehaviour
             ui.CurrentContext = (IGameContext)args["context"];
         IGameContext context = ui.CurrentContext;
         bool msm1 = context == ui.MSM1Context;
+        nativeAds.Load(null);
 
         if (!(msm1 ? ui.islandsLoadedMSM1 : ui.islandsLoadedMSM2))
         {

@@ -2,13 +2,16 @@
 // builds the scene, runs the player loop at a fixed frame step and reads typed commands from
 // standard input between frames:
 //   screen                            the texts on view, with their object paths
-//   call <object path> <method> [args] a tap on a control wired to that handler
+//   call <object path> <method> [args] a tap on a control wired to that handler (a step may
+//                                     name the k-th active object of its name: name[k]; "" is an
+//                                     empty argument)
 //   key escape                        the back key
 //   deeplink <url>                    the app is opened with a link
 //   frames <n>                        let n frames run before the next command
 //   quit
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -16,6 +19,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,6 +38,7 @@ static class Program
             else if (args[i] == "--lookup-host") lookupHost = args[i + 1];
             else if (args[i] == "--dlc-version") dlcVersion = args[i + 1];
             else if (args[i] == "--language") Application.systemLanguage = Enum.Parse<SystemLanguage>(args[i + 1]);
+            else if (args[i] == "--native-ads") AdDataRequester.NativePlacementsJson = File.ReadAllText(args[i + 1]);
         }
 
         Process server = null;
@@ -152,22 +157,40 @@ static class Program
         return true;
     }
 
+    /// <summary>The path call takes: a name shared by several active siblings gets [k], the k-th of them.</summary>
     static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        var same = Siblings(t.parent).Where(c => c.name == t.name).ToList();
+        string step = same.Count > 1 ? t.name + "[" + (same.IndexOf(t) + 1) + "]" : t.name;
+        return t.parent == null ? step : PathOf(t.parent) + "/" + step;
     }
 
+    /// <summary>The active children of parent, or the active roots for null.</summary>
+    static IEnumerable<Transform> Siblings(Transform parent)
+    {
+        var all = parent == null ? PlayerLoop.Roots().Select(g => g.transform) : parent.Cast<Transform>();
+        return all.Where(c => c.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>Each step names the first active object of that name, or with [k] the k-th.</summary>
     static Transform Find(string path)
     {
-        var parts = path.Split('/');
-        var root = PlayerLoop.Roots().FirstOrDefault(g => g.name == parts[0] && g.activeInHierarchy);
-        var target = root == null ? null : parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
-        return target != null && target.gameObject.activeInHierarchy ? target : null;
+        Transform found = null;
+        foreach (var step in path.Split('/'))
+        {
+            var match = Regex.Match(step, @"^(.*?)(?:\[(\d+)\])?$");
+            int index = match.Groups[2].Success ? int.Parse(match.Groups[2].Value) - 1 : 0;
+            found = Siblings(found).Where(c => c.name == match.Groups[1].Value).Skip(index).FirstOrDefault();
+            if (found == null)
+                return null;
+        }
+        return found;
     }
 
     /// <summary>
-    /// Calls the named method of a component on the object at the path (which may hold spaces, as
-    /// screen prints it), as a wired control would.
+    /// A tap on the object at the path (which may hold spaces, as screen prints it): a toggle flips,
+    /// then the named method runs on the first component of the object or of its parents that has it,
+    /// as the editor wires a control to a handler. "" is an empty argument.
     /// </summary>
     static void Call(string[] words)
     {
@@ -179,17 +202,21 @@ static class Program
         }
         var target = Find(string.Join(" ", words.Take(split)));
         string methodName = words[split];
-        string[] args = words.Skip(split + 1).ToArray();
-        foreach (var component in target.GetComponents<MonoBehaviour>())
-        {
-            var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-            if (method == null)
-                continue;
-            var values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-            method.Invoke(component, values);
-            return;
-        }
+        string[] args = words.Skip(split + 1).Select(a => a == "\"\"" ? "" : a).ToArray();
+        for (var holder = target; holder != null; holder = holder.parent)
+            foreach (var component in holder.GetComponents<MonoBehaviour>())
+            {
+                var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+                if (method == null)
+                    continue;
+                var values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+                var toggle = target.GetComponent<Toggle>();
+                if (toggle != null)
+                    toggle.isOn = !toggle.isOn;
+                method.Invoke(component, values);
+                return;
+            }
         Console.WriteLine("no method " + methodName + " with " + args.Length + " arguments at " + PathOf(target));
     }
 }

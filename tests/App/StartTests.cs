@@ -86,6 +86,26 @@ namespace Tests.App
         }
 
         [Fact]
+        public void PlayerTapsIndexedRowsTogglesAndTheNativeAdRow()
+        {
+            const string list = "call (singleton) UIController/contentRoot/MonsterListMenu(Clone)/";
+            using (var player = new Player("taps", "--native-ads", Path.Combine(AppScene.Repo, "stubs", "Player", "native-ads.json")))
+            {
+                player.Send("frames 5\ncall (singleton) UIController/gdprMenu Agree\nframes 150\nscreen\n");
+                player.WaitFor("monsterListAdsPrefab(Clone)/title: Try a puzzle");
+                player.Send(list + "content/monsterListAdsPrefab(Clone) onClick\n" +
+                    list + "content/monsterListItemPrefab(Clone)[3]/favouriteToggle onFavourite\n" +
+                    "call (singleton) UIController/navigator OnFilter\n" + list + "filterPopup OnFavouriteOnly True\nscreen\n" +
+                    list + "filterPopup OnFavouriteOnly False\n" + list + "filterPopup/searchBar OnValueChanged bram\n" +
+                    list + "filterPopup/searchBar OnValueChanged \"\"\n" + list + "content/monsterListItemPrefab(Clone)[2] onClick\nscreen\n");
+                player.WaitFor("monsterInfoPanelPrefab(Clone)/monsterName: Pebblet");
+                player.Send("quit\n");
+                Assert.Contains("[open url] https://ads.example/1", player.Output);
+                Assert.Contains("content/monsterListItemPrefab(Clone)/monsterName: Hummet", player.Output);
+            }
+        }
+
+        [Fact]
         public void FailedLookupShowsRetryAndStartUpGoesOn()
         {
             int port;

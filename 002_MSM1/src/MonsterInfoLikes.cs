@@ -35,8 +35,9 @@ public class MonsterInfoLikes : MonoBehaviour {
 					Helpers. LoadRef (entityImage, monster.portrait, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentMenu);
 				}
 				entityName.text = context.GetLocalizedText (monster.monsterName);
-				// Only an MSM1 context has island subtitles; other contexts leave it hidden.
-				if (context is MSM1.GameContext) setSubTitle(monster, (MSM1.GameContext) context);
+				// The context is cast to MSM1.GameContext, so a monster like assumes an MSM1
+				// context.
+				setSubTitle(monster, (MSM1.GameContext) context);
 			} else {
 				Debug.LogFormat ("Entity with id {0} is not a monster.", like);
 			}

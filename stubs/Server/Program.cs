@@ -22,11 +22,6 @@ namespace StubServer
         public int DlcVersion = 1;
         public string DlcUrl;                 // default: http://127.0.0.1:PORT/
         public string MinClientVersion = "0.0";
-        public string DataDir;
-
-        public const string Usage =
-            "usage: Server [--port N] [--content DIR] [--dlc-version N] [--dlc-url URL]\n" +
-            "              [--min-client-version V] [--data DIR]";
 
         public static Settings Parse(string[] args)
         {
@@ -42,7 +37,6 @@ namespace StubServer
                     case "--dlc-version": s.DlcVersion = int.Parse(Value()); break;
                     case "--dlc-url": s.DlcUrl = Value(); break;
                     case "--min-client-version": s.MinClientVersion = Value(); break;
-                    case "--data": s.DataDir = Path.GetFullPath(Value()); break;
                     default: throw new ArgumentException("unknown option " + name);
                 }
             }
@@ -66,12 +60,10 @@ namespace StubServer
 
         public static int Main(string[] args)
         {
-            if (args.Contains("--help") || args.Contains("-h")) { Console.WriteLine(Settings.Usage); return 0; }
             try { settings = Settings.Parse(args); }
             catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine(Settings.Usage);
                 return 2;
             }
             if (!settings.DlcUrl.EndsWith("/"))
@@ -82,9 +74,8 @@ namespace StubServer
             listener.Prefixes.Add(prefix);
             try { listener.Start(); }
             catch (HttpListenerException e) { Console.Error.WriteLine("cannot listen on " + prefix + ": " + e.Message); return 1; }
-            if (settings.DataDir != null) Directory.CreateDirectory(settings.DataDir);
-            leaderboard = new Leaderboard(settings.DataDir);
-            tickets = new Tickets(settings.DataDir);
+            leaderboard = new Leaderboard();
+            tickets = new Tickets();
 
             // Ctrl+C and the end of standard input both stop the server.
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; listener.Close(); };

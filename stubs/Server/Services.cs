@@ -11,29 +11,12 @@ using System.Text.Json.Nodes;
 namespace StubServer
 {
     // Scores per "env/table/leaderboard", best score per player; higher ranks first and an equal
-    // score ranks by who reached it first. Kept in memory and in DATA/leaderboard.json as
+    // score ranks by who reached it first. Kept in memory as
     // { board: { userId: {userId, meta, score, order, gameData} } }.
     public class Leaderboard
     {
         readonly JsonObject boards = new JsonObject();
-        readonly string file;
         long order;
-
-        public Leaderboard(string dataDir)
-        {
-            if (dataDir == null) return;
-            file = Path.Combine(dataDir, "leaderboard.json");
-            if (File.Exists(file)) boards = JsonNode.Parse(File.ReadAllText(file)).AsObject();
-            foreach (var (_, board) in boards)
-                foreach (var (_, entry) in board.AsObject()) order = Math.Max(order, (long)entry["order"]);
-        }
-
-        void Save()
-        {
-            if (file == null) return;
-            File.WriteAllText(file + ".tmp", boards.ToJsonString(Program.Indented));
-            File.Move(file + ".tmp", file, true);
-        }
 
         // Body {"requests":[...]}; the answer is an array with one slot per request, in order.
         public JsonArray Batch(string env, string body)
@@ -41,20 +24,18 @@ namespace StubServer
             var requests = JsonNode.Parse(body)?["requests"] as JsonArray
                 ?? throw new FormatException("body needs a \"requests\" array");
             var answers = new JsonArray();
-            bool changed = false;
             foreach (var node in requests)
             {
-                try { answers.Add(One(env, node as JsonObject ?? throw new FormatException("a request is not an object"), ref changed)); }
+                try { answers.Add(One(env, node as JsonObject ?? throw new FormatException("a request is not an object"))); }
                 catch (Exception e) when (e is FormatException || e is InvalidOperationException || e is OverflowException)
                 {
                     answers.Add(new JsonObject { ["error"] = e.Message });
                 }
             }
-            if (changed) Save();
             return answers;
         }
 
-        JsonObject One(string env, JsonObject r, ref bool changed)
+        JsonObject One(string env, JsonObject r)
         {
             string table = Text(r, "table", true), name = Text(r, "leaderboard", true);
             string key = env + "/" + table + "/" + name;
@@ -73,7 +54,6 @@ namespace StubServer
                         ["userId"] = user, ["meta"] = Text(r, "meta", false), ["score"] = score, ["order"] = ++order,
                         ["gameData"] = (r["info"] as JsonObject ?? new JsonObject()).DeepClone(),
                     };
-                    changed = true;
                 }
                 return new JsonObject { ["result"] = best };   // true: it is now the player's best
             }
@@ -128,28 +108,23 @@ namespace StubServer
         }
     }
 
-    // Tickets go to DATA/tickets/<id>/ticket.json, attached files to DATA/tickets/<id>/files/
-    // (a temporary folder, removed on exit, when no --data is set).
+    // Tickets go to TEMP/tickets/<id>/ticket.json, attached files to TEMP/tickets/<id>/files/, in a
+    // temporary folder removed on exit.
     public class Tickets
     {
-        readonly string dir;
-        readonly bool temporary;
+        readonly string dir = Path.Combine(Path.GetTempPath(), "stub-server-" + Environment.ProcessId, "tickets");
         int last;
 
-        public Tickets(string dataDir)
+        public Tickets()
         {
-            temporary = dataDir == null;
-            dir = Path.Combine(dataDir ?? Path.Combine(Path.GetTempPath(), "stub-server-" + Environment.ProcessId), "tickets");
             Directory.CreateDirectory(dir);
-            foreach (var sub in Directory.GetDirectories(dir))
-                if (int.TryParse(Path.GetFileName(sub), out int n)) last = Math.Max(last, n);
         }
 
         public string FolderOf(int id) => Path.Combine(dir, id.ToString());
 
         public void Cleanup()
         {
-            if (temporary) try { Directory.Delete(Path.GetDirectoryName(dir), true); } catch (IOException) { }
+            try { Directory.Delete(Path.GetDirectoryName(dir), true); } catch (IOException) { }
         }
 
         public JsonObject Accept(HttpListenerRequest request, string path, byte[] body)

@@ -64,6 +64,11 @@ namespace Tests.App
                 Assert.Contains("gdprMenu/message: ", first.Output);
                 first.Send("call (singleton) UIController/navigator SwitchGame\nframes 10\nquit\n");
             }
+            // Start-up kept the DLC revision and URL and copied the databases to persistent data.
+            string persistent = Path.Combine(Engine.Root, "phone", "persistent");
+            foreach (var db in new[] { "msm.sqlite3", "msm2.sqlite3", "guide.sqlite3" })
+                Assert.True(File.Exists(Path.Combine(persistent, db)));
+            Assert.Matches("\"lastDlcRevision\":2,\"lastDlcUrl\":\"http://127.0.0.1:\\d+/\"", File.ReadAllText(Path.Combine(persistent, "PlayerPrefs.json")));
             using (var second = new Player("phone"))
             {
                 second.Send("frames 150\nscreen\n");

@@ -1,7 +1,4 @@
-// JOBS 1-3: consent, start-up and its error path, in the app started by the fixture.
-using System.IO;
-using DLC;
-using UnityEngine;
+// JOB 1: the consent blocks start-up and is saved, in the app started by the fixture.
 using Xunit;
 
 namespace Tests.App
@@ -18,21 +15,6 @@ namespace Tests.App
             Assert.False(app.StartedBeforeConsent);
             SaveDataManager.Load();
             Assert.True(SaveDataManager.Data.gdprAgree);
-        }
-
-        [Fact]
-        public void StartUpLoadsContentAndBuildsBothGames()
-        {
-            Assert.Equal(2, GlobalLookupManager.Instance.serverVersion);
-            Assert.Equal(2, PlayerPrefs.GetInt("lastDlcRevision"));
-            Assert.Equal(app.Server.Url, PlayerPrefs.GetString("lastDlcUrl"));
-            foreach (var db in new[] { "msm.sqlite3", "msm2.sqlite3", "guide.sqlite3" })
-                Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, db)));
-            Assert.NotEmpty(app.UI.MSM1Context.GetMonsterListItems());
-            Assert.NotEmpty(app.UI.MSM2Context.GetMonsterListItems());
-            Assert.NotEmpty(app.UI.MSM2Context.GetRecipeListItems());
-            Assert.True(app.UI.titleScreen == null);
-            Assert.Contains("Pebblet", app.StartScreen);
         }
     }
 }

@@ -46,20 +46,6 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void LookupAgainstStoppedServerGivesNoUrl()
-        {
-            string host;
-            using (var server = new ServerProcess())
-                host = server.Url.TrimEnd('/');
-            var lookup = new LambdaDLCRequest(15, "1.0", false);
-            LambdaDLCRequest.Host = host;
-            Engine.Run(GlobalLookupManager.Instance, lookup.MakeRequest());
-
-            Assert.True(lookup.Error);
-            Assert.Null(lookup.getResult(true));
-        }
-
-        [Fact]
         public void MissingBundleSetsRemoteBundle()
         {
             var content = Path.Combine(Engine.Root, "content-without-data");

@@ -50,7 +50,7 @@ namespace UnityCommon
 		/// <summary>
 		/// Returns null when the asset is missing or is not of type T.
 		/// </summary>
-		public virtual T openAsset<T>(string file) where T : UnityEngine.Object
+		public virtual T openAsset<T>(string file) where T : Object
 		{
             if (bundle_ != null)
             {

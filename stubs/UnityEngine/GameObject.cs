@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -37,7 +35,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) { return tag == t; }
 
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy
@@ -84,15 +81,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return Collect<T>(false, true, false).ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Collect<T>(false, true, false)); }
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (var c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                    list.Add(c);
-            return list.ToArray();
-        }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -101,16 +89,6 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive, false).ToArray(); }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transformValue; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null && t.gameObject.activeInHierarchy)
-                    return c;
-            }
-            return default(T);
-        }
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -148,62 +126,6 @@ namespace UnityEngine
                 }
         }
 
-        /// <summary>An active object by name, or by path from a root ("a/b/c").</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (var go in PlayerLoop.Roots())
-            {
-                if (!go.activeInHierarchy)
-                    continue;
-                if (name.Contains("/"))
-                {
-                    var slash = name.IndexOf('/');
-                    if (go.name == name.Substring(0, slash))
-                    {
-                        var t = go.transform.Find(name.Substring(slash + 1));
-                        if (t != null && t.gameObject.activeInHierarchy)
-                            return t.gameObject;
-                    }
-                    continue;
-                }
-                var found = FindByName(go.transform, name);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        static GameObject FindByName(Transform t, string name)
-        {
-            if (!t.gameObject.activeInHierarchy)
-                return null;
-            if (t.name == name)
-                return t.gameObject;
-            foreach (var child in t.children)
-            {
-                var found = FindByName(child, name);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (var c in components.ToArray())
-                if (c is MonoBehaviour b)
-                    received |= PlayerLoop.Send(b, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var b in GetComponentsInChildren<MonoBehaviour>())
-                PlayerLoop.Send(b, methodName, value);
-        }
-
         internal override void DestroyNow()
         {
             if (destroyed)
@@ -233,21 +155,15 @@ namespace UnityEngine
             set { if (gameObjectValue == null) base.name = value; else gameObjectValue.name = value; }
         }
         public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
-        public bool CompareTag(string t) { return gameObjectValue.CompareTag(t); }
 
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { gameObjectValue.GetComponents(results); }
-        public Component[] GetComponents(Type type) { return gameObjectValue.GetComponents(type); }
         public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObjectValue.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectValue.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectValue.BroadcastMessage(methodName, value, options); }
 
         internal override void DestroyNow()
         {
@@ -290,28 +206,11 @@ namespace UnityEngine
 
 
         public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            return StartCoroutine((IEnumerator)PlayerLoop.Invoke(this, methodName, value));
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.ToArray())
-                if (c.Runs(routine))
-                    c.Stop();
-        }
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToArray())
                 c.Stop();
         }
-
-        public void Invoke(string methodName, float time) { PlayerLoop.ScheduleInvoke(this, methodName, time, -1f); }
-        public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
-
     }
 
     public class ScriptableObject : Object

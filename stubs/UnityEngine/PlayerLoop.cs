@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop (messages, coroutines, invokes, destruction)
+// Stand-in for the Unity engine: the player loop (messages, coroutines, destruction)
 // and Time. The host (stubs/Player, or a test) calls PlayerLoop.Frame once a frame.
 using System;
 using System.Collections;
@@ -17,16 +17,8 @@ namespace UnityEngine
 
         static readonly List<GameObject> live = new List<GameObject>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static double lastFrameReal;
-
-        class Invocation
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float due, repeat;
-        }
 
         internal static void Register(GameObject go)
         {
@@ -42,7 +34,7 @@ namespace UnityEngine
             return live.FindAll(g => g.transform.parent == null);
         }
 
-        /// <summary>Runs one frame: Start, Update, invokes, coroutines, LateUpdate, OnGUI, destruction.</summary>
+        /// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, OnGUI, destruction.</summary>
         public static void Frame()
         {
             if (Paced)
@@ -63,17 +55,6 @@ namespace UnityEngine
                     Send(b, "Start", null);
                 }
             Broadcast(behaviours, "Update");
-
-            foreach (var inv in invocations.ToArray())
-                if (inv.due <= Time.time && invocations.Contains(inv))
-                {
-                    if (inv.repeat >= 0)
-                        inv.due += Math.Max(inv.repeat, 0.0001f);
-                    else
-                        invocations.Remove(inv);
-                    if (inv.target)
-                        Send(inv.target, inv.method, null);
-                }
 
             foreach (var b in behaviours)
                 foreach (var c in b.coroutines.ToArray())
@@ -105,7 +86,6 @@ namespace UnityEngine
             foreach (var go in Roots())
                 go.DestroyNow();
             destroyQueue.Clear();
-            invocations.Clear();
         }
 
         static List<MonoBehaviour> Behaviours()
@@ -178,7 +158,6 @@ namespace UnityEngine
             if (b.awoken)
                 Send(b, "OnDestroy", null);
             b.StopAllCoroutines();
-            invocations.RemoveAll(i => i.target == (object)b);
         }
 
         internal static void ScheduleDestroy(Object obj, float when)
@@ -226,27 +205,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static object Invoke(Object target, string name, object value)
-        {
-            var m = Method(target.GetType(), name);
-            if (m == null)
-                throw new MissingMethodException(target.GetType().Name, name);
-            return m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value });
-        }
-
-        internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay, float repeat)
-        {
-            invocations.Add(new Invocation { target = target, method = method, due = Time.time + delay, repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Exists(i => i.target == (object)target && i.method == method);
-        }
-
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
@@ -280,8 +238,6 @@ namespace UnityEngine
             this.owner = owner;
             stack.Push(routine);
         }
-
-        internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 
         internal void Stop()
         {

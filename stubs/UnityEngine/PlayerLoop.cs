@@ -253,7 +253,6 @@ namespace UnityEngine
                 case null: return true;
                 case Coroutine c: return c.done;
                 case WaitForSeconds w: return Time.time >= w.until;
-                case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= r.until;
                 case AsyncOperation op: return op.isDone;
                 default: return Time.frameCount > waitingSince;
             }
@@ -295,8 +294,6 @@ namespace UnityEngine
                 }
                 if (current is WaitForSeconds w)
                     w.until = Time.time + w.seconds;
-                else if (current is WaitForSecondsRealtime r)
-                    r.until = Time.realtimeSinceStartup + r.waitTime;
                 waiting = current ?? NextFrame;
                 waitingSince = Time.frameCount;
                 if (current == null || !Ready())
@@ -312,15 +309,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        public float waitTime;
-        internal float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -329,24 +317,9 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
     }
 
@@ -357,7 +330,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
@@ -365,7 +337,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             unscaledTime += step;
             deltaTime = step * timeScale;
             time += deltaTime;

@@ -7,8 +7,6 @@ using System.Text;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
@@ -29,14 +27,10 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             this.format = format;
-            mipmapCount = mipmap ? 1 + (int)Math.Log(Math.Max(1, Math.Max(width, height)), 2) : 1;
         }
 
         public TextureFormat format { get; private set; }
-        public int mipmapCount { get; private set; }
         public static Texture2D whiteTexture { get { return white ?? (white = new Texture2D(4, 4) { name = "UnityWhite" }); } }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
     }
 
     public class Sprite : Object
@@ -78,14 +72,12 @@ namespace UnityEngine
     {
         public float length { get; internal set; } = 1f;
         public int frequency { get; internal set; } = 44100;
-        public int channels { get; internal set; } = 2;
-        public int samples { get { return (int)(length * frequency); } }
         public AudioDataLoadState loadState { get; private set; }
         public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency, frequency = frequency };
         }
     }
 
@@ -121,23 +113,18 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get { return queue >= 0 ? queue : shader != null ? shader.renderQueue : 2000; } set { queue = value; } }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Color color { set { SetColor("_Color", value); } }
+        public Texture mainTexture { set { SetTexture("_MainTex", value); } }
 
         public void SetColor(string name, Color value) { properties[name] = value; }
-        public Color GetColor(string name) { return properties.TryGetValue(name, out var v) ? (Color)v : Color.white; }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
-        public Texture GetTexture(string name) { return properties.TryGetValue(name, out var v) ? (Texture)v : null; }
-        public void SetFloat(string name, float value) { properties[name] = value; }
     }
 
     public sealed class MaterialPropertyBlock
     {
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void SetColor(string name, Color value) { values[name] = value; }
-        public void SetFloat(string name, float value) { values[name] = value; }
         public void SetTexture(string name, Texture value) { values[name] = value; }
-        public Color GetColor(string name) { return values.TryGetValue(name, out var v) ? (Color)v : Color.clear; }
         public void Clear() { values.Clear(); }
     }
 
@@ -229,7 +216,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main { get { return FindObjectOfType<Camera>(); } }
         public float orthographicSize { get; set; } = 5;
         public bool orthographic { get; set; } = true;
 
@@ -247,11 +233,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public Bounds bounds { get; set; }
     }
-    public class BoxCollider : Collider
-    {
-        public Vector3 size { get; set; } = Vector3.one;
-        public Vector3 center { get; set; }
-    }
     public class Collision
     {
         public Collider collider { get; internal set; }
@@ -268,7 +249,6 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
         public void Stop(bool withChildren) { isPlaying = false; }
         public void Clear() { }
-        public void Emit(int count) { }
     }
     public class ParticleSystemRenderer : Renderer { }
 
@@ -321,11 +301,6 @@ namespace UnityEngine
             scheduledEnd = double.MaxValue;
             Played.Add(new PlayRecord { clip = clip, dspTime = dspTime, volume = volume, pitch = pitch });
         }
-        public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-        public void PlayOneShot(AudioClip c, float volumeScale)
-        {
-            Played.Add(new PlayRecord { clip = c, dspTime = AudioSettings.dspTime, volume = volume * volumeScale, pitch = pitch });
-        }
         public void SetScheduledEndTime(double dspTime) { if (isPlaying) scheduledEnd = dspTime; }
         public void Stop() { startedAt = -1; }
     }
@@ -354,8 +329,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-    public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
     public enum LightProbeUsage { Off, BlendProbes }
     public enum ShadowCastingMode { Off, On }
     public enum ReflectionProbeUsage { Off, BlendProbes }

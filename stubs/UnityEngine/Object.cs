@@ -80,11 +80,6 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) { }
 
         // ---- search ----
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            var found = FindObjectsOfType<T>();
-            return found.Length > 0 ? found[0] : null;
-        }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();

@@ -23,8 +23,6 @@ namespace UnityEngine
         public static void LogWarningFormat(Object context, string format, params object[] args) { Write(LogType.Warning, Format(format, args)); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, Format(format, args)); }
         public static void LogErrorFormat(Object context, string format, params object[] args) { Write(LogType.Error, Format(format, args)); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 
         static string Format(string format, object[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
 

@@ -24,8 +24,6 @@ namespace UnityEngine
         }
         public override bool Equals(object o) { return o is Hash128 h && h.u0 == u0 && h.u1 == u1 && h.u2 == u2 && h.u3 == u3; }
         public override int GetHashCode() { return (int)(u0 ^ u1 ^ u2 ^ u3); }
-        public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-        public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
     }
 
     /// <summary>Downloaded bundles kept by name and version under the persistent data folder.</summary>
@@ -39,25 +37,11 @@ namespace UnityEngine
         }
         internal static string CachedFile(string url, Hash128 hash) { return Path.Combine(Folder(url, hash), "__data"); }
         public static bool IsVersionCached(string url, Hash128 hash) { return File.Exists(CachedFile(url, hash)); }
-        public static bool ClearCache()
-        {
-            var root = Path.Combine(Application.persistentDataPath, "UnityCache");
-            if (Directory.Exists(root))
-                Directory.Delete(root, true);
-            return true;
-        }
     }
 
     public class WWWForm
     {
         readonly StringBuilder body = new StringBuilder();
-        public void AddField(string fieldName, string value)
-        {
-            if (body.Length > 0)
-                body.Append('&');
-            body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
-        }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
         public byte[] data { get { return Encoding.UTF8.GetBytes(body.ToString()); } }
         public Dictionary<string, string> headers
         {
@@ -145,8 +129,6 @@ namespace UnityEngine
         AssetBundle bundle;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -175,11 +157,9 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, new Hash128(0, 0, 0, (uint)version)); }
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url, hash); }
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return new WWW(url, hash); }
 
         public string url { get; private set; }
         public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
         Transport.Response Result { get { return task.Result; } }
 
@@ -218,8 +198,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] received;
         public byte[] data { get { return received; } }
-        public string text { get { return received == null ? null : Encoding.UTF8.GetString(received); } }
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
 
@@ -229,7 +207,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] payload;
         public byte[] data { get { return payload; } }
-        public string contentType { get; set; }
         public void Dispose() { }
     }
 
@@ -241,7 +218,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal Task task;
-        public UnityWebRequest webRequest { get; internal set; }
         public override bool isDone { get { return task.IsCompleted; } }
     }
 
@@ -262,10 +238,8 @@ namespace UnityEngine.Networking
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public bool isDone { get { return response != null; } }
         public long responseCode { get { return response == null ? 0 : response.code; } }
         public bool isNetworkError { get { return response != null && response.code == 0; } }
-        public string error { get { return response == null ? null : response.error; } }
 
         public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
 
@@ -275,13 +249,10 @@ namespace UnityEngine.Networking
             var task = Transport.Fetch(url, method, body, requestHeaders).ContinueWith(t =>
             {
                 if (downloadHandler != null)
-                {
                     downloadHandler.received = t.Result.data;
-                    downloadHandler.isDone = true;
-                }
                 response = t.Result;
             });
-            return new UnityWebRequestAsyncOperation { task = task, webRequest = this };
+            return new UnityWebRequestAsyncOperation { task = task };
         }
 
         public void Dispose() { }

@@ -24,18 +24,11 @@ namespace UnityEngine
             this.instance = instance;
         }
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            type = AndroidBridge.Resolve(className);
-            instance = Activator.CreateInstance(type, AndroidBridge.Unwrap(args));
-        }
-
         internal static AndroidJavaObject Wrap(object o)
         {
             return o == null ? null : o as AndroidJavaObject ?? new AndroidJavaObject(o.GetType(), o);
         }
 
-        public void Call(string methodName, params object[] args) { AndroidBridge.Invoke(type, instance, methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return AndroidBridge.Convert<T>(AndroidBridge.Invoke(type, instance, methodName, args)); }
         public void CallStatic(string methodName, params object[] args) { AndroidBridge.Invoke(type, null, methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return AndroidBridge.Convert<T>(AndroidBridge.Invoke(type, null, methodName, args)); }

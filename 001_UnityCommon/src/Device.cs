@@ -21,7 +21,9 @@ public class Device
         // match the Java declarations, or GetStaticMethodID fails.
         System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
 
+        System.IntPtr found_DeviceInfo = class_DeviceInfo;
         class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);            
+        AndroidJNI.DeleteLocalRef(found_DeviceInfo);
 
         System.IntPtr methodID_getDeviceId = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getDeviceId", "(Landroid/content/Context;)Ljava/lang/String;");
                 
@@ -33,7 +35,9 @@ public class Device
         // Passes the application context rather than the activity, so the Java side does not hold
         // onto an activity reference.
         passThru[0].l = applicationObject.GetRawObject();
-        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getDeviceId, passThru);
+        string deviceId = AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getDeviceId, passThru);
+        AndroidJNI.DeleteLocalRef(class_DeviceInfo);
+        return deviceId;
     }
 
     public static string getDeviceType ()
@@ -72,30 +76,42 @@ public class Device
     {
         System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
 
+        System.IntPtr found_DeviceInfo = class_DeviceInfo;
         class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        AndroidJNI.DeleteLocalRef(found_DeviceInfo);
         System.IntPtr methodID_getModelName = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getModelName", "()Ljava/lang/String;");      
         jvalue[] passThru = new jvalue[0];
-        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getModelName, passThru);
+        string model = AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getModelName, passThru);
+        AndroidJNI.DeleteLocalRef(class_DeviceInfo);
+        return model;
     }  
 
     public static string getDeviceVendor ()
     {
         System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
 
+        System.IntPtr found_DeviceInfo = class_DeviceInfo;
         class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        AndroidJNI.DeleteLocalRef(found_DeviceInfo);
         System.IntPtr methodID_getManufacturer = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getManufacturer", "()Ljava/lang/String;");                
         jvalue[] passThru = new jvalue[0];
-        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getManufacturer, passThru);
+        string vendor = AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getManufacturer, passThru);
+        AndroidJNI.DeleteLocalRef(class_DeviceInfo);
+        return vendor;
     }
 
     public static string getDeviceOS ()
     {
         System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
 
+        System.IntPtr found_DeviceInfo = class_DeviceInfo;
         class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        AndroidJNI.DeleteLocalRef(found_DeviceInfo);
         System.IntPtr methodID_getReleaseVersion = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getReleaseVersion", "()Ljava/lang/String;");                        
         jvalue[] passThru = new jvalue[0];
-        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getReleaseVersion, passThru);
+        string release = AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getReleaseVersion, passThru);
+        AndroidJNI.DeleteLocalRef(class_DeviceInfo);
+        return release;
     }
 	
 	/// <summary>
@@ -120,13 +136,18 @@ public class Device
     {
         System.IntPtr class_DeviceInfo = AndroidJNI.FindClass ("com/rentalia/deviceinfo/DeviceInfo");
 
+        System.IntPtr found_DeviceInfo = class_DeviceInfo;
         class_DeviceInfo = AndroidJNI.NewLocalRef(class_DeviceInfo);        
+        AndroidJNI.DeleteLocalRef(found_DeviceInfo);
         System.IntPtr methodID_getAndroidDeviceInfo = AndroidJNI.GetStaticMethodID(class_DeviceInfo, "getAndroidDeviceInfo", "(Ljava/lang/String;)Ljava/lang/String;");                        
         jvalue[] passThru = new jvalue[1];        
         // Creates a new Java string as a JNI local reference and passes it as the single String
         // argument.
         passThru[0].l = AndroidJNI.NewStringUTF("android");
-        return AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getAndroidDeviceInfo, passThru);       
+        string info = AndroidJNI.CallStaticStringMethod(class_DeviceInfo, methodID_getAndroidDeviceInfo, passThru);
+        AndroidJNI.DeleteLocalRef(passThru[0].l);
+        AndroidJNI.DeleteLocalRef(class_DeviceInfo);
+        return info;
     }
 
     static string getDetailedIosInfo ()

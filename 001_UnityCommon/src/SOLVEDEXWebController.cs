@@ -46,20 +46,23 @@ public class SOLVEDEXWebController : SingletonBehaviour<SOLVEDEXWebController>
     }      
 
     /// <summary>
-    /// Drops requests that finished at least 300 seconds earlier. The index is decremented after
-    /// RemoveAt so the element that shifts into slot i is still checked.
+    /// Every 120 seconds, drops requests that finished at least 300 seconds earlier. The index is
+    /// decremented after RemoveAt so the element that shifts into slot i is still checked.
     /// </summary>
     IEnumerator CollectDeadConnections ()
     {
-        yield return new WaitForSeconds(120f);
-           
-        for (int i = 0; i < requests.Count; i++)
+        while (true)
         {
-            if (requests[i].isDone && Time.time - requests[i].doneTime >= 300f)
+            yield return new WaitForSeconds(120f);
+
+            for (int i = 0; i < requests.Count; i++)
             {
-                SOLVEDEXWeb.removeRequest(requests[i].requestId);
-                requests.RemoveAt(i);
-                i--;
+                if (requests[i].isDone && Time.time - requests[i].doneTime >= 300f)
+                {
+                    SOLVEDEXWeb.removeRequest(requests[i].requestId);
+                    requests.RemoveAt(i);
+                    i--;
+                }
             }
         }
     }

@@ -24,10 +24,9 @@ public class VFSTools
     {
         // getSaveDir passes the current Unity activity to the Java method as its first argument,
         // ahead of the external flag.
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        var activity = up.GetStatic<AndroidJavaObject>("currentActivity");
-
-        return callAndroidFunction<string>("getSaveDir", new object[]{ activity, external });
+        using (AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (var activity = up.GetStatic<AndroidJavaObject>("currentActivity"))
+            return callAndroidFunction<string>("getSaveDir", new object[]{ activity, external });
     }
 
     public static string getPublicDir()

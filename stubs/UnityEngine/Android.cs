@@ -149,6 +149,7 @@ namespace UnityEngine
 
         public static IntPtr FindClass(string name) { return Handle(AndroidBridge.Resolve(name)); }
         public static IntPtr NewLocalRef(IntPtr obj) { return obj; }
+        public static void DeleteLocalRef(IntPtr obj) { }
         public static IntPtr NewStringUTF(string bytes) { return Handle(bytes); }
         public static IntPtr ExceptionOccurred() { return IntPtr.Zero; }
         public static void ExceptionDescribe() { }

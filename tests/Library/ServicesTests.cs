@@ -79,6 +79,14 @@ namespace Tests.Library
                 Assert.Equal(200, request.response.status);
                 Assert.Contains("newest_dlc", System.Text.Encoding.UTF8.GetString(request.response.Bytes));
                 Assert.StartsWith("application/json", request.response.headers.Get("Content-Type"));
+
+                // The controller frees finished native requests once they are 300 s old.
+                var step = PlayerLoop.FrameStep;
+                PlayerLoop.FrameStep = 100f;
+                for (int i = 0; i < 10; i++)
+                    PlayerLoop.Frame();
+                PlayerLoop.FrameStep = step;
+                Assert.Equal(0, SOLVEDEXWeb.getRequestStatus(request.requestId));
             }
         }
 

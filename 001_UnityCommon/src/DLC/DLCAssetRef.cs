@@ -69,7 +69,7 @@ namespace DLC
         {
             get
             {
-                return object.Equals(assetId, string.Empty) || object.ReferenceEquals(Object, null);
+                return assetId.IsNull || object.ReferenceEquals(Object, null);
             }
         }
 

@@ -113,11 +113,13 @@ namespace DLC
             [Obsolete("Only GlobalLookupManager Should be calling this now!")]
             public IEnumerator WaitForLoaded()
             {
-                // A reference whose guid is missing from the guid cache fails at once with
-                // UnbundledReference, and the callback gets a null object.
+                // A reference whose guid is missing from the guid cache fails on the next frame
+                // with UnbundledReference, once ManagedWait holds the handle to clear, and the
+                // callback gets a null object.
                 BundleObj budleobj;
                 if (!manager.guid2BundleObj.TryGetValue(objref.guid, out budleobj))
                 {
+                    yield return null;
                     error = DLCError.UnbundledReference;
 
                     if (!watchingObject || watchObject != null)
@@ -143,10 +145,11 @@ namespace DLC
                         yield return loading.Current;
 
                     // Reads the manager-wide error, so an earlier failure that was never cleared
-                    // also fails this request.
-                    if (manager.error != DLCError.None)
+                    // also fails this request. An optional bundle that failed to download sets no
+                    // error but stays unloaded, and fails the request as RemoteBundle.
+                    if (manager.error != DLCError.None || !manager.IsBundleLoaded(info.bundleName))
                     {
-                        error = manager.error;
+                        error = manager.error != DLCError.None ? manager.error : DLCError.RemoteBundle;
                         if (!watchingObject || watchObject != null)
                         {
                             if (resultCallback != null)
@@ -340,11 +343,12 @@ namespace DLC
                                 yield return loading.Current;
                         }
                         // Checked after every dependency, and an error left over from earlier also
-                        // aborts here. This bundle's state is still LOADING at that point, so
-                        // later callers for it wait on a state that nothing changes.
+                        // aborts here. The state goes back to UNLOADED, so later callers for this
+                        // bundle stop waiting and may load it again.
                         if (failure != DLCError.None)
                         {
                             abs.useCount--;
+                            abs.setBundle(null, false, false);
                             yield break;
                         }
                     }
@@ -550,8 +554,11 @@ namespace DLC
             else
             {
                 const string URL_POSTFIX = "!/assets/DLC/";
-                // Points inside the installed package through a jar:file URL, so the path reflects
-                // the Android package layout.
+                // On Android, points inside the installed package through a jar:file URL, so the
+                // path reflects the Android package layout. Elsewhere the install copy lies in the
+                // StreamingAssets folder.
+                if (Application.platform != RuntimePlatform.Android)
+                    return "file://" + Application.streamingAssetsPath + "/DLC/";
                 return "jar:file://" + Application.dataPath + URL_POSTFIX;
             }
         }

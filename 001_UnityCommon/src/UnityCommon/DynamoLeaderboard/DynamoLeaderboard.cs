@@ -274,6 +274,7 @@ namespace UnityCommon.DynamoLeaderboard
                     {
                         callback(0, null);
                     }
+                    webRequest.Dispose();
                     yield break;
                 }
 
@@ -300,6 +301,7 @@ namespace UnityCommon.DynamoLeaderboard
                                 callback(webRequest.responseCode, null);
                             }
                         }
+                        webRequest.Dispose();
                         yield break;
                     }
                     
@@ -338,6 +340,7 @@ namespace UnityCommon.DynamoLeaderboard
                         callback(webRequest.responseCode, responseList);
                     }
                 }
+                webRequest.Dispose();
             }
 
 

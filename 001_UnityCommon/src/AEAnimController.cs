@@ -148,9 +148,10 @@ public class AEAnimController : MonoBehaviour
                     animationIndex_ = 0;
                     currentAnimation_ = aeFile_.Compositions[animationIndex_].name_;
                 }
-
-                Prepare();
             }
+
+            // Without a file, Prepare only removes the old layer objects.
+            Prepare();
 
             // Sets the not-started marker, so the next Update picks the start time after the
             // layers exist.
@@ -158,7 +159,7 @@ public class AEAnimController : MonoBehaviour
             return;
         }
 
-        if (time_ == -1)
+        if (time_ == -1 && aeFile_ != null)
         {
             // The first frame after a rebuild starts at the loop offset once if startAtLoop is
             // set, then the flag is cleared.
@@ -221,7 +222,10 @@ public class AEAnimController : MonoBehaviour
             foreach (AELayerController child in children_)
                 Destroy(child.gameObject);
         if (aeFile_ == null)
+        {
+            children_ = null;
             return;
+        }
         
         sys.res.AEComp comp = aeFile_.Compositions[animationIndex_];
         children_ = new AELayerController[comp.layers_.Length];

@@ -37,8 +37,8 @@ public class AELayerController : MonoBehaviour
                     gfx_.layer = this.gameObject.layer;
                     gfx_.transform.parent = gameObject.transform;
 
-                    // The first sprite is set only when the layer has sprite keys; SetTime reads
-                    // the SpriteRenderer for every layer type.
+                    // The first sprite is set only when the layer has sprite keys; SetTime sets
+                    // sprites only where this SpriteRenderer exists.
                     if (layer_.keyFrames_IndexNew.frames_.Count != 0)
                     {
                         string s = Utils.StripExtension(aeFile_.Footage[layer_.resId_]);
@@ -71,15 +71,15 @@ public class AELayerController : MonoBehaviour
             return new AEData<float>();
         }
 
-        // Finds the last key at or before time. Before the first key or after the last one, the
-        // last key's value is returned unchanged.
+        // Finds the last key at or before time. Before the first key its value is returned, after
+        // the last one the last key's value, unchanged.
         int lastFrameIdx = frames.FindLastIndex(x => (time >= x.time_));
         if (lastFrameIdx != -1 && lastFrameIdx < frames.Count-1)
         {
             return AEDataHelper.tween(ref frames[lastFrameIdx].data_, ref frames[lastFrameIdx + 1].data_, frames[lastFrameIdx + 1].time_ - frames[lastFrameIdx].time_, time - frames[lastFrameIdx].time_);
         }
 
-        return frames[frames.Count - 1].data_;
+        return frames[Mathf.Max(lastFrameIdx, 0)].data_;
     }
 
     static AEData<float, float> Tween(KeyFrameType<KeyFrame_XY> keyFrames, float time)
@@ -96,7 +96,7 @@ public class AELayerController : MonoBehaviour
             return AEDataHelper.tween(ref frames[lastFrameIdx].data_, ref frames[lastFrameIdx + 1].data_, frames[lastFrameIdx + 1].time_ - frames[lastFrameIdx].time_, time - frames[lastFrameIdx].time_);
         }
 
-        return frames[frames.Count - 1].data_;
+        return frames[Mathf.Max(lastFrameIdx, 0)].data_;
     }
 
     static AEData<float, float, float, float> Tween(KeyFrameType<KeyFrame_Rect> keyFrames, float time)
@@ -112,7 +112,7 @@ public class AELayerController : MonoBehaviour
             return AEDataHelper.tween(ref frames[lastFrameIdx].data_, ref frames[lastFrameIdx + 1].data_, frames[lastFrameIdx + 1].time_ - frames[lastFrameIdx].time_, time - frames[lastFrameIdx].time_);
         }
 
-        return frames[frames.Count - 1].data_;
+        return frames[Mathf.Max(lastFrameIdx, 0)].data_;
     }
     
     static AEData<string> Tween(KeyFrameType<KeyFrame_String> keyFrames, float time)
@@ -129,7 +129,7 @@ public class AELayerController : MonoBehaviour
             return AEDataHelper.tween(ref frames[lastFrameIdx].data_, ref frames[lastFrameIdx + 1].data_, frames[lastFrameIdx + 1].time_ - frames[lastFrameIdx].time_, time - frames[lastFrameIdx].time_);
         }
 
-        return frames[frames.Count - 1].data_;
+        return frames[Mathf.Max(lastFrameIdx, 0)].data_;
     }
 
     public void SetTime(float time)
@@ -156,22 +156,26 @@ public class AELayerController : MonoBehaviour
 
         var idxNew = Tween(layer_.keyFrames_IndexNew, time);
 
-        string strResId = Utils.StripExtension(aeFile_.Footage[layer_.resId_]);
-        SpriteRenderer sr = gfx_.GetComponent<SpriteRenderer>();
-        // Opacity goes from percent to alpha: 50 gives 0.5.
-        sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, opa.valueA/100.0f);
-        
-        sr.sprite = aeFile_.Sheets[strResId][idxNew.valueA];
-        // Anchor pixels are divided by the sprite's pixel rect size to give local units.
-        gfx_.transform.localPosition = new Vector3(-(anchor.valueA / sr.sprite.rect.width), (anchor.valueB / sr.sprite.rect.height), 0.0f);
+        // Only an image layer with sprite keys has a SpriteRenderer; other layers move only.
+        SpriteRenderer sr = gfx_ != null ? gfx_.GetComponent<SpriteRenderer>() : null;
+        if (sr != null)
+        {
+            string strResId = Utils.StripExtension(aeFile_.Footage[layer_.resId_]);
+            // Opacity goes from percent to alpha: 50 gives 0.5.
+            sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, opa.valueA/100.0f);
+            
+            sr.sprite = aeFile_.Sheets[strResId][idxNew.valueA];
+            // Anchor pixels are divided by the sprite's pixel rect size to give local units.
+            gfx_.transform.localPosition = new Vector3(-(anchor.valueA / sr.sprite.rect.width), (anchor.valueB / sr.sprite.rect.height), 0.0f);
 
-        gfx_.transform.localScale = Vector3.one;
+            gfx_.transform.localScale = Vector3.one;
+        }
 
         if (
               gameObject.transform.localScale.x == 0.0f 
             || gameObject.transform.localScale.y == 0.0f
-            || gfx_.transform.localScale.x == 0.0f 
-            || gfx_.transform.localScale.y == 0.0f
+            || (gfx_ != null && gfx_.transform.localScale.x == 0.0f)
+            || (gfx_ != null && gfx_.transform.localScale.y == 0.0f)
             || opa.valueA == 0.0f
             )
         {

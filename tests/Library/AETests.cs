@@ -48,9 +48,9 @@ namespace Tests.Library
                 SByte(-1); SByte(0); Int(0); SByte(0); SByte(0); SByte(0); Int(0); Str(""); Float(0); Float(0); // font
             }
 
-            public void Layer(string name, string parent, short id, int frames)
+            public void Layer(string name, string parent, short id, int frames, xml_AEType type = xml_AEType.TYPE_IMAGE)
             {
-                Str(name); Str(parent); Short(id); Int((int)xml_AEType.TYPE_IMAGE); Short(0); Int(0); Int(frames);
+                Str(name); Str(parent); Short(id); Int((int)type); Short(0); Int(0); Int(frames);
             }
         }
 
@@ -60,12 +60,16 @@ namespace Tests.Library
             f.Int(1);
             f.Str("sheet.png"); f.Short(0); f.Short(64); f.Short(64);
             f.Int(1);
-            f.Str("walk"); f.Short(100); f.Short(50); f.Float(-1); f.SByte(0); f.Int(2);
+            f.Str("walk"); f.Short(100); f.Short(50); f.Float(-1); f.SByte(0); f.Int(3);
             f.Layer("body", "-1", 1, 2);
             f.Frame(0, 0, 0, 0, 100, "a");
             f.Frame(1, 1, 10, 20, 50, "b");
             f.Layer("head", "0:body", 2, 1);
             f.Frame(0, 1, 5, 5, 100, "a");
+            // A layer with no image whose first key comes half-way.
+            f.Layer("shadow", "-1", 3, 2, xml_AEType.TYPE_NONE);
+            f.Frame(0.5f, 1, 30, 5, 100, "a");
+            f.Frame(1, 1, 40, 5, 100, "a");
             return f.Stream.ToArray();
         }
 
@@ -78,7 +82,7 @@ namespace Tests.Library
             Assert.Equal("sheet.png", anim.animImage[0].name);
             var comp = anim.animComp[0];
             Assert.Equal(("walk", 100, 50, -1f), (comp.name, comp.width, comp.height, comp.loopOffset));
-            Assert.Equal(new[] { "body", "head" }, Array.ConvertAll(comp.animObj, o => o.name));
+            Assert.Equal(new[] { "body", "head", "shadow" }, Array.ConvertAll(comp.animObj, o => o.name));
             var end = comp.animObj[0].animFrame[1];
             Assert.Equal((1f, 10f, 20f, xml_Immediate.NONE), (end.time, end.animPosition.x, end.animPosition.y, end.animPosition.immediate));
             Assert.Equal(("b", xml_Immediate.UNSET), (end.animIndexNew.value, end.animMask.immediate));
@@ -98,6 +102,7 @@ namespace Tests.Library
             Assert.Equal(2, model.layers_[0].keyFrames_Position.frames_.Count);
             file.Release();
 
+            using var log = new Engine.LogRecorder();
             var controller = new GameObject("anim").AddComponent<AEAnimController>();
             controller.animationFile = "walkanim";
             Engine.RunUntil(() => controller.time > 0);
@@ -113,9 +118,12 @@ namespace Tests.Library
                 Assert.Equal(-20 * t, body.localPosition.y, 3);
                 // Opacity blends like position: the earlier key is linear.
                 Assert.Equal(1 - 0.5f * t, body.Find("Sprite").GetComponent<SpriteRenderer>().color.a, 3);
+                // Before its first key a layer holds that key's value.
+                Assert.Equal(new Vector3(30, -5, 0), controller.transform.Find("shadow").localPosition);
             }
             Assert.Equal(new Vector3(5, -5, 0), head.localPosition);
             Assert.Equal("a", body.Find("Sprite").GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Empty(log.Messages);
         }
     }
 }

@@ -29,12 +29,26 @@ namespace Tests.Library
             return data;
         }
 
+        static AnimData2DNode Particle(GameObject prefab, float emit)
+        {
+            return new AnimData2DNode { NodeType = AnimData2DNode.Type.ParticleSystem, ParticleSystemPrefab = prefab, BezierFramesTypes = new[] { 0, 0, 0, 1, 1, 0, 1, 1, 1, 100, emit }
+                .Select(v => new AnimData2DBezierFrameArray { Values = new[] { new AnimData2DBezierKeyFrame { value = v } } }).ToArray() };
+        }
+
         [Fact]
         public void RendererPlaysNodeAlongItsCurves()
         {
             var renderer = new GameObject("anim").AddComponent<AnimRenderer2D>();
-            renderer.SetAnimData(MovingSprite());
+            var data = MovingSprite();
+            // Mirrored until 0.25 s; of two particle nodes only the second has a prefab, and only it emits.
+            data.Nodes[0].BezierFramesTypes[11].Values = new[] { new AnimData2DBezierKeyFrame { value = 1 }, new AnimData2DBezierKeyFrame { time = 0.25f } };
+            var prefab = new GameObject("sparks");
+            prefab.AddComponent<ParticleSystem>();
+            data.ParticleNodes = new[] { Particle(null, 0), Particle(prefab, 0.5f) };
+            renderer.SetAnimData(data);
             var mesh = renderer.GetComponent<MeshFilter>().sharedMesh;
+            var sparks = renderer.GetComponentInChildren<ParticleSystem>(true);
+            Assert.Equal((true, 5f), (sparks.isPlaying, sparks.emissionRate));
 
             foreach (int frames in new[] { 0, 15 })
             {
@@ -48,6 +62,7 @@ namespace Tests.Library
                 Assert.Equal(100 * t * 0.02f, at.x, 4);
                 Assert.Equal(50 * t * 0.02f, at.y, 4);
                 Assert.All(mesh.colors32, c => Assert.Equal((byte)(100 * (1 - t) * 2.55f), c.a));
+                Assert.Equal(t < 0.25f ? 0.5f : 0, mesh.uv[0].x);
                 var corners = new[] { new Vector2(-16, -8), new Vector2(16, -8), new Vector2(-16, 8), new Vector2(16, 8) };
                 for (int v = 0; v < 4; v++)
                 {
@@ -55,6 +70,25 @@ namespace Tests.Library
                     Assert.Equal((50 * t + corners[v].y) * 0.02f, mesh.vertices[v].y, 4);
                 }
             }
+            Object.Destroy(renderer.gameObject);
+        }
+
+        [Fact]
+        public void OutsideControllerPausesAndChangeEventsSeeTheNewData()
+        {
+            var renderer = new GameObject("anim").AddComponent<AnimRenderer2D>();
+            var data = MovingSprite();
+            data.Images[0].alpha = null;
+            AnimData2D incoming = null;
+            renderer.OnBeforeAnimChange += (r, old, next) => incoming = next;
+            renderer.SetAnimData(data, controller: new AnimController2D());
+            Assert.Same(data, incoming);
+            renderer.Paused = true;
+            PlayerLoop.Frame();
+            Assert.Equal(0, renderer.CurrentTime);
+            renderer.Paused = false;
+            PlayerLoop.Frame();
+            Assert.Equal(PlayerLoop.FrameStep, renderer.CurrentTime, 4);
             Object.Destroy(renderer.gameObject);
         }
 

@@ -105,7 +105,7 @@ namespace UnityCommon.Anim2D
 								Images[i].Alpha.setupMip(-0.5f);
 							}
 							ImageIDs[i, 0] = Images[i].texture.GetInstanceID();
-							ImageIDs[i, 1] = Images[i].alpha.GetInstanceID();
+							ImageIDs[i, 1] = (Images[i].Alpha != null) ? Images[i].Alpha.GetInstanceID() : Texture2D.whiteTexture.GetInstanceID();
 						}
 						else
 						{
@@ -288,7 +288,7 @@ namespace UnityCommon.Anim2D
 
 		override public int GetHashCode()
 		{
-			return base.GetHashCode();
+			return timeScale.GetHashCode() ^ bakedBaseline.GetHashCode();
 		}
 
 		/// <summary>

@@ -263,11 +263,10 @@ namespace UnityCommon.Anim2D
 			AnimData2D oldAnimData = this.AnimData;
 
 			// Both the before and after events receive the previous data as old and the new data
-			// as new; this one fires before AnimData is replaced, so it passes the old data in
-			// both arguments.
+			// as new; this one fires before AnimData is replaced.
 			if (OnBeforeAnimChange != null)
 			{
-				OnBeforeAnimChange(this, oldAnimData, this.AnimData);
+				OnBeforeAnimChange(this, oldAnimData, data);
 			}
 
 			// Old materials are kept until Initialize has created the new ones and only then
@@ -582,6 +581,7 @@ namespace UnityCommon.Anim2D
 
 					go.SetActive(false);
 
+					particleNodeView.nodeIdx = i;
 					particleNodeView.ps = ps;
 					particleNodeView.pscale = go.GetComponent<ParticleScaling>();
 					particleNodeView.go = go;
@@ -648,10 +648,9 @@ namespace UnityCommon.Anim2D
 					ParticleSystem ps = NodeParticles[i].ps;
 					if (ps != null)
 					{
-						// Particle node i reads its keyframe state at nodeStatesParticleOffset +
-						// i, so NodeParticles must keep one entry per ParticleNodes element in the
-						// same order; a node skipped for a null prefab shifts every later index.
-						AnimController2D.Node state = AnimController.nodeStates[AnimController.nodeStatesParticleOffset + i];
+						// A view reads its keyframe state at nodeStatesParticleOffset plus its
+						// node's index, since nodes without a prefab have no view.
+						AnimController2D.Node state = AnimController.nodeStates[AnimController.nodeStatesParticleOffset + NodeParticles[i].nodeIdx];
 
 						float alpha = state.currentKeyFrameValue[NodeKeyFrame.NodeKeyframeParameterType.PARTICLE_EMIT_ALPHA];
 						// Emit alpha at or below 0.0001 counts as off; above it, emission rate
@@ -718,10 +717,10 @@ namespace UnityCommon.Anim2D
 
 		private void LateUpdate()
 		{
-			// Only a controller supplied from outside is ticked here; a cached controller is
-			// shared and is assumed to be advanced by the cache, so updating it here would advance
-			// it several times per frame.
-			if ((cachedController == null) && (AnimController != null))
+			// Only a controller supplied from outside is ticked here, and not while paused; a
+			// cached controller is shared and is assumed to be advanced by the cache, so updating
+			// it here would advance it several times per frame.
+			if ((cachedController == null) && (AnimController != null) && !paused)
 			{
 				AnimController.Update(Time.deltaTime);
 			}
@@ -756,6 +755,7 @@ namespace UnityCommon.Anim2D
 		private struct ParticleNodeView
 		{
 			public GameObject go;
+			public int nodeIdx;
 			public ParticleSystem ps;
 			public ParticleScaling pscale;
 			public float initialEmissionRate;

@@ -174,7 +174,7 @@ namespace UnityCommon.Anim2D
 
 		/// <summary>
 		/// Rewrites the vertices of every sprite each call. UVs are rewritten only when the image
-		/// changes or a flip is active, and colors are always rewritten. Call UpdateMesh afterwards
+		/// changes, a flip is active or was just cleared, and colors are always rewritten. Call UpdateMesh afterwards
 		/// to push the changes to the mesh.
 		/// </summary>
 		public void PrepareForRender(AnimController2D controller)
@@ -250,6 +250,13 @@ namespace UnityCommon.Anim2D
 					v1 = v2;
 					v2 = swap;
 					packingOffsetY = -packingOffsetY;
+					dirtyUVs = true;
+				}
+
+				// A flip cleared since the last pass leaves mirrored UVs behind, so UVs that differ
+				// from the written ones are rewritten too.
+				if (uvs[voffset].x != u1 || uvs[voffset].y != v1)
+				{
 					dirtyUVs = true;
 				}
 
@@ -373,6 +380,11 @@ namespace UnityCommon.Anim2D
 		        idxbuffer.Add(b + 1);
 		        idxbuffer.Add(b + 2);
 		        idxbuffer.Add(b + 3);
+	        }
+	        // With no sprites the mesh gets no triangles.
+	        if (idxbuffer == null)
+	        {
+	        	idxbuffer = new List<int>();
 	        }
 	        // A single run goes into the default submesh. Otherwise the last open run is appended
 	        // and each run becomes a submesh whose index matches the material at the same position

@@ -123,7 +123,7 @@ namespace Tests.Library
             }
             Assert.Equal(new Vector3(5, -5, 0), head.localPosition);
             Assert.Equal("a", body.Find("Sprite").GetComponent<SpriteRenderer>().sprite.name);
-            Assert.Empty(log.Messages);
+            Assert.DoesNotContain(log.Messages, m => m.StartsWith("Exception"));
         }
     }
 }

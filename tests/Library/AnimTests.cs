@@ -71,6 +71,7 @@ namespace Tests.Library
                 }
             }
             Object.Destroy(renderer.gameObject);
+            Object.Destroy(prefab);
         }
 
         [Fact]

@@ -174,8 +174,8 @@ namespace UnityCommon.Anim2D
 
 		/// <summary>
 		/// Rewrites the vertices of every sprite each call. UVs are rewritten only when the image
-		/// changes, a flip is active or was just cleared, and colors are always rewritten. Call UpdateMesh afterwards
-		/// to push the changes to the mesh.
+		/// changes, a flip is active or was just cleared, and colors are always rewritten. Call
+		/// UpdateMesh afterwards to push the changes to the mesh.
 		/// </summary>
 		public void PrepareForRender(AnimController2D controller)
 		{

@@ -114,5 +114,59 @@ namespace Tests.Library
 
             Object.DestroyImmediate(player);
         }
+
+        [Fact]
+        public void Format0FileReadsPastSysexAndLongText()
+        {
+            var folder = Path.Combine(Engine.Root, "midi-resources");
+            Directory.CreateDirectory(folder);
+            // Format 0 with no tempo event: a sysex reset, a 130-byte text, then note 60 on channel 1 for a beat.
+            var events = new byte[] { 0, 0xF0, 5, 0x7E, 0x7F, 9, 1, 0xF7, 0, 0xFF, 1, 0x81, 2 }.Concat(Enumerable.Repeat((byte)'x', 130))
+                .Concat(new byte[] { 0, 0x91, 60, 100, 96, 0x81, 60, 64, 0, 0xFF, 0x2F, 0 }).ToArray();
+            File.WriteAllBytes(Path.Combine(folder, "format0.bytes"), Chunk("MThd", 0, 0, 0, 1, 0, 96).Concat(Chunk("MTrk", events)).ToArray());
+            Resources.Folders.Add(folder);
+
+            var midi = new GameObject("format0").AddComponent<MidiFile>();
+            midi.readMidi(Resources.Load<TextAsset>("format0"));
+            Assert.Equal((16, 120f, 1f), (midi.tracks(), midi.BPM, midi.lastEvent()));
+            Assert.Equal(new[] { (0x9, 60), (0x8, 60) }, midi.track(1).events_.Select(e => (e.type, e.param1)));
+            Object.DestroyImmediate(midi.gameObject);
+        }
+
+        [Fact]
+        public void ChordNoteEndsAloneAtTrackPitchAfterReload()
+        {
+            var folder = Path.Combine(Engine.Root, "midi-resources");
+            Directory.CreateDirectory(folder);
+            // Notes 60 and 62 start together; 60 ends after half a beat, 62 after a beat.
+            File.WriteAllBytes(Path.Combine(folder, "chord.bytes"), Song(0, 0x90, 60, 100, 0, 0x90, 62, 100, 48, 0x80, 60, 64, 48, 0x80, 62, 64, 0x81, 0, 0xFF, 1, 0));
+            Resources.Folders.Add(folder);
+            AudioClip c = AudioClip.Create("c", 44100, 1, 44100, false), d = AudioClip.Create("d", 44100, 1, 44100, false);
+
+            new GameObject("silent").AddComponent<MidiTrackInstance>().Init();
+            var player = new GameObject("player").AddComponent<MidiTrackInstance>();
+            player.NoteConfig = new MidiNoteTrackConfig
+            {
+                TrackName = "Piano",
+                notes = new[] { new MidiNoteConfig { note = 60, instrument = c }, new MidiNoteConfig { note = 62, instrument = d } },
+            };
+            player.AnimConfig = new MidiAnimTrackConfig();
+            var manager = MidiManager.Instance;
+            manager.Load(Resources.Load<TextAsset>("chord"));
+            player.Init();
+            manager.Load(Resources.Load<TextAsset>("chord"));
+            Assert.NotNull(player.audiotrack);
+            manager.Midi.setTrackPitch(player.audiotrack, 1.5f);
+
+            Engine.RunUntil(() => Played(d).Count > 0);
+            double on = Played(d)[0].dspTime;
+            Assert.Equal(1.5f, Played(d)[0].pitch);
+            var sources = Resources.FindObjectsOfTypeAll<AudioSource>();
+            AudioSource sourceC = sources.First(s => s.Played.LastOrDefault().clip == c), sourceD = sources.First(s => s.Played.LastOrDefault().clip == d);
+            Engine.RunUntil(() => AudioSettings.dspTime >= on + 0.35);
+            Assert.Equal((false, true), (sourceC.isPlaying, sourceD.isPlaying));
+
+            Object.DestroyImmediate(player);
+        }
     }
 }

@@ -327,8 +327,16 @@ namespace UnityCommon.Midi
 					tracks_[i].trackindex = i;
 					file.Read(tracks_[i].midiData_, 0, light);
 				}
+				// The tracks a format 0 file fans out to hold no data of their own.
+				for(; midiFormat_ == 0 && tracks < 16; ++tracks)
+				{
+					tracks_.Add(new MidiTrack());
+					tracks_[tracks].trackindex = tracks;
+				}
 
 				loopStart_ = loopEnd_ = -1;
+				// 120 bpm until a tempo event says otherwise.
+				midiTempo_ = 0.5f;
 				firstEvent_ = 999999;
 				lastEvent_ = 0;
 				for(int i = 0; i < tracks; ++i)
@@ -338,7 +346,7 @@ namespace UnityCommon.Midi
 					int state = -1;
 					MidiTrack MTrk = tracks_[i];
 
-					for (int pos = 0; pos < MTrk.midiData_.Length;)
+					for (int pos = 0; MTrk.midiData_ != null && pos < MTrk.midiData_.Length;)
 					{
 						//read next variable time delta
 						int tmpTime = 0;
@@ -386,10 +394,13 @@ namespace UnityCommon.Midi
 							if ((presv & 0xF) == 0xF)
 							{
 								int metatype = MTrk.midiData_[pos];
-								int metalen = MTrk.midiData_[pos+1];
-								// The meta length is read as a single byte, so metalen is taken to
-								// fit in 0 to 127; a longer one would need a variable-length read.
-								length = 2 + metalen;
+								// The meta length is variable-length, like the delta; the data
+								// starts after it.
+								int metalen = 0, start = pos + 1;
+								while ((MTrk.midiData_[start] & 0x80) != 0)
+									metalen = (metalen << 7) + (MTrk.midiData_[start++] & 0x7F);
+								metalen = (metalen << 7) + (MTrk.midiData_[start++] & 0x7F);
+								length = start - pos + metalen;
 								if (metatype == 0x51)
 								{
 									//tempo
@@ -401,7 +412,7 @@ namespace UnityCommon.Midi
 								else if (metatype == 0x3)
 								{
 									//track name
-									MTrk.name_ = Encoding.ASCII.GetString(MTrk.midiData_, pos+2, metalen);
+									MTrk.name_ = Encoding.ASCII.GetString(MTrk.midiData_, start, metalen);
 								}
 								else if (metatype == 0x6 && metalen == 1)
 								{
@@ -428,8 +439,11 @@ namespace UnityCommon.Midi
 							}
 							else
 							{
-								//other system event
-								length = 1;
+								//system exclusive event: a variable-length size, then that many bytes
+								length = 0;
+								while ((MTrk.midiData_[pos] & 0x80) != 0)
+									length = (length << 7) + (MTrk.midiData_[pos++] & 0x7F);
+								length = (length << 7) + (MTrk.midiData_[pos++] & 0x7F);
 							}
 						}
 						//Note Off has a special format, so check for it first
@@ -777,13 +791,11 @@ namespace UnityCommon.Midi
 					else if(current.currentEvent_.type == 0x8)
 					{
 						int pitch = current.currentEvent_.param1;
-						float p = Mathf.Pow(2, (pitch - 72) / 12.0f);
-						p = 1;
 						for(int k = 0; k < current.note_.Count; ++k)
 						{
-							// p is always 1 here, and generateNote stores 1 as the note pitch, so
-							// every active note in the track gets the end time.
-							if(current.note_[k].pitch == p || !current.note_[k].handle.isPlaying)
+							// Notes of one key share their bank's sample, so only the notes
+							// playing this key's sample get the end time.
+							if(current.note_[k].handle.clip == instrument_[current.instrumentBank_].sample[pitch] || !current.note_[k].handle.isPlaying)
 							{
 								//this may not be a clean cut,
 								//old note might be clipping
@@ -916,7 +928,7 @@ namespace UnityCommon.Midi
 					*fade_
 					*instrument_[track.instrumentBank_].vol;
 			a.handle.pitch = a.pitch
-					*pitch_;
+					*rate_*pitch_*track.pitch_;
 			a.handle.clip = sample;
 			
 			double dspTime = AudioSettings.dspTime;
@@ -925,7 +937,7 @@ namespace UnityCommon.Midi
 			if(dspTime > when)
 			{
 				a.handle.timeSamples = 
-					(int)(a.handle.clip.frequency * a.pitch * (dspTime - when));
+					(int)(a.handle.clip.frequency * a.handle.pitch * (dspTime - when));
 				a.handle.Play();
 			}
 			else
@@ -947,7 +959,7 @@ namespace UnityCommon.Midi
 					*fade_
 					*instrument_[track.instrumentBank_].vol;
 			a.handle.pitch = a.pitch
-					*pitch_;
+					*rate_*pitch_*track.pitch_;
 			a.handle.clip = sample;
 			a.handle.Play();
 		}

@@ -69,9 +69,9 @@ namespace UnityCommon.Midi {
         AnimConfig = TrackData.AnimConfig;
       }
 
-      // An empty track name means this object plays no music, and it never subscribes to the
-      // manager.
-      if (string.IsNullOrEmpty(NoteConfig.TrackName)) {
+      // No note config or an empty track name means this object plays no music, and it never
+      // subscribes to the manager.
+      if (NoteConfig == null || string.IsNullOrEmpty(NoteConfig.TrackName)) {
         return;
       }
 
@@ -97,16 +97,13 @@ namespace UnityCommon.Midi {
         this.audiotrack = null;
       }
       this.animtrack = null;
-
-      // Unsubscribes here, so after one unload the instance does not rejoin later loads unless
-      // Init runs again.
-      this.manager.OnLoad -= this.Instance_OnLoad;
-      this.manager.OnUnload -= this.Instance_OnUnload;
     }
 
     void OnDestroy() {
       if (this.manager != null) {
         this.Instance_OnUnload();
+        this.manager.OnLoad -= this.Instance_OnLoad;
+        this.manager.OnUnload -= this.Instance_OnUnload;
       }
     }
   }

@@ -36,6 +36,14 @@ namespace Tests.Library
             Assert.Equal(2, CountedFile.Created);
         }
 
+        [Fact]
+        public void NonePairComparesByValue()
+        {
+            var none = AdvancedInspector.DescriptionPair.GetDescription(null);
+            Assert.True(none == AdvancedInspector.DescriptionPair.GetDescription(null));
+            Assert.False(none == AdvancedInspector.DescriptionPair.GetDescription(3));
+        }
+
         public class FoundSingleton : SingletonBehaviour<FoundSingleton> { }
         public class CreatedSingleton : SingletonBehaviour<CreatedSingleton> { }
 

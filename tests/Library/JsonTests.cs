@@ -34,6 +34,10 @@ namespace Tests.Library
             var array = JsonReader.createReader("[{\"a\":1},{\"a\":2}]").readArray();
             Assert.Equal(2, array.size());
             Assert.Equal(2, array.getJsonObject(1).getInt("a"));
+
+            var rows = JsonReader.createReader("[[\"b\",2],[\"a\",1]]").readArray();
+            rows.sort(1);
+            Assert.Equal("a", rows.getJsonArray(0).getString(0));
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Tests.Library
         public void WordListFromTextAssetMarksBadStrings()
         {
             var filter = new GameObject("filter").AddComponent<WordFilter>();
-            filter.wordsFile = new TextAsset("dar[nk]\nh[e3]ck\n");
+            filter.wordsFile = new TextAsset("dar[nk]\n\nh[e3]ck\n");
             PlayerLoop.Frame();
 
             Assert.Same(filter, WordFilter.Instance);
@@ -48,6 +48,10 @@ namespace Tests.Library
             public string name;
             public List<int> ids = new List<int>();
             public Part child;
+            public int? bonus;
+            public int[] codes;
+            public IList<int> more;
+            public Sample next;
         }
 
         [Fact]
@@ -69,6 +73,7 @@ namespace Tests.Library
             Assert.NotEqual(0, r.level);
             Assert.NotNull(r.name);
             Assert.NotNull(r.child.name);
+            Assert.Equal((0, null, null), (r.codes.Length, r.more, r.next));
         }
     }
 }

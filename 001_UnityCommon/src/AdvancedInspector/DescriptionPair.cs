@@ -74,12 +74,12 @@ namespace AdvancedInspector
             }
 
             // Only the wrapped values are compared; the descriptions play no part.
-            return this.Value.Equals(pair.Value);
+            return object.Equals(this.Value, pair.Value);
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return value != null ? value.GetHashCode() : 0;
         }
 
         // Get a description from an item.

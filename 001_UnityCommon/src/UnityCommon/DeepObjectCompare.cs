@@ -179,7 +179,7 @@ namespace UnityCommon {
 				{
 					// Boxed Equals on value fields, so a struct field differing in several members
 					// still adds one.
-					if (field.GetValue(ob1).Equals(field.GetValue(ob2)) == false)
+					if (object.Equals(field.GetValue(ob1), field.GetValue(ob2)) == false)
 					{
 						count++;
 					}
@@ -246,6 +246,7 @@ namespace UnityCommon {
 		/// </summary>
 		public void randomize( object ob1, Type t, Type ignoreType)
 		{
+			filling.Add(t);
 			foreach (FieldInfo field in getAllFields(t))
 			{
 				if (field.FieldType.IsValueType) {
@@ -281,8 +282,13 @@ namespace UnityCommon {
 					// just create an empty length one - which means potential discrepany between
 					// with the reference duplicate that has nothing set
 					// watch for ref comparison efforts to not match !
-					field.SetValue( ob1,
-						System.Activator.CreateInstance(field.FieldType));
+					// An array gets an empty one; a type with no constructor to call, such as an
+					// interface, keeps its value.
+					if (field.FieldType.IsArray)
+						field.SetValue( ob1, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+					else if (field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+						field.SetValue( ob1,
+							System.Activator.CreateInstance(field.FieldType));
 					// collectionMemberOne is never assigned, so new collections stay empty and are
 					// not recursed into.
 					object collectionMemberOne = null;
@@ -312,12 +318,17 @@ namespace UnityCommon {
 					// not allowed to store null references? null init the field?
 					if (field.GetValue( ob1) == null)
 					{
+						// A type already being filled further up stays null, so a field of its own
+						// type, such as a linked node, does not make new instances without end.
+						if (filling.Contains(field.FieldType))
+							continue;
 						//non standard - use un serialized approach:
 						field.SetValue( ob1, FormatterServices.GetUninitializedObject(field.FieldType));
 					}
 					randomize( field.GetValue( ob1), field.FieldType, ignoreType);
 				}
 			}
+			filling.RemoveAt(filling.Count - 1);
 		}
 
 		public void compare( string message, object p1, object p2, Type t =null)
@@ -342,5 +353,7 @@ namespace UnityCommon {
 		//-------------------------------
 		Dictionary<object, object> visited;
 		Random rand = new Random();
+		// The types randomize is filling, outermost first.
+		List<Type> filling = new List<Type>();
 	}
 }

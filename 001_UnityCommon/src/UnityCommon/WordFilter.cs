@@ -24,11 +24,12 @@ namespace UnityCommon
 
             StringReader reader = new StringReader(wordsFile.text);
             string lineText;
-            // Lines are read until the text ends, and each becomes its own pattern; a line that is
-            // not a valid regex throws here and stops loading.
+            // Lines are read until the text ends, and each non-blank one becomes its own pattern; a
+            // line that is not a valid regex throws here and stops loading.
             while ((lineText = reader.ReadLine()) != null)
             {
-                patterns.Add(new Regex(lineText, RegexOptions.IgnoreCase | RegexOptions.Singleline));
+                if (!string.IsNullOrWhiteSpace(lineText))
+                    patterns.Add(new Regex(lineText, RegexOptions.IgnoreCase | RegexOptions.Singleline));
             }
         }
 

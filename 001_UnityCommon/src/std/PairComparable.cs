@@ -36,7 +36,7 @@ namespace std
 
         public override string ToString()
         {
-            return first.ToString() + ", " + second.ToString();
+            return first + ", " + second;
         }   
         
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.Networking;
 
@@ -92,9 +93,8 @@ public class JsonArray
     }
 
     public void sort(int column){
-        // The column argument is ignored; the whole list is sorted, which throws if items cannot
-        // be compared to each other.
-        this.obj.Sort();
+        // Rows are arrays, ordered by their item at column.
+        this.obj.Sort(Comparer<object>.Create((a, b) => Comparer.Default.Compare(((ArrayList)a)[column], ((ArrayList)b)[column])));
     }
 
     public void remove(int index){

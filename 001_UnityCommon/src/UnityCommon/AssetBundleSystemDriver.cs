@@ -21,10 +21,13 @@ namespace UnityCommon
 			
 			if(!string.IsNullOrEmpty(Root))
 			{
-				// Loads the bundle with cache version 1 and reads assetBundle right away. With an
-				// empty path no bundle is loaded, and every lookup goes through Resources.
-				WWW www = WWW.LoadFromCacheOrDownload(bundlePath, 1);
-				bundle_ = www.assetBundle;
+				// Loads the bundle with cache version 1 and waits for it before reading assetBundle.
+				// With an empty path no bundle is loaded, and every lookup goes through Resources.
+				using (WWW www = WWW.LoadFromCacheOrDownload(bundlePath, 1))
+				{
+					while (!www.isDone) {}
+					bundle_ = www.assetBundle;
+				}
 			}
 		}
 

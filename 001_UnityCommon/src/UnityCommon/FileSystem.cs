@@ -40,10 +40,9 @@ namespace UnityCommon
 			{
 				switch (mode)
 				{
-					// Open and OpenOrCreate both search newest-first, and a file that no driver
-					// has yields null, because this branch never falls through to a write driver.
+					// Open searches newest-first, and a file that no driver has yields null,
+					// because this branch never falls through to a write driver.
 					case (FileMode.Open): // read-only
-					case (FileMode.OpenOrCreate):
 					{
 						// reverse order
 						for (int i = drivers_.Count - 1; i >= 0; i--)
@@ -57,8 +56,8 @@ namespace UnityCommon
 						break;
 					}
 
-					// Create, CreateNew, Truncate and Append land here, and with an empty driver
-					// list they return null.
+					// OpenOrCreate, Create, CreateNew, Truncate and Append land here, and with an
+					// empty driver list they return null.
 					default:
 						// only the last driver ever gets read/write access
 						if (drivers_.Count > 0)

@@ -146,7 +146,7 @@ namespace UnityCommon
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Root.GetHashCode();
 		}
 	}
 }

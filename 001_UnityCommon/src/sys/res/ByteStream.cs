@@ -47,6 +47,7 @@ namespace sys.res
         public void Close()
         {
             _reader.Close();
+            _reader = null;
         }
 
         public byte readByte()
@@ -117,9 +118,9 @@ namespace sys.res
             // 1 yields an empty string.
             int length = _reader.ReadInt32();
             _pos += 4;
-            // Rejects a negative length, or one larger than the bytes left, before any buffer is
-            // allocated.
-            if (length < 0 || length > _reader.BaseStream.Length - _reader.BaseStream.Position)
+            // Rejects a negative length, or on a seekable stream one larger than the bytes left,
+            // before any buffer is allocated.
+            if (length < 0 || _reader.BaseStream.CanSeek && length > _reader.BaseStream.Length - _reader.BaseStream.Position)
             {
                 throw new InvalidDataException("Invalid string length: " + length);
             }
@@ -136,7 +137,7 @@ namespace sys.res
 
         public int read(ref Byte[] data, int length)
         {
-            int read = _reader.Read(data, (int)_pos, length);
+            int read = _reader.Read(data, 0, length);
             _pos += read;
             return read;
         }

@@ -43,6 +43,17 @@ namespace Tests.App
             Assert.Equal(new[] { 2, 6, 7, 9 }, two.GetFilteredMonsterIDs(Genes("air", "fire"), null, false));
             Assert.Equal(new[] { 10, 11 }, two.GetFilteredMonsterIDs(Genes("celestial"), null, false).OrderBy(x => x));
             Assert.Equal(new[] { 2, 7 }, two.GetFilteredMonsterIDs(null, "gust", false));
+
+            // A search word narrows every gene picked; a second language's rows add no copies.
+            Assert.Equal(new[] { 4, 5 }, one.GetFilteredMonsterIDs(Genes("A", "G"), "bramble", false));
+            Assert.Equal(new[] { 7 }, two.GetFilteredMonsterIDs(Genes("plant", "fire"), "gust", false));
+            try
+            {
+                two.DB.Execute("CREATE TEMP TABLE text AS SELECT * FROM main.text");
+                two.DB.Execute("INSERT INTO temp.text SELECT id, 'fr', text FROM main.text");
+                Assert.Equal(new[] { 2, 6, 7, 9 }, two.GetFilteredMonsterIDs(Genes("air", "fire"), null, false));
+            }
+            finally { two.DB.Execute("DROP TABLE IF EXISTS temp.text"); }
         }
 
         [Fact]
@@ -61,6 +72,11 @@ namespace Tests.App
                 Application.systemLanguage = SystemLanguage.Japanese;
                 Assert.Equal("Pebblet", one.GetLocalizedText("MONSTER_PEBBLET"));
                 Assert.Equal("Bloomba", two.GetLocalizedText("MONSTER_NAME_BLOOMBA"));
+                // The search goes by the English names too, as with no language entry at all.
+                Assert.Equal(new[] { 2, 7 }, two.GetFilteredMonsterIDs(null, "gust", false));
+                Application.systemLanguage = SystemLanguage.Chinese;
+                Assert.Equal(new[] { 4, 5 }, one.GetFilteredMonsterIDs(null, "bramble", false));
+                Assert.Equal(new[] { 2, 7 }, two.GetFilteredMonsterIDs(null, "gust", false));
                 // One of the five, with no rows in it: the key.
                 Application.systemLanguage = SystemLanguage.French;
                 Assert.Equal("MONSTER_PEBBLET", one.GetLocalizedText("MONSTER_PEBBLET"));

@@ -302,17 +302,18 @@ namespace MSM1 {
                     }
                 }
 
-                // With gene filters set, the search term is joined with AND. It then binds tighter
-                // than the ORs before it, so it only narrows the last gene term. With no gene
+                // With gene filters set, the gene terms are closed in their own group and the
+                // search term is joined to it with AND, so it narrows every gene term. With no gene
                 // filters it is ORed onto the leading 0, so it is the only test.
                 if (!string.IsNullOrEmpty(searchWord))
                 {
-                    // The LanguageMap indexer throws for a system language that has no entry.
-                    // GetLocalizedText falls back to English instead.
-                    string currentLanguage = SOLVEDEXLocalization.LanguageMap[Application.systemLanguage];
+                    // As in GetLocalizedText, only five languages are used as they are; any other
+                    // searches the English text.
+                    SystemLanguage lang = Application.systemLanguage;
+                    string currentLanguage = SOLVEDEXLocalization.LanguageMap[lang == SystemLanguage.French || lang == SystemLanguage.German || lang == SystemLanguage.Italian || lang == SystemLanguage.Spanish ? lang : SystemLanguage.English];
                     if (geneFilter != null && geneFilter.Count > 0)
                     {
-                        geneFilterString += string.Format(" AND ");
+                        geneFilterString += string.Format(") AND (");
                     }
                     else
                     {

@@ -479,14 +479,17 @@ namespace MSM2
 				// Handle a search term
 				if (!string.IsNullOrEmpty(searchWord))
 				{
-					string text = SOLVEDEXLocalization.LanguageMap[Application.systemLanguage];;
+					// As in GetLocalizedText, only five languages are used as they are; any other
+					// searches the English text.
+					SystemLanguage lang = Application.systemLanguage;
+					string text = SOLVEDEXLocalization.LanguageMap[lang == SystemLanguage.French || lang == SystemLanguage.German || lang == SystemLanguage.Italian || lang == SystemLanguage.Spanish ? lang : SystemLanguage.English];
 
-					// With genes selected, the search narrows the result. SQL AND binds tighter
-					// than OR, so the text test only joins the last gene alternative. With no
-					// genes it ORs against the leading 0 and acts alone.
+					// With genes selected, the search narrows the result: the gene alternatives
+					// are closed in their own group, so the text test applies to each of them.
+					// With no genes it ORs against the leading 0 and acts alone.
 					if (geneFilter != null && geneFilter.Count > 0) // if geneFilter add so just do an AND
 					{
-						SQLFilter += string.Format (" AND ");
+						SQLFilter += string.Format (") AND (");
 					}
 					else
 					{
@@ -498,6 +501,13 @@ namespace MSM2
 					SQLArgs.Add("%" + searchWord + "%");
 				}
 				SQLFilter += ")";
+			}
+			// Without a search word no text language is chosen, so only the English rows are
+			// joined, one per monster.
+			if (string.IsNullOrEmpty(searchWord))
+			{
+				SQLFilter += " AND text.language = ?";
+				SQLArgs.Add(SOLVEDEXLocalization.LanguageMap[SystemLanguage.English]);
 			}
 
 			string SQLQuery = string.Format(SQLquery, SQLFilter);

@@ -35,6 +35,7 @@ public class MonsterInfoBoxMonsterRequirementsPanel : MenuPanel {
 			goldButtonText.text = UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString ("REQUIREMENTS_GOLD");
 		}
 
+		loading = true;
 		StartCoroutine (LoadRequirements (data));
 	}
 

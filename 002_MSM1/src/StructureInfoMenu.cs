@@ -62,14 +62,18 @@ public class StructureInfoMenu : MenuBehaviour {
             UIController.Instance.CurrentContext = (IGameContext)args["context"];
             this.context = (IGameContext)args["context"];
         }
+        else
+        {
+            this.context = UIController.Instance.CurrentContext;
+        }
 
         if (args.ContainsKey("tab_id"))
         {
             this.tabId = (int)args["tab_id"];
         }
 
-        // The "structure" argument is required; "context" and "tab_id" are optional, but much of
-        // Init reads this.context, so omitting context leaves it null.
+        // The "structure" argument is required; "context" and "tab_id" are optional, and without
+        // context the shared current context is used.
         this.structureData = (StructureData)args["structure"];
 
         Debug.LogFormat("structure name: {0}, id: {1}", this.structureData.structureName, this.structureData.id);

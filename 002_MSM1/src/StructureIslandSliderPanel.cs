@@ -47,9 +47,8 @@ public class StructureIslandSliderPanel: MenuPanel {
 
     public void OnIslandChanged(float v)
     {
-        // A value of 0 gives -1. Indexing islandSprites with -1 throws, so callers are expected to
-        // keep v at 1 or more.
-        index = (int)v - 1;
+        // A value of 0, the slider's minimum, stays on the first island.
+        index = Math.Max(0, (int)v - 1);
         if (islandSprites.Length > index && islandSprites[index] != null)
         {
             handle.sprite = islandSprites[index];

@@ -430,7 +430,7 @@ public class UIController : SingletonBehaviour<UIController>
         if (menuStack.Count > 0)
         {
             MenuBehaviour.CreateInfo last = menuStack.Last();
-            menuStack.Remove(last);
+            menuStack.RemoveAt(menuStack.Count - 1);
 
             MenuBehaviour prefab = GetMenuPrefab(last.name);
             CurrentMenu = GameObject.Instantiate(prefab);

@@ -196,6 +196,11 @@ namespace Tests.App
                 app.Tap(panel.onGoldButtonPressed);
                 Assert.Equal(normal, rows());
             }
+            // A tap while the first list is still coming in is ignored.
+            app.UI.PushMenu("MonsterInfoMenu", new Dictionary<string, object> { { "context", One }, { "monster", One.Data.GetMonster(9) } });
+            var loading = app.Shown<MonsterInfoBoxMonsterRequirementsPanel>().Single();
+            app.Tap(loading.onGoldButtonPressed);
+            Assert.Equal("Pebblet 1,Hummet 2,Flutterbug 1 Gold", app.Rows<BoxMonsterRequirementItem>(r => r.monsterName.text + " " + r.count.text) + " " + loading.goldButtonText.text);
         }
     }
 }

@@ -28,6 +28,17 @@ namespace Tests.App
             Assert.Equal(240f, app.UI.CurrentMenu.ScrollValue);
             Assert.Equal(Color.white, app.UI.tabMenu.menuTabs[0].color);
 
+            // The list menu takes up its earlier history entry again; back still goes one step at a time.
+            app.UI.PopAllMenus();
+            foreach (var show in new System.Action[] { app.UI.tabMenu.ShowStructures, app.UI.tabMenu.ShowMonsters, app.UI.tabMenu.ShowStructures })
+                app.Tap(show);
+            foreach (var menu in new[] { typeof(MonsterListMenu), typeof(StructureListMenu), typeof(MonsterListMenu) })
+            {
+                Input.FeedKey(KeyCode.Escape);
+                app.Settle();
+                Assert.IsType(menu, app.UI.CurrentMenu);
+            }
+
             app.UI.PopAllMenus();
             Input.FeedKey(KeyCode.Escape);
             app.Settle();

@@ -49,11 +49,16 @@ namespace Tests.App
             app.Shows("Castle|Level 9|8");
             app.Tap(() => Shown<StructureIslandSliderPanel>().OnIslandChanged(8));
             app.Shows("Gold Castle|20", "Available:   ");
+            app.Tap(() => Shown<StructureIslandSliderPanel>().OnIslandChanged(0));
+            app.Shows("Castle|Level 8");
 
             Open(One, 200);
             app.Shows("Bakery|400|Snack: 5 Food, 25 Coins, 00:00:30, 1 XP\nMeal: 25 Food, 100 Coins, 00:05:00, 3 XP|Baking tips");
             app.Tap(() => Shown<StructureUpgradeSliderPanel>().OnLevelChanged(2));
             app.Shows("Big Bakery|Bakes bigger treats, faster.|Snack: 5 Food, 25 Coins, 00:00:30, 1 XP\nMeal: 25 Food, 100 Coins, 00:05:00, 3 XP\nFeast: 120 Food, 400 Coins, 01:00:00, 10 XP");
+            // Without a context entry the current game's is used.
+            app.Push("StructureInfoMenu", new System.Collections.Generic.Dictionary<string, object> { { "structure", One.Data.GetStructure(200) } });
+            app.Shows("Bakery|Baking tips");
 
             Open(One, 301);
             app.Shows("Lamppost|Liked By|Pebblet|Hummet|Gloamdrift|Tunekeeper");

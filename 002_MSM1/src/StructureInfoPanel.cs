@@ -58,6 +58,16 @@ public class StructureInfoPanel: MenuPanel {
         // Hidden instantly so an animation from a previous structure does not show before the new
         // one fades in.
         animTarget.CrossFadeAlpha(0f, 0f, true);
+        // A previous structure may have hidden the picture or shown a vault animation instead.
+        if (graphicPanel != null)
+        {
+            graphicPanel.SetActive(true);
+        }
+        if (graphic != null)
+        {
+            graphic.gameObject.SetActive(true);
+        }
+        UIController.Instance.animControllers[0].gameObject.SetActive(false);
         // Vaults use a per-level animation rather than a sprite. A level outside the array or a
         // null entry leaves the static graphic in place.
         if (data.structureName.Contains("VAULT"))

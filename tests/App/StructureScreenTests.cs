@@ -59,6 +59,18 @@ namespace Tests.App
             // Without a context entry the current game's is used.
             app.Push("StructureInfoMenu", new System.Collections.Generic.Dictionary<string, object> { { "structure", One.Data.GetStructure(200) } });
             app.Shows("Bakery|Baking tips");
+            // A level without a picture, then one with it: the picture is back.
+            var big = One.Data.GetStructure(201);
+            var picture = big.graphic;
+            try
+            {
+                big.graphic = null;
+                app.Tap(() => Shown<StructureUpgradeSliderPanel>().OnLevelChanged(2));
+                Assert.False(Shown<StructureInfoPanel>().graphicPanel.activeSelf);
+                app.Tap(() => Shown<StructureUpgradeSliderPanel>().OnLevelChanged(1));
+                Assert.True(Shown<StructureInfoPanel>().graphicPanel.activeSelf);
+            }
+            finally { big.graphic = picture; }
 
             Open(One, 301);
             app.Shows("Lamppost|Liked By|Pebblet|Hummet|Gloamdrift|Tunekeeper");
@@ -69,6 +81,20 @@ namespace Tests.App
             Open(Two, 100);
             app.Tap(() => Shown<StructureUpgradeSliderPanel>().OnLevelChanged(2));
             app.Shows("Level 2|6 Beds");
+            app.Tap(() => Shown<StructureUpgradeSliderPanel>().OnLevelChanged(1));
+
+            // A vault level without an animation shows the picture, and the animation stops.
+            Open(Two, 120);
+            var anims = Two.Data.GetStructure(120).msm2_anims;
+            var kept = anims[1];
+            try
+            {
+                anims[1] = null;
+                Assert.False(Shown<StructureInfoPanel>().graphic.gameObject.activeSelf);
+                app.Tap(() => Shown<StructureUpgradeSliderPanel>().OnLevelChanged(2));
+                Assert.True(Shown<StructureInfoPanel>().graphic.gameObject.activeSelf && !app.UI.animControllers[0].gameObject.activeSelf);
+            }
+            finally { anims[1] = kept; }
             app.Tap(() => Shown<StructureUpgradeSliderPanel>().OnLevelChanged(1));
 
             Open(Two, 376);

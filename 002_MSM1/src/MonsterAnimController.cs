@@ -4,7 +4,7 @@
  * previous preview and starts a coroutine that loads the asset asynchronously through
  * GlobalLookupManager. The coroutine then fits the orthographic camera around the result's bounds
  * and invokes the caller's callback. Only one source shows at a time: the prefab path hides the
- * renderer, and the data path destroys the prefab.
+ * renderer, and the data path stops pending loads and destroys the prefab.
  */
 using System.Collections;
 using UnityCommon.Singleton;
@@ -102,13 +102,17 @@ public class MonsterAnimController : MonoBehaviour
             // Half the larger side plus a 30% margin, never below 0.2; a 4 by 2 box gives 4 / 2 *
             // 1.3 = 2.6, and the camera is centred on the box at z = -1.
             renderCamera.orthographicSize = Mathf.Max(0.2f, size / 2 * 1.3f);
-            renderCamera.transform.localPosition = new Vector3(b.center.x, b.center.y, -1);
+            // The bounds are in world space, so the centre is taken into the camera's parent space.
+            Vector3 center = renderCamera.transform.parent.InverseTransformPoint(b.center);
+            renderCamera.transform.localPosition = new Vector3(center.x, center.y, -1);
         }
     }
 
 
     public void SetMSM2Anim (AnimData2DRef anim, Action onLoadedCallback)
     {
+        // A prefab load still pending would show its prefab beside the renderer.
+        StopAllCoroutines();
         if (msm1Anim != null)
         {
             Destroy(msm1Anim.gameObject);

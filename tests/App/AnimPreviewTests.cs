@@ -37,6 +37,18 @@ namespace Tests.App
                 Assert.Equal(state, Assert.Single(previews).GetComponentInChildren<Animator>().playing);
                 Assert.Equal(1f, app.UI.CurrentMenu.GetComponentInChildren<MonsterInfoPanel>().animTarget.canvasRenderer.GetAlpha());
             }
+            // A rig away from the origin: the camera still centres on the prefab.
+            var rig = app.UI.animControllers[0].transform;
+            rig.localPosition = new Vector3(5, 3, 0);
+            app.Push("MonsterInfoMenu", new Dictionary<string, object> { { "monster", app.UI.MSM1Context.Data.GetMonster(2) }, { "context", app.UI.MSM1Context } });
+            app.Settle(30);
+            rig.localPosition = Vector3.zero;
+            Assert.Equal(new Vector3(0, 0, -1), rig.GetComponentInChildren<Camera>().transform.localPosition);
+            // An msm2 monster opened before the prefab has come in: only its animation shows.
+            app.UI.PushMenu("MonsterInfoMenu", new Dictionary<string, object> { { "monster", app.UI.MSM1Context.Data.GetMonster(2) }, { "context", app.UI.MSM1Context } });
+            app.Push("MonsterInfoMenu", new Dictionary<string, object> { { "monster", app.UI.MSM2Context.Data.GetMonster(1) }, { "context", app.UI.MSM2Context } });
+            app.Settle(30);
+            Assert.Empty(app.UI.animControllers[0].GetComponentsInChildren<AEAnimInfo>());
         }
     }
 }

@@ -72,12 +72,11 @@ public class DeeplinkHandler : MonoBehaviour
                     case "monsterinfo":
                     {
                         string id;
-                        if (queryDict.TryGetValue ("id", out id))
+                        int idValue;
+                        if (queryDict.TryGetValue ("id", out id) && int.TryParse (id, out idValue))
                         {
                             Debug.Log("DeeplinkHandler:OnSendDeepLinkMsg: " + id);
-                            // int.Parse throws on an id such as "12a" or "", and nothing here
-                            // catches it, so the rest of the handler is skipped.
-                            MonsterData data = gameContext.Data.GetMonster (int.Parse(id));
+                            MonsterData data = gameContext.Data.GetMonster (idValue);
                             if (data != null)
                             {
                                 // The record and its context go to the menu as a keyed dictionary,
@@ -99,10 +98,11 @@ public class DeeplinkHandler : MonoBehaviour
                     case "islandinfo":
                     {
                         string id;
-                        if (queryDict.TryGetValue ("id", out id))
+                        int idValue;
+                        if (queryDict.TryGetValue ("id", out id) && int.TryParse (id, out idValue))
                         {
                             Debug.Log("DeeplinkHandler:OnSendDeepLinkMsg: " + id);
-                            IslandData data = gameContext.Data.GetIsland (int.Parse(id));
+                            IslandData data = gameContext.Data.GetIsland (idValue);
                             if (data != null)
                             {
                                 UIController.Instance.ForceMenu("IslandInfoMenu", new Dictionary<string, object>{{"context", gameContext}, {"island", data}});
@@ -122,10 +122,11 @@ public class DeeplinkHandler : MonoBehaviour
                     case "iteminfo":
                     {
                         string id;
-                        if (queryDict.TryGetValue ("id", out id))
+                        int idValue;
+                        if (queryDict.TryGetValue ("id", out id) && int.TryParse (id, out idValue))
                         {
                             Debug.Log("DeeplinkHandler:OnSendDeepLinkMsg: " + id);
-                            ItemData data = gameContext.Data.GetItem(int.Parse(id));
+                            ItemData data = gameContext.Data.GetItem(idValue);
                             if (data != null)
                             {
                                 UIController.Instance.ForceMenu("ItemInfoMenu", new Dictionary<string, object>{{"context", gameContext}, {"item", data}});
@@ -145,16 +146,17 @@ public class DeeplinkHandler : MonoBehaviour
                     case "structureinfo":
                     {
                         string id;
-                        if (queryDict.TryGetValue ("id", out id))
+                        int idValue;
+                        if (queryDict.TryGetValue ("id", out id) && int.TryParse (id, out idValue))
                         {
                             Debug.Log("DeeplinkHandler:OnSendDeepLinkMsg: " + id);
                             // Structures are tried first, and the same id is only looked up as a
                             // decoration when no structure matches. A decoration therefore opens
-                            // the same structure menu, and the id is parsed twice in that case.
-                            StructureData data = gameContext.Data.GetStructure(int.Parse(id));
+                            // the same structure menu.
+                            StructureData data = gameContext.Data.GetStructure(idValue);
                             if (data == null)
                             {
-                                data = gameContext.Data.GetDecoration(int.Parse(id));
+                                data = gameContext.Data.GetDecoration(idValue);
                             }
                             
                             if (data != null)

@@ -83,8 +83,9 @@ public class MonsterListMenu : MenuBehaviour
 		{
 			if (m1genes.Count == m2genes.Count)
 			{
-				// Sorts the caller's lists in place, so with MSM1 sorting the monsters' own gene
-				// lists get reordered.
+				// Sorts copies, so the monsters' own gene lists keep their order.
+				m1genes = new List<string>(m1genes);
+				m2genes = new List<string>(m2genes);
 				m1genes.Sort();
 				m2genes.Sort();
 

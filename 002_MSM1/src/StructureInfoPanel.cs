@@ -402,7 +402,7 @@ public class StructureInfoPanel: MenuPanel {
             {
                 // The label is left blank when a coin sell row precedes it, so the ethereal value
                 // reads as part of the same sell entry.
-                AddInfoItem(data.cost_coins > 0 ? string.Empty : SOLVEDEXLocalization.Instance.getString("LABEL_SELL"),
+                AddInfoItem((this.context == UIController.Instance.MSM1Context ? data.cost_coins : data.sell_price) > 0 ? string.Empty : SOLVEDEXLocalization.Instance.getString("LABEL_SELL"),
                             ((int)Mathf.Floor(data.cost_eth_currency * .75f)).ToString(),
                             UIController.currencyType.ETHEREAL
                            );

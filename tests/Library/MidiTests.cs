@@ -81,6 +81,19 @@ namespace Tests.Library
             Assert.Equal(MidiState.STOPPED, midi.State);
         }
 
+        /// <summary>A track instance playing "Piano": note 60 on clip c, note 62 on clip d.</summary>
+        static MidiTrackInstance PianoPlayer(AudioClip c, AudioClip d)
+        {
+            var player = new GameObject("player").AddComponent<MidiTrackInstance>();
+            player.NoteConfig = new MidiNoteTrackConfig
+            {
+                TrackName = "Piano",
+                notes = new[] { new MidiNoteConfig { note = 60, instrument = c }, new MidiNoteConfig { note = 62, instrument = d } },
+            };
+            player.AnimConfig = new MidiAnimTrackConfig();
+            return player;
+        }
+
         [Fact]
         public void NoteEndsAtItsNoteOff()
         {
@@ -93,13 +106,7 @@ namespace Tests.Library
             Resources.Folders.Add(folder);
             AudioClip c = AudioClip.Create("c", 44100, 1, 44100, false), d = AudioClip.Create("d", 44100, 1, 44100, false);
 
-            var player = new GameObject("player").AddComponent<MidiTrackInstance>();
-            player.NoteConfig = new MidiNoteTrackConfig
-            {
-                TrackName = "Piano",
-                notes = new[] { new MidiNoteConfig { note = 60, instrument = c }, new MidiNoteConfig { note = 62, instrument = d } },
-            };
-            player.AnimConfig = new MidiAnimTrackConfig();
+            var player = PianoPlayer(c, d);
             MidiManager.Instance.Load(Resources.Load<TextAsset>("offs"));
             player.Init();
 
@@ -144,13 +151,7 @@ namespace Tests.Library
             AudioClip c = AudioClip.Create("c", 44100, 1, 44100, false), d = AudioClip.Create("d", 44100, 1, 44100, false);
 
             new GameObject("silent").AddComponent<MidiTrackInstance>().Init();
-            var player = new GameObject("player").AddComponent<MidiTrackInstance>();
-            player.NoteConfig = new MidiNoteTrackConfig
-            {
-                TrackName = "Piano",
-                notes = new[] { new MidiNoteConfig { note = 60, instrument = c }, new MidiNoteConfig { note = 62, instrument = d } },
-            };
-            player.AnimConfig = new MidiAnimTrackConfig();
+            var player = PianoPlayer(c, d);
             var manager = MidiManager.Instance;
             manager.Load(Resources.Load<TextAsset>("chord"));
             player.Init();

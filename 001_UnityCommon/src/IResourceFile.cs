@@ -1,6 +1,6 @@
 /// <summary>
 /// Contract for a resource with a settable name, an Initialize call, its data as a stream and a
-/// Release call.
+/// Release call that frees what the file holds.
 /// </summary>
 public interface IResourceFile
 {

@@ -1,7 +1,7 @@
 /*
  * Keeps one shared instance per resource name with a reference count. Get creates and initializes
  * the file on first request and increments the count on later requests. Release decrements the
- * count and drops the entry at zero, so the next Get builds a fresh instance.
+ * count and, at zero, drops the entry and releases the file, so the next Get builds a fresh instance.
  */
 using System;
 using System.IO;
@@ -51,6 +51,7 @@ public class ResourceManager <T> : SingletonStatic<ResourceManager<T>> where T :
 		if (r.count == 0)
 		{
 			resources_.Remove(file.Name);
+			r.file.Release();
 		}
 
 

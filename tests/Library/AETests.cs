@@ -100,7 +100,8 @@ namespace Tests.Library
             var model = file.Compositions[0];
             Assert.Equal(("walk", 1f, 0), (model.name_, model.duration_, model.layers_[1].parent_));
             Assert.Equal(2, model.layers_[0].keyFrames_Position.frames_.Count);
-            file.Release();
+            AEResources.Ref().Release(file);
+            Assert.Null(file.Sheets);
 
             using var log = new Engine.LogRecorder();
             var controller = new GameObject("anim").AddComponent<AEAnimController>();

@@ -14,7 +14,8 @@ namespace Tests.Library
             public static int Created;
             public string Name { get; set; }
             public Stream GetStream() { return new MemoryStream(System.Text.Encoding.UTF8.GetBytes(Name)); }
-            public void Release() { ResourceManager<CountedFile>.Ref().Release(this); }
+            public int Released;
+            public void Release() { Released++; }
             public void Initialize(string name) { Name = name; Created++; }
         }
 
@@ -27,10 +28,12 @@ namespace Tests.Library
             Assert.Same(first, second);
             Assert.Equal(1, CountedFile.Created);
 
-            first.Release();
+            manager.Release(first);
             Assert.Same(first, manager.Get("a"));
-            first.Release();
-            second.Release();
+            manager.Release(first);
+            Assert.Equal(0, first.Released);
+            manager.Release(second);
+            Assert.Equal(1, first.Released);
 
             Assert.NotSame(first, manager.Get("a"));
             Assert.Equal(2, CountedFile.Created);

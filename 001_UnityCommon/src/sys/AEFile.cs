@@ -480,10 +480,11 @@ namespace res {
             throw new System.NotSupportedException("AEFile keeps no raw data once parsed");
         }
 
-        /// <summary>Hands this file back to the shared AE resources.</summary>
+        /// <summary>Drops the loaded sprite sheets; the shared AE resources call this when the last
+        /// holder lets go.</summary>
         public void Release()
         {
-            AEResources.Ref().Release(this);
+            Sheets = null;
         }
 
         public void Initialize(string filename)

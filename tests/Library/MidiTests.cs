@@ -29,6 +29,16 @@ namespace Tests.Library
             return header.Concat(tempo).Concat(piano).ToArray();
         }
 
+        // Writes the bytes where Resources finds them and loads them as a TextAsset.
+        static TextAsset Asset(string name, byte[] bytes)
+        {
+            var folder = Path.Combine(Engine.Root, "midi-resources");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, name + ".bytes"), bytes);
+            Resources.Folders.Add(folder);
+            return Resources.Load<TextAsset>(name);
+        }
+
         static List<AudioSource.PlayRecord> Played(AudioClip clip)
         {
             return Resources.FindObjectsOfTypeAll<AudioSource>().SelectMany(s => s.Played)
@@ -38,11 +48,8 @@ namespace Tests.Library
         [Fact]
         public void ManagerPlaysTrackInstanceNotes()
         {
-            var folder = Path.Combine(Engine.Root, "midi-resources");
-            Directory.CreateDirectory(folder);
             // Notes 60 and 62, a beat each.
-            File.WriteAllBytes(Path.Combine(folder, "song.bytes"), Song(0, 0x90, 60, 100, 96, 0x80, 60, 64, 0, 0x90, 62, 100, 96, 0x80, 62, 64));
-            Resources.Folders.Add(folder);
+            var song = Asset("song", Song(0, 0x90, 60, 100, 96, 0x80, 60, 64, 0, 0x90, 62, 100, 96, 0x80, 62, 64));
             var clip = AudioClip.Create("piano", 44100, 1, 44100, false);
 
             var player = new GameObject("player").AddComponent<MidiTrackInstance>();
@@ -54,7 +61,7 @@ namespace Tests.Library
             player.AnimConfig = new MidiAnimTrackConfig();
             player.Init();
             var manager = MidiManager.Instance;
-            manager.Load(Resources.Load<TextAsset>("song"));
+            manager.Load(song);
 
             var midi = manager.Midi;
             Assert.Equal((2, 120f), (midi.tracks(), midi.BPM));
@@ -97,17 +104,14 @@ namespace Tests.Library
         [Fact]
         public void NoteEndsAtItsNoteOff()
         {
-            var folder = Path.Combine(Engine.Root, "midi-resources");
-            Directory.CreateDirectory(folder);
             // Note 60 for 100 ticks, then note 62 from tick 120 to 197: its note-off comes just after
             // note 60 has ended (notes sound half a second after their events). An empty text event
             // 128 ticks later keeps the song from looping before the checks.
-            File.WriteAllBytes(Path.Combine(folder, "offs.bytes"), Song(0, 0x90, 60, 100, 100, 0x80, 60, 64, 20, 0x90, 62, 100, 77, 0x80, 62, 64, 0x81, 0, 0xFF, 1, 0));
-            Resources.Folders.Add(folder);
+            var offs = Asset("offs", Song(0, 0x90, 60, 100, 100, 0x80, 60, 64, 20, 0x90, 62, 100, 77, 0x80, 62, 64, 0x81, 0, 0xFF, 1, 0));
             AudioClip c = AudioClip.Create("c", 44100, 1, 44100, false), d = AudioClip.Create("d", 44100, 1, 44100, false);
 
             var player = PianoPlayer(c, d);
-            MidiManager.Instance.Load(Resources.Load<TextAsset>("offs"));
+            MidiManager.Instance.Load(offs);
             player.Init();
 
             Engine.RunUntil(() => Played(c).Count > 0);
@@ -125,16 +129,13 @@ namespace Tests.Library
         [Fact]
         public void Format0FileReadsPastSysexAndLongText()
         {
-            var folder = Path.Combine(Engine.Root, "midi-resources");
-            Directory.CreateDirectory(folder);
             // Format 0 with no tempo event: a sysex reset, a 130-byte text, then note 60 on channel 1 for a beat.
             var events = new byte[] { 0, 0xF0, 5, 0x7E, 0x7F, 9, 1, 0xF7, 0, 0xFF, 1, 0x81, 2 }.Concat(Enumerable.Repeat((byte)'x', 130))
                 .Concat(new byte[] { 0, 0x91, 60, 100, 96, 0x81, 60, 64, 0, 0xFF, 0x2F, 0 }).ToArray();
-            File.WriteAllBytes(Path.Combine(folder, "format0.bytes"), Chunk("MThd", 0, 0, 0, 1, 0, 96).Concat(Chunk("MTrk", events)).ToArray());
-            Resources.Folders.Add(folder);
+            var format0 = Asset("format0", Chunk("MThd", 0, 0, 0, 1, 0, 96).Concat(Chunk("MTrk", events)).ToArray());
 
             var midi = new GameObject("format0").AddComponent<MidiFile>();
-            midi.readMidi(Resources.Load<TextAsset>("format0"));
+            midi.readMidi(format0);
             Assert.Equal((16, 120f, 1f), (midi.tracks(), midi.BPM, midi.lastEvent()));
             Assert.Equal(new[] { (0x9, 60), (0x8, 60) }, midi.track(1).events_.Select(e => (e.type, e.param1)));
             Object.DestroyImmediate(midi.gameObject);
@@ -143,19 +144,16 @@ namespace Tests.Library
         [Fact]
         public void ChordNoteEndsAloneAtTrackPitchAfterReload()
         {
-            var folder = Path.Combine(Engine.Root, "midi-resources");
-            Directory.CreateDirectory(folder);
             // Notes 60 and 62 start together; 60 ends after half a beat, 62 after a beat.
-            File.WriteAllBytes(Path.Combine(folder, "chord.bytes"), Song(0, 0x90, 60, 100, 0, 0x90, 62, 100, 48, 0x80, 60, 64, 48, 0x80, 62, 64, 0x81, 0, 0xFF, 1, 0));
-            Resources.Folders.Add(folder);
+            var chord = Asset("chord", Song(0, 0x90, 60, 100, 0, 0x90, 62, 100, 48, 0x80, 60, 64, 48, 0x80, 62, 64, 0x81, 0, 0xFF, 1, 0));
             AudioClip c = AudioClip.Create("c", 44100, 1, 44100, false), d = AudioClip.Create("d", 44100, 1, 44100, false);
 
             new GameObject("silent").AddComponent<MidiTrackInstance>().Init();
             var player = PianoPlayer(c, d);
             var manager = MidiManager.Instance;
-            manager.Load(Resources.Load<TextAsset>("chord"));
+            manager.Load(chord);
             player.Init();
-            manager.Load(Resources.Load<TextAsset>("chord"));
+            manager.Load(chord);
             Assert.NotNull(player.audiotrack);
             manager.Midi.setTrackPitch(player.audiotrack, 1.5f);
 

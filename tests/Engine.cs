@@ -37,6 +37,15 @@ namespace Tests
             }
         }
 
+        /// <summary>RunUntil with frames at real time, so a game-time timeout does not end a slow
+        /// answer first.</summary>
+        public static void RunPacedUntil(Func<bool> done)
+        {
+            PlayerLoop.Paced = true;
+            try { RunUntil(done); }
+            finally { PlayerLoop.Paced = false; }
+        }
+
         /// <summary>Runs a coroutine on the given behaviour until it ends.</summary>
         public static void Run(MonoBehaviour owner, System.Collections.IEnumerator routine, double seconds = 20)
         {

@@ -55,7 +55,7 @@ namespace Tests.Library
                 CSRSupport.SendCSRData("game", "Ann", "bug", "Ann A", "3", "guest", "ann@mail.example", "Help", "It broke",
                     "1.0", Device.getDeviceModel(), Device.getDeviceOS(), "42",
                     new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("save", "logs/log.txt") });
-                Engine.RunUntil(() => body != null);
+                Engine.RunPacedUntil(() => body != null);
 
                 Assert.Equal(200, code);
                 string ticketUrl = server.Url + "tickets/" + (int)JsonNode.Parse(body)["ticket_id"];
@@ -74,7 +74,7 @@ namespace Tests.Library
             {
                 var request = new SOLVEDEXWebRequest("GET", server.Url + "DlcLookup?game_id=1&platform=android&client_version=1.0");
                 request.Send();
-                Engine.RunUntil(() => request.isDone);
+                Engine.RunPacedUntil(() => request.isDone);
 
                 Assert.Equal(200, request.response.status);
                 Assert.Contains("newest_dlc", System.Text.Encoding.UTF8.GetString(request.response.Bytes));

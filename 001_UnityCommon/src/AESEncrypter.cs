@@ -2,7 +2,7 @@ using System.Security.Cryptography;
 
 using UnityEngine;
 
-using LZ4s;
+using LZ4;
 
 public static class AESEncrypter
 {
@@ -10,13 +10,13 @@ public static class AESEncrypter
     {
         // The compressed length is not stored, so the caller must remember the original length and
         // pass it to Lz4Decrypt.
-        byte[] lz4 = LZ4Codec.Encode32(plain, 0, plain.Length);
+        byte[] lz4 = LZ4Codec.Encode(plain, 0, plain.Length);
         return CipherUtility.Encrypt<AesManaged>(lz4, password, salt);
     }
 
     public static byte[] Lz4Decrypt(int uncompressedLength, byte[] encrypted, string password, string salt)
     {
         byte[] decrypted = CipherUtility.Decrypt<AesManaged>(encrypted, password, salt);
-        return LZ4Codec.Decode32(decrypted, 0, decrypted.Length, uncompressedLength);
+        return LZ4Codec.Decode(decrypted, 0, decrypted.Length, uncompressedLength);
     }
 }

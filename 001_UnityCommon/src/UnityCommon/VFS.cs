@@ -12,7 +12,7 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 
-using LZ4s;
+using LZ4;
 using UnityCommon.Util;
 
 
@@ -345,7 +345,7 @@ namespace UnityCommon
                         writer.Write(SMPL_HEADER);
                         writer.Write(data.Length);
 
-                        data = LZ4Codec.Encode32(data, 0, data.Length);
+                        data = LZ4Codec.Encode(data, 0, data.Length);
                         writer.Write(data);
                     }
                 }
@@ -394,7 +394,7 @@ namespace UnityCommon
                             {
                                 int size = reader.ReadInt32();
                                 byte[] compBytes = reader.ReadBytes(((int)reader.BaseStream.Length) - 8);
-                                compBytes = LZ4Codec.Decode32(compBytes, 0, compBytes.Length, size);
+                                compBytes = LZ4Codec.Decode(compBytes, 0, compBytes.Length, size);
 
                                 data = compBytes;
                             }

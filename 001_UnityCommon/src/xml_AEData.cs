@@ -299,11 +299,11 @@ public class xml_AEObj {
 		blend = (xml_AEBlend) s.readInt();
 		// A frame count as an int is followed by that many frames back to back; a count of 0 gives
 		// an empty array.
-		int num = s.readInt();
-		animFrame = new xml_AEFrame[ num ];
-		for ( int l2 = 0; l2 < num; l2++ ) {
-			animFrame[ l2 ] = new xml_AEFrame();
-			animFrame[ l2 ].read( s );
+		int frameCount = s.readInt();
+		animFrame = new xml_AEFrame[ frameCount ];
+		for ( int i = 0; i < frameCount; i++ ) {
+			animFrame[ i ] = new xml_AEFrame();
+			animFrame[ i ].read( s );
 		}
 		// Rounds the position up to the next multiple of 4 so the next object starts aligned: 13
 		// becomes 16, while 16 stays 16.
@@ -345,11 +345,11 @@ public class xml_AEComp {
 		centered = ( s.readSByte() != 0 );
 		// An object count is followed by the objects in sequence, and each object realigns the
 		// stream to 4 bytes after its frames.
-		int num = s.readInt();
-		animObj = new xml_AEObj[ num ];
-		for ( int l2 = 0; l2 < num; l2++ ) {
-			animObj[ l2 ] = new xml_AEObj();
-			animObj[ l2 ].read( s );
+		int objCount = s.readInt();
+		animObj = new xml_AEObj[ objCount ];
+		for ( int i = 0; i < objCount; i++ ) {
+			animObj[ i ] = new xml_AEObj();
+			animObj[ i ].read( s );
 		}
 	}
 

@@ -107,8 +107,7 @@ namespace res {
         /// </summary>
         public static AEData<string> tween(ref AEData<string> previous, ref AEData<string> next, float needed, float passed)
         {
-            AEData<string> val = passed < needed ? new AEData<string>(){ valueA = previous.valueA } : new AEData<string>(){ valueA = next.valueA };
-            return val;
+            return passed < needed ? new AEData<string>(){ valueA = previous.valueA } : new AEData<string>(){ valueA = next.valueA };
         }
     }
 

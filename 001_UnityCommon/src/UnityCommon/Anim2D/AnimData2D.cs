@@ -118,7 +118,7 @@ namespace UnityCommon.Anim2D
 				}
 				if (blnUpdateTexture || ImageSizes == null)
 				{
-					ImageSizes = new float[Images.Count * 2];
+					ImageSizes = new float[Images.Count * ImageSize_ofs_Count];
 					for (int i = 0; i < Images.Count; i++)
 					{
 						if (Images[i] != null && Images[i].texture != null)
@@ -279,10 +279,10 @@ namespace UnityCommon.Anim2D
 		/// </summary>
 		override public bool Equals(System.Object obj)
 		{
-			AnimData2DProperties aeo = obj as AnimData2DProperties;
-			if (aeo != null)
-				return (aeo.timeScale == timeScale) &&
-					(aeo.bakedBaseline == bakedBaseline);
+			AnimData2DProperties other = obj as AnimData2DProperties;
+			if (other != null)
+				return (other.timeScale == timeScale) &&
+					(other.bakedBaseline == bakedBaseline);
 			return false;
 		}
 

@@ -324,8 +324,7 @@ namespace UnityCommon.Anim2D
 				meshRenderer.receiveShadows = false;
 				meshRenderer.lightProbeUsage = LightProbeUsage.Off;
 				meshRenderer.shadowCastingMode = ShadowCastingMode.Off;
-				ReflectionProbeUsage ru = ReflectionProbeUsage.Off;
-				meshRenderer.reflectionProbeUsage = ru;
+				meshRenderer.reflectionProbeUsage = ReflectionProbeUsage.Off;
 			}
 
 			meshRenderer.sortingLayerName = SortingLayerName;
@@ -544,7 +543,7 @@ namespace UnityCommon.Anim2D
 				{
 					ParticleNodeView particleNodeView = new ParticleNodeView();
 
-					GameObject go = (GameObject)Instantiate(node.ParticleSystemPrefab);
+					GameObject go = Instantiate(node.ParticleSystemPrefab);
 					go.hideFlags = HideFlags.DontSave;
 
 					var initialRotation = node.ParticleSystemPrefab.transform.rotation;
@@ -563,8 +562,7 @@ namespace UnityCommon.Anim2D
 							r.receiveShadows = false;
 							r.lightProbeUsage = LightProbeUsage.Off;
 							r.shadowCastingMode = ShadowCastingMode.Off;
-							ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.Off;
-							r.reflectionProbeUsage = reflectionProbeUsage;
+							r.reflectionProbeUsage = ReflectionProbeUsage.Off;
 							r.sortingLayerName = SortingLayerName;
 							r.sortingOrder = SortingLayerOrder;
 						}
@@ -601,8 +599,7 @@ namespace UnityCommon.Anim2D
 				// immediate destruction is used there.
 				if (Application.isEditor)
 				{
-					var vs = NodeParticles[i];
-					DestroyImmediate(vs.go);
+					DestroyImmediate(NodeParticles[i].go);
 				}
 				else
 				{

@@ -107,7 +107,7 @@ namespace UnityCommon.Anim2D
 					
 					// Depth is scaled by 1000 before truncating to int, so z differences down to
 					// 0.001 still affect ordering. For example, a z of 0.0125 gives a depth of 12.
-					sprite.depth = (int)(1000 * (controllernode.currentKeyFrameValue[2] - node.OffsetPos.z));
+					sprite.depth = (int)(1000 * (controllernode.currentKeyFrameValue[AnimData2DNode.NodeBezierProperties_PosZ] - node.OffsetPos.z));
 					sprite.materialProperties = new MaterialProperties
 					{
 						shader = animData.Nodes[i].RenderTypeShader,
@@ -157,16 +157,15 @@ namespace UnityCommon.Anim2D
 			float[] f = controllernode.currentKeyFrameValue;
 			
 			Color32 col = new Color32();
-			col.r = (byte)(f[ 6] * 255);
-            col.g = (byte)(f[ 7] * 255);
-            col.b = (byte)(f[ 8] * 255);
-			col.a = (byte)(f[ 9] * 2.55f);
+			col.r = (byte)(f[AnimData2DSprite.SpriteBezierProperties_ColorR] * 255);
+            col.g = (byte)(f[AnimData2DSprite.SpriteBezierProperties_ColorG] * 255);
+            col.b = (byte)(f[AnimData2DSprite.SpriteBezierProperties_ColorB] * 255);
+			col.a = (byte)(f[AnimData2DSprite.SpriteBezierProperties_Opacity] * 2.55f);
 			
 			
 			for(int i = 0; i < 4; ++i)
 			{
-				ref Color32 c = ref colors[voffset+i];
-				c = col;
+				colors[voffset+i] = col;
 			}
 			
 			dirtyColors = true;
@@ -190,7 +189,7 @@ namespace UnityCommon.Anim2D
 				
 				updateSpriteColors(sprite, controllernode, voffset);
 				
-				float fimageIndex = controllernode.currentKeyFrameValue[10];											
+				float fimageIndex = controllernode.currentKeyFrameValue[AnimData2DSprite.SpriteBezierProperties_ImageIndex];											
 				// Slot 10 is a local image index. It is rounded to the nearest integer and clamped
 				// into the node's table before mapping to a global image index. For example, 2.6
 				// becomes 3.
@@ -231,7 +230,7 @@ namespace UnityCommon.Anim2D
 				float packingOffsetX = sprite.packingOffsetX;
 				float packingOffsetY = sprite.packingOffsetY;
 				
-				int hFlipImage = (int)(controllernode.currentKeyFrameValue[11] + 0.5f);
+				int hFlipImage = (int)(controllernode.currentKeyFrameValue[AnimData2DSprite.SpriteBezierProperties_HFlip] + 0.5f);
 				// A flip swaps the UV pair and mirrors the packing offset so the trimmed image
 				// stays aligned. It forces a UV upload every frame while the flip is set.
 				if (hFlipImage != 0)
@@ -243,7 +242,7 @@ namespace UnityCommon.Anim2D
 					dirtyUVs = true;
 				}
 
-				int vFlipImage = (int)(controllernode.currentKeyFrameValue[12] + 0.5f);
+				int vFlipImage = (int)(controllernode.currentKeyFrameValue[AnimData2DSprite.SpriteBezierProperties_VFlip] + 0.5f);
 				if (vFlipImage != 0)
 				{
 					float swap = v1;
@@ -272,20 +271,20 @@ namespace UnityCommon.Anim2D
 				
 				
 				
-				float x1 = controllernode.currentKeyFrameValue[0];
-				float y1 = controllernode.currentKeyFrameValue[1];			
-				float rotdeg = controllernode.currentKeyFrameValue[5];			
-				float xscl = controllernode.currentKeyFrameValue[3];
-				float yscl = controllernode.currentKeyFrameValue[4];
+				float x1 = controllernode.currentKeyFrameValue[AnimData2DNode.NodeBezierProperties_PosX];
+				float y1 = controllernode.currentKeyFrameValue[AnimData2DNode.NodeBezierProperties_PosY];			
+				float rotrad = controllernode.currentKeyFrameValue[AnimData2DNode.NodeBezierProperties_Rotation];			
+				float xscl = controllernode.currentKeyFrameValue[AnimData2DNode.NodeBezierProperties_ScaleX];
+				float yscl = controllernode.currentKeyFrameValue[AnimData2DNode.NodeBezierProperties_ScaleY];
 
 				float xFixer = -node.OffsetPos.x;
 				float yFixer = -node.OffsetPos.y;
 				
 				// The angle is converted to an index into 2048-entry lookup tables. The mask wraps
 				// it into 0..2047, including negative angles through two's-complement.
-				int rotsindeg512 = ((int)(rotdeg * 325.9493f)) & 2047;
-				float sin = UnityCommon.PolyManager2D.MathHelper.sin_table[rotsindeg512];
-				float cos = UnityCommon.PolyManager2D.MathHelper.cos_table[rotsindeg512];
+				int rotIndex = ((int)(rotrad * 325.9493f)) & 2047;
+				float sin = UnityCommon.PolyManager2D.MathHelper.sin_table[rotIndex];
+				float cos = UnityCommon.PolyManager2D.MathHelper.cos_table[rotIndex];
 
 				float baseLineHackX = 0;
 				float baseLineHackY = 0;

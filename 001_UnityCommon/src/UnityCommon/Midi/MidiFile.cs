@@ -123,8 +123,7 @@ namespace UnityCommon.Midi
 		}
 		public float getEventRelativeTime(MidiTrack track)
 		{
-			int trackIndex = track.trackindex;
-			return getEventRelativeTime(trackIndex);
+			return getEventRelativeTime(track.trackindex);
 		}
 		float getEventRelativeTime(int track)
 		{
@@ -138,7 +137,7 @@ namespace UnityCommon.Midi
 			// soundStartTime_ counts 44100 samples per second, so dividing by 44100 gives seconds
 			// on the dsp clock; the event's beat time is then scaled by combinedTempo_ into
 			// seconds.
-			return soundStartTime_.stuff / 44100.0 + combinedTempo_ * tracks_[track].currentEvent_.time - MIDI_DELAY;
+			return soundStartTime_.samples / 44100.0 + combinedTempo_ * tracks_[track].currentEvent_.time - MIDI_DELAY;
 		}
 		public int tracks()
 		{
@@ -215,7 +214,6 @@ namespace UnityCommon.Midi
 		}
 		public int findInstrument(string name)
 		{
-			int unused = -1;
 			for(int i = 0; i < instrument_.Count; ++i)
 			{
 				if(!instrument_[i].deleted && instrument_[i].name == name)
@@ -223,7 +221,7 @@ namespace UnityCommon.Midi
 					return i;
 				}
 			}
-			return unused;
+			return -1;
 		}
 		public void addInstrumentReference(int instrumentIndex)
 		{
@@ -322,10 +320,10 @@ namespace UnityCommon.Midi
 					}
 
 					//make and read track
-					int light = (header[7] + (header[6] << 8) + (header[5] << 16) + (header[4] << 24));
-					tracks_[i].midiData_ = new byte[light];
+					int chunkLength = (header[7] + (header[6] << 8) + (header[5] << 16) + (header[4] << 24));
+					tracks_[i].midiData_ = new byte[chunkLength];
 					tracks_[i].trackindex = i;
-					file.Read(tracks_[i].midiData_, 0, light);
+					file.Read(tracks_[i].midiData_, 0, chunkLength);
 				}
 				// The tracks a format 0 file fans out to hold no data of their own.
 				for(; midiFormat_ == 0 && tracks < 16; ++tracks)
@@ -373,7 +371,7 @@ namespace UnityCommon.Midi
 						{
 							presv = MTrk.midiData_[pos++];
 							//get the type
-							stat = ((int)presv >> 4);
+							stat = (presv >> 4);
 						}
 
 						//if the type is a new type, save it for the next event
@@ -891,77 +889,77 @@ namespace UnityCommon.Midi
 		}
 		MidiActiveNote createNote(MidiTrack track)
 		{
-			MidiActiveNote o = null;
+			MidiActiveNote note = null;
 			// Only pooled notes that are not playing are reused; if none is free, a new note is
 			// made.
 			for(int i = 0; i < notePool.Count; ++i)
 			{
 				if(!notePool[i].handle.isPlaying)
 				{
-					o = notePool[i];
-					notePool.Remove(o);
-					o.handle.clip = null;
+					note = notePool[i];
+					notePool.Remove(note);
+					note.handle.clip = null;
 					break;
 				}
 			}
-			if(o == null)
-				o = new MidiActiveNote();
+			if(note == null)
+				note = new MidiActiveNote();
 
-			o.handle.timeSamples = 0;
-			o.handle.minDistance = volumeScale;
-			track.note_.Add(o);
-			o.obj.transform.parent = track.obj.transform;
-			o.obj.transform.localPosition = Vector3.zero;
-			o.obj.SetActive(true);
-			return o;
+			note.handle.timeSamples = 0;
+			note.handle.minDistance = volumeScale;
+			track.note_.Add(note);
+			note.obj.transform.parent = track.obj.transform;
+			note.obj.transform.localPosition = Vector3.zero;
+			note.obj.SetActive(true);
+			return note;
 		}
 		void generateNote(MidiTrack track, AudioClip sample, float eventVolume, float pitch, double when)
 		{
-			MidiActiveNote a = createNote(track);
+			MidiActiveNote note = createNote(track);
 
-			a.vol = eventVolume;
-			a.pitch = pitch;
+			note.vol = eventVolume;
+			note.pitch = pitch;
 
-			a.handle.volume = eventVolume 
+			note.handle.volume = eventVolume 
 					*(track.muted_ ? 0 : track.volume_)
 					*volume_
 					*fade_
 					*instrument_[track.instrumentBank_].vol;
-			a.handle.pitch = a.pitch
+			note.handle.pitch = note.pitch
 					*rate_*pitch_*track.pitch_;
-			a.handle.clip = sample;
+			note.handle.clip = sample;
 			
 			double dspTime = AudioSettings.dspTime;
 			// If the scheduled time has already passed, playback starts at once, offset into the
 			// clip by the elapsed time, so the note stays in sync.
 			if(dspTime > when)
 			{
-				a.handle.timeSamples = 
-					(int)(a.handle.clip.frequency * a.handle.pitch * (dspTime - when));
-				a.handle.Play();
+				note.handle.timeSamples = 
+					(int)(note.handle.clip.frequency * note.handle.pitch * (dspTime - when));
+				note.handle.Play();
 			}
 			else
 			{
-				a.handle.PlayScheduled(when);
+				note.handle.PlayScheduled(when);
 				
 			}
 		}
 		void generateNote(MidiTrack track, AudioClip sample, float eventVolume, float pitch)
 		{
-			MidiActiveNote a = createNote(track);
+			MidiActiveNote note = createNote(track);
 			
-			a.vol = eventVolume;
-			a.pitch = pitch;
+			note.vol = eventVolume;
+			note.pitch = pitch;
 	
-			a.handle.volume = eventVolume 
+			note.handle.volume = eventVolume 
 					*(track.muted_ ? 0 : track.volume_)
 					*volume_
 					*fade_
 					*instrument_[track.instrumentBank_].vol;
-			a.handle.pitch = a.pitch
+			note.handle.pitch = note.pitch
 					*rate_*pitch_*track.pitch_;
-			a.handle.clip = sample;
-			a.handle.Play();
+			note.handle.clip = sample;
+			note.handle.Play();
 		}
 		public void playSound(int audioTrack, int sample, float volume, float pitch)
 		{
@@ -1010,7 +1008,7 @@ namespace UnityCommon.Midi
 			}
 		}
 		[ShowInInspector]
-		public int MicrosecondsPerQuarterNote
+		public int TicksPerQuarterNote
 		{
 			// This returns quarter_, the ticks-per-quarter division from the header.
 			get { return quarter_; }

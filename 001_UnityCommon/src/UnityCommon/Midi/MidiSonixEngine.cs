@@ -17,22 +17,22 @@ namespace UnityCommon.Midi
 {
     public struct SoundTimeStamp
     {
-        public long stuff;
+        public long samples;
         public SoundTimeStamp(long t)
         {
-            stuff = t;
+            samples = t;
         }
         /// <summary>
         /// Result is t2 minus this, so it is positive when t2 is later: stamps 100 and 160 give 60.
         /// </summary>
         public long timeDifference(SoundTimeStamp t2)
         {
-            return t2.stuff - stuff;
+            return t2.samples - samples;
         }
 
         public SoundTimeStamp getFutureStamp(long delta)
         {
-            return new SoundTimeStamp(this.stuff + delta);
+            return new SoundTimeStamp(this.samples + delta);
         }
     }
 
@@ -72,7 +72,7 @@ namespace UnityCommon.Midi
             obj.name = "MidiActiveNote";
             GameObject.DontDestroyOnLoad(obj);
 
-            handle = (AudioSource)(obj.AddComponent<AudioSource>());
+            handle = obj.AddComponent<AudioSource>();
 
             handle.rolloffMode = AudioRolloffMode.Logarithmic;
             handle.minDistance = 5;

@@ -42,7 +42,7 @@ public class AELayerController : MonoBehaviour
                     if (layer_.keyFrames_IndexNew.frames_.Count != 0)
                     {
                         string s = Utils.StripExtension(aeFile_.Footage[layer_.resId_]);
-                        SpriteRenderer sr = gfx_.AddComponent<SpriteRenderer>() as SpriteRenderer;
+                        SpriteRenderer sr = gfx_.AddComponent<SpriteRenderer>();
                         sr.sprite = aeFile_.Sheets[s][layer_.keyFrames_IndexNew.frames_[0].data_.valueA];
                         sr.sortingOrder = layerIdx_;
 

@@ -165,10 +165,10 @@ public class BetterList<T> : IList<T>
     {
         if (this.buffer != null)
         {
-            EqualityComparer<T> @default = EqualityComparer<T>.Default;
+            EqualityComparer<T> comparer = EqualityComparer<T>.Default;
             for (int i = 0; i < this.size; i++)
             {
-                if (@default.Equals(this.buffer[i], item))
+                if (comparer.Equals(this.buffer[i], item))
                 {
                     this.size--;
                     this.buffer[i] = default(T);
@@ -221,29 +221,29 @@ public class BetterList<T> : IList<T>
     }
 
     /// <summary>
-    /// Bubble sort that stops after a pass with no swaps. It is stable, and num moves the start of
-    /// the next pass forward past the sorted prefix.
+    /// Bubble sort that stops after a pass with no swaps. It is stable, and start moves the beginning
+    /// of the next pass forward past the sorted prefix.
     /// </summary>
     public void Sort(BetterList<T>.CompareFunc comparer)
     {
-        int num = 0;
-        int num2 = this.size - 1;
-        bool flag = true;
-        while (flag)
+        int start = 0;
+        int max = this.size - 1;
+        bool changed = true;
+        while (changed)
         {
-            flag = false;
-            for (int i = num; i < num2; i++)
+            changed = false;
+            for (int i = start; i < max; i++)
             {
                 if (comparer(this.buffer[i], this.buffer[i + 1]) > 0)
                 {
                     T t = this.buffer[i];
                     this.buffer[i] = this.buffer[i + 1];
                     this.buffer[i + 1] = t;
-                    flag = true;
+                    changed = true;
                 }
-                else if (!flag)
+                else if (!changed)
                 {
-                    num = ((i != 0) ? (i - 1) : 0);
+                    start = ((i != 0) ? (i - 1) : 0);
                 }
             }
         }

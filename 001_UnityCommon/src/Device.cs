@@ -123,10 +123,9 @@ public class Device
 		try {                                      
 			AndroidJavaClass playerClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject activityObject = playerClass.GetStatic<AndroidJavaObject> ("currentActivity");
-			AndroidJavaObject androidID = activityObject.Call<AndroidJavaObject> ("getContentResolver");			
-			AndroidJavaClass adInfoClass = new AndroidJavaClass ("android.provider.Settings$Secure");
-			string id = (string)adInfoClass.CallStatic<string> ("getString", androidID, "android_id");
-			return id;
+			AndroidJavaObject contentResolver = activityObject.Call<AndroidJavaObject> ("getContentResolver");			
+			AndroidJavaClass secureSettingsClass = new AndroidJavaClass ("android.provider.Settings$Secure");
+			return secureSettingsClass.CallStatic<string> ("getString", contentResolver, "android_id");
 		} catch (System.Exception) {
 			return string.Empty;
 		}

@@ -22,20 +22,20 @@ public static class InputManager
 
 	static bool Enabled_;
 
-	static UnityCommon.Util.StaticUpdater.StaticUpdate bo;
+	static UnityCommon.Util.StaticUpdater.StaticUpdate tickUpdate;
 	static InputManager()
 	{
 		Enabled_ = true;
 		Reset();
 
 		string method_name = "Input";
-		if (bo == null)
+		if (tickUpdate == null)
 		{
-			bo = Tick;
+			tickUpdate = Tick;
 		}
 
 		// Registers Tick under "Input" so it runs every update without a scene object.
-		UnityCommon.Util.StaticUpdater.Add(method_name, bo);
+		UnityCommon.Util.StaticUpdater.Add(method_name, tickUpdate);
 	}
 
 	static TouchEvent[,] Down

@@ -46,28 +46,28 @@ public static class ListExtensions
 	//=================================================================
 	// Note this clobbers the enumerator :( -- or, returns it to 0
 	// More expensive than the typical one extension
-	public static bool Contains<T>( this IEnumerator<T> list, T item, bool reset)
+	public static bool Contains<T>( this IEnumerator<T> enumerator, T item, bool reset)
 	{
 		if (reset)
 		{
-			list.Reset();
+			enumerator.Reset();
 		}
-		while(list.MoveNext())
+		while(enumerator.MoveNext())
 		{
 			// Without reset the search continues from where the enumerator currently stands and
 			// leaves it after the match or at the end.
-			if (list.Current.Equals(item))
+			if (enumerator.Current.Equals(item))
 			{
 				if (reset)
 				{
-					list.Reset();
+					enumerator.Reset();
 				}
 				return true;
 			}
 		}
 		if (reset)
 		{
-			list.Reset();
+			enumerator.Reset();
 		}
 		return false;
 	}

@@ -3,6 +3,6 @@ namespace AdvancedInspector
     /// <summary>
     ///		Represents the method that will handle the Refreshed event of a AdvancedInspector.
     /// </summary>
-    /// <param name="rebuil">When true, requests a complete rebuild of the inspectors.</param>
-    public delegate void AdvancedInspectorForceRefresh(bool rebuil);
+    /// <param name="rebuild">When true, requests a complete rebuild of the inspectors.</param>
+    public delegate void AdvancedInspectorForceRefresh(bool rebuild);
 }

@@ -47,7 +47,7 @@ namespace DLC
 
                 var request = SingletonBehaviour<GlobalLookupManager>.Instance.LoadObjectAsync<T>(o);
                 activeRequest = request;
-                request.ManagedWait(null, (ObjectRef<T> objref, T o2) =>
+                request.ManagedWait(null, (ObjectRef<T> objref, T loadedObject) =>
                 {
                     // A newer startRequest or cancelRequest has replaced this request, so its
                     // result is discarded and activeRequest stays as the newer value.
@@ -57,7 +57,7 @@ namespace DLC
                     // With no watch object the callback always runs. With one, it runs only while
                     // that component still exists.
                     if (!watchingObject || watchObject != null)
-                        callback(objref, o2);
+                        callback(objref, loadedObject);
 
                     activeRequest = null;
                 });
@@ -116,8 +116,8 @@ namespace DLC
                 // A reference whose guid is missing from the guid cache fails on the next frame
                 // with UnbundledReference, once ManagedWait holds the handle to clear, and the
                 // callback gets a null object.
-                BundleObj budleobj;
-                if (!manager.guid2BundleObj.TryGetValue(objref.guid, out budleobj))
+                BundleObj bundleObj;
+                if (!manager.guid2BundleObj.TryGetValue(objref.guid, out bundleObj))
                 {
                     yield return null;
                     error = DLCError.UnbundledReference;
@@ -135,7 +135,7 @@ namespace DLC
                     yield break;
                 }
 
-                BundleInfo info = budleobj.Info;
+                BundleInfo info = bundleObj.Info;
                 if (!manager.IsBundleLoaded(info.bundleName))
                 {
                     // Runs the bundle load inline, so its yields pass straight through this
@@ -177,7 +177,7 @@ namespace DLC
                 // matches, ResultObject stays null, but Siblings is still filled.
                 if (typeof(T) == typeof(Sprite))
                 {
-                    string[] splitPath = budleobj.Path.Split('|');
+                    string[] splitPath = bundleObj.Path.Split('|');
                     AssetBundleRequest r = abs.getBundle().LoadAssetWithSubAssetsAsync<T>(splitPath[0]);
                     yield return r;
                     if (r.allAssets != null)
@@ -195,7 +195,7 @@ namespace DLC
                 }
                 else
                 {
-                    AssetBundleRequest r = abs.getBundle().LoadAssetAsync<T>(budleobj.Path);
+                    AssetBundleRequest r = abs.getBundle().LoadAssetAsync<T>(bundleObj.Path);
                     yield return r;
                     ResultObject = r.asset as T;
                 }
@@ -538,10 +538,10 @@ namespace DLC
 
         public void UnloadBundle(ObjectRefBase objref, bool forceUnload = false)
         {
-            BundleObj budleobj;
-            if (guid2BundleObj.TryGetValue(objref.guid, out budleobj))
+            BundleObj bundleObj;
+            if (guid2BundleObj.TryGetValue(objref.guid, out bundleObj))
             {
-                BundleInfo info = budleobj.Info;
+                BundleInfo info = bundleObj.Info;
                 UnloadBundle(info.bundleName, forceUnload);
             }
         }

@@ -94,8 +94,8 @@ namespace DLC
         {
             if (obj != null && obj is ObjectRef<T>)
             {
-                ObjectRef<T> ref2 = obj as ObjectRef<T>;
-                return string.Compare(guid, ref2.guid) == 0;
+                ObjectRef<T> other = obj as ObjectRef<T>;
+                return string.Compare(guid, other.guid) == 0;
             }
             return base.Equals(obj);
         }
@@ -134,8 +134,8 @@ namespace DLC
         {
             if (obj != null && obj is SpriteRef)
             {
-                SpriteRef ref2 = obj as SpriteRef;
-                return string.Compare(guid, ref2.guid) == 0;
+                SpriteRef other = obj as SpriteRef;
+                return string.Compare(guid, other.guid) == 0;
             }
             return base.Equals(obj);
         }

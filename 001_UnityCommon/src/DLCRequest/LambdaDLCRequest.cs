@@ -61,8 +61,7 @@ public class LambdaDLCRequest
 #if UNITY_ANDROID && !UNITY_EDITOR
         clientPlatform = "android";
 #endif
-        string clientVersionString = gameClientVersion;
-        Version clientVersion = new Version(clientVersionString);
+        Version clientVersion = new Version(gameClientVersion);
         string url = String.Format("{0}/DlcLookup?game_id={1}&platform={2}&client_version={3}", 
             Host, gameId, clientPlatform, clientVersion.ToString());
 

@@ -119,14 +119,14 @@ namespace UnityCommon
 			{
 				// Returns true if any driver has the entry, and every driver is still queried even
 				// after a hit.
-				bool flag = false;
+				bool found = false;
 
 				foreach (IFileSystemDriver driver in drivers_)
 				{
-					flag |= driver.exists(file, isDir);
+					found |= driver.exists(file, isDir);
 				}
 
-				return flag;
+				return found;
 			}
 		}
 

@@ -80,7 +80,7 @@ namespace UnityCommon
 		
 		public virtual T openAsset<T>(string file) where T : UnityEngine.Object
 		{
-			return (T)null;
+			return null;
 		}
 		
 		/// <summary>

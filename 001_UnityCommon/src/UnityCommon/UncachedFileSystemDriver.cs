@@ -33,7 +33,7 @@ namespace UnityCommon
 		
 		public override T openAsset<T>(string file)
 		{
-			return (T)null;
+			return null;
 		}
 	}
 }

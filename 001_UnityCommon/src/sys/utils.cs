@@ -97,8 +97,7 @@ namespace sys
 
         public static string GetResourceDir()
         {
-            string path= Application.streamingAssetsPath+'/';
-            return path;
+            return Application.streamingAssetsPath+'/';
         }
 
         public static int RandomInt(int min,int max)
@@ -112,8 +111,7 @@ namespace sys
 
         public static string RandomFile(string base_, int min, int max)
         {
-            int id = Utils.RandomInt(min,max);
-            return string.Format("{0}{1}",base_,id);
+            return string.Format("{0}{1}",base_,Utils.RandomInt(min,max));
 
         }
 

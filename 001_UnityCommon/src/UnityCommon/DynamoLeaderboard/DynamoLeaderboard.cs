@@ -283,11 +283,11 @@ namespace UnityCommon.DynamoLeaderboard
                 // empty list.
                 if( webRequest.responseCode == 200)
                 {
-                    var jsonResponce = javax.json.JsonReader.createReader(Encoding.UTF8.GetString(webRequest.downloadHandler.data));
-                    javax.json.JsonArray jsonResponceArray;
+                    var jsonResponse = javax.json.JsonReader.createReader(Encoding.UTF8.GetString(webRequest.downloadHandler.data));
+                    javax.json.JsonArray jsonResponseArray;
                     try
                     {
-                        jsonResponceArray = jsonResponce.readArray();
+                        jsonResponseArray = jsonResponse.readArray();
                     }
                     catch{
                         if(callback != null)
@@ -305,24 +305,24 @@ namespace UnityCommon.DynamoLeaderboard
                         yield break;
                     }
                     
-                    for(int i = 0; i < jsonResponceArray.size(); i++){
+                    for(int i = 0; i < jsonResponseArray.size(); i++){
                         ResponseBase entryResponse = null;
-                        var responceEntry = jsonResponceArray.getJsonObject(i);
+                        var responseEntry = jsonResponseArray.getJsonObject(i);
                         object error = null;
-                        if(responceEntry.containsKey("error")){
-                            error = responceEntry.get("error");
+                        if(responseEntry.containsKey("error")){
+                            error = responseEntry.get("error");
                         }
-                        if(responceEntry.containsKey("result"))
+                        if(responseEntry.containsKey("result"))
                         {
                             // A boolean result marks a post reply; anything else is read as a
                             // leaderboard object, which throws if it is not a table.
-                            if(responceEntry.get("result") is bool)
+                            if(responseEntry.get("result") is bool)
                             {
-                                entryResponse = new ResponsePost(error, responceEntry.getBoolean("result"));
+                                entryResponse = new ResponsePost(error, responseEntry.getBoolean("result"));
                             }
                             else
                             {
-                                entryResponse = new ResponseTop(error, responceEntry.getJsonObject("result"));
+                                entryResponse = new ResponseTop(error, responseEntry.getJsonObject("result"));
                             }
                         }
                         responseList.Add(entryResponse);

@@ -79,29 +79,29 @@ public class StructureListMenu : MenuBehaviour {
 
         switch (option)
         {
-            case 0:
+            case StructureSelectionMenu.STRUCTURES_MSM1:
                 loadFromStorage = UIController.Instance.structuresLoadedMSM1;
                 // tabId is the value handed to each newly made item and passed on when its info
                 // menu opens.
                 tabId = 1;
                 break;
-            case 1:
+            case StructureSelectionMenu.DECORATIONS_MSM1:
                 tabId = 3;
                 loadFromStorage = UIController.Instance.decorationsLoadedMSM1;
                 break;
-            case 2:
+            case StructureSelectionMenu.OBSTACLES_MSM1:
                 tabId = 3;
                 loadFromStorage = UIController.Instance.obstaclesLoadedMSM1;
                 break;
-            case 3:
+            case StructureSelectionMenu.STRUCTURES_MSM2:
                 tabId = 1;
                 loadFromStorage = UIController.Instance.structuresLoadedMSM2;
                 break;
-            case 4:
+            case StructureSelectionMenu.DECORATIONS_MSM2:
                 tabId = 3;
                 loadFromStorage = UIController.Instance.decorationsLoadedMSM2;
                 break;
-            case 5:
+            case StructureSelectionMenu.OBSTACLES_MSM2:
                 tabId = 3;
                 loadFromStorage = UIController.Instance.obstaclesLoadedMSM2;
                 break;
@@ -119,12 +119,12 @@ public class StructureListMenu : MenuBehaviour {
             {
                 name = structure.structureData.structureName;
                 type = structure.structureData.structureType;
-                if ((option == 0 && !type.Equals("decoration") && !type.Equals("obstacle"))
-                || (option == 1 && type.Equals("decoration"))
-                || (option == 2 && type.Equals("obstacle"))
-                || (option == 3 && !name.Contains("OBSTACLE") && !name.Contains("DECORATION"))
-                || (option == 4 && name.Contains("DECORATION"))
-                || (option == 5 && name.Contains("OBSTACLE")))
+                if ((option == StructureSelectionMenu.STRUCTURES_MSM1 && !type.Equals("decoration") && !type.Equals("obstacle"))
+                || (option == StructureSelectionMenu.DECORATIONS_MSM1 && type.Equals("decoration"))
+                || (option == StructureSelectionMenu.OBSTACLES_MSM1 && type.Equals("obstacle"))
+                || (option == StructureSelectionMenu.STRUCTURES_MSM2 && !name.Contains("OBSTACLE") && !name.Contains("DECORATION"))
+                || (option == StructureSelectionMenu.DECORATIONS_MSM2 && name.Contains("DECORATION"))
+                || (option == StructureSelectionMenu.OBSTACLES_MSM2 && name.Contains("OBSTACLE")))
                 {
                     structures.Add(structure);
                 }
@@ -134,7 +134,7 @@ public class StructureListMenu : MenuBehaviour {
         {
             // Only option 4 reads the decorations list; every other option filters the structures
             // list.
-            List<StructureData> sub_structures = option == 4 ? context.Data.decorations : context.Data.structures;
+            List<StructureData> sub_structures = option == StructureSelectionMenu.DECORATIONS_MSM2 ? context.Data.decorations : context.Data.structures;
             foreach (StructureData structureData in sub_structures)
             {
                 if (structureData.ignore)
@@ -144,12 +144,12 @@ public class StructureListMenu : MenuBehaviour {
                 var type = structureData.structureType;
                 var name = structureData.structureName;
 
-                if ((option == 0 && (!type.Equals("decoration") && (!type.Equals("obstacle"))))
-                || (option == 1 && (type.Equals("decoration")))
-                || (option == 2 && (type.Equals("obstacle")))
-                || (option == 3 && (!name.Contains("OBSTACLE") && !name.Contains("DECORATION")))
-                || (option == 4 && name.Contains("DECORATION"))
-                || (option == 5 && name.Contains("OBSTACLE")))
+                if ((option == StructureSelectionMenu.STRUCTURES_MSM1 && (!type.Equals("decoration") && (!type.Equals("obstacle"))))
+                || (option == StructureSelectionMenu.DECORATIONS_MSM1 && (type.Equals("decoration")))
+                || (option == StructureSelectionMenu.OBSTACLES_MSM1 && (type.Equals("obstacle")))
+                || (option == StructureSelectionMenu.STRUCTURES_MSM2 && (!name.Contains("OBSTACLE") && !name.Contains("DECORATION")))
+                || (option == StructureSelectionMenu.DECORATIONS_MSM2 && name.Contains("DECORATION"))
+                || (option == StructureSelectionMenu.OBSTACLES_MSM2 && name.Contains("OBSTACLE")))
                 {
 
                     var structureItem = Instantiate<GameObject>(
@@ -173,22 +173,22 @@ public class StructureListMenu : MenuBehaviour {
             switch (option)
             {
 
-                case 0:
+                case StructureSelectionMenu.STRUCTURES_MSM1:
                     UIController.Instance.structuresLoadedMSM1 = true;
                     break;
-                case 1:
+                case StructureSelectionMenu.DECORATIONS_MSM1:
                     UIController.Instance.decorationsLoadedMSM1 = true;
                     break;
-                case 2:
+                case StructureSelectionMenu.OBSTACLES_MSM1:
                     UIController.Instance.obstaclesLoadedMSM1 = true;
                     break;
-                case 3:
+                case StructureSelectionMenu.STRUCTURES_MSM2:
                     UIController.Instance.structuresLoadedMSM2 = true;
                     break;
-                case 4:
+                case StructureSelectionMenu.DECORATIONS_MSM2:
                     UIController.Instance.decorationsLoadedMSM2 = true;
                     break;
-                case 5:
+                case StructureSelectionMenu.OBSTACLES_MSM2:
                     UIController.Instance.obstaclesLoadedMSM2 = true;
                     break;
             }

@@ -67,7 +67,7 @@ public class ItemListMenu : MenuBehaviour
                 {
                     continue;
                 }
-                GameObject itemListItem = (GameObject)Instantiate(itemListItemPrefab.gameObject, UIController.Instance.itemStorage, false);
+                GameObject itemListItem = Instantiate(itemListItemPrefab.gameObject, UIController.Instance.itemStorage, false);
                 ItemListItem item = itemListItem.GetComponent<ItemListItem>();
                 item.Init(data, context);
                 items.Add(item);

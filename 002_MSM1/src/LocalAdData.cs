@@ -26,18 +26,18 @@ public class LocalAdData
 		if (json.containsKey (TIMESTAMPS))
 		{
 			// When the key is absent, the map stays empty.
-			times = jsonArrayToList(json.getJsonArray (TIMESTAMPS));
+			times = jsonArrayToTimes(json.getJsonArray (TIMESTAMPS));
 		}
 	}
 
 	public JsonObject toJson ()
 	{
 		JsonObjectBuilder builder = JsonFactory.createObjectBuilder ();
-		builder.add (TIMESTAMPS, listToJsonArray(times));
+		builder.add (TIMESTAMPS, timesToJsonArray(times));
 		return builder.build();
 	}
 
-	private static JsonArray listToJsonArray(SortedDictionary<string, DateTime> dict)
+	private static JsonArray timesToJsonArray(SortedDictionary<string, DateTime> dict)
 	{
 		JsonArrayBuilder contents = JsonFactory.createArrayBuilder();
 		foreach (var kvp in dict) {
@@ -49,7 +49,7 @@ public class LocalAdData
 		return contents.build ();
 	}
 
-	private static SortedDictionary<string, DateTime> jsonArrayToList(JsonArray contents)
+	private static SortedDictionary<string, DateTime> jsonArrayToTimes(JsonArray contents)
 	{
 		SortedDictionary<string, DateTime> dict = new SortedDictionary<string, DateTime> ();
 		for (int i = 0; i < contents.size (); i++) {

@@ -32,7 +32,7 @@ public class MonsterInfoBoxMonsterRequirementsPanel : MenuPanel {
 		if (!data.genes.Contains ("F") || data.id == 155) {
 			goldButtonHolder.gameObject.SetActive (false);
 		} else {
-			goldButtonText.text = UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString ("REQUIREMENTS_GOLD");
+			goldButtonText.text = SOLVEDEXLocalization.Instance.getString ("REQUIREMENTS_GOLD");
 		}
 
 		loading = true;
@@ -116,10 +116,10 @@ public class MonsterInfoBoxMonsterRequirementsPanel : MenuPanel {
 			if (isGold) {
 				StartCoroutine (LoadGoldRequirements ());
 				// The label names the list the button switches to, not the one now shown.
-				goldButtonText.text = UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString ("REQUIREMENTS_NORMAL");
+				goldButtonText.text = SOLVEDEXLocalization.Instance.getString ("REQUIREMENTS_NORMAL");
 			} else {
 				StartCoroutine (LoadRequirements (data));
-				goldButtonText.text = UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString ("REQUIREMENTS_GOLD");
+				goldButtonText.text = SOLVEDEXLocalization.Instance.getString ("REQUIREMENTS_GOLD");
 			}
 		}
 	}

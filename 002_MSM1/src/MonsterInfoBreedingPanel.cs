@@ -13,7 +13,7 @@ public class MonsterInfoBreedingPanel : MenuPanel {
 		foreach (BreedingCombination breedingCombination in breedingCombinations) {
 			MonsterBreedingInfo breedingInfo = GameObject.Instantiate(monsterBreedingInfoPrefab);
 			// Each entry gets the current context rather than one passed into this panel.
-			breedingInfo.Init(breedingCombination, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+			breedingInfo.Init(breedingCombination, UIController.Instance.CurrentContext);
 			breedingInfo.transform.SetParent(contentRoot, false);
 		}
 	}

@@ -32,7 +32,7 @@ public class MonsterInfoLikes : MonoBehaviour {
 			monster = context.Data.GetMonster (monsterId);
 			if (monster != null) {
 				if (monster.portrait != null) {
-					Helpers. LoadRef (entityImage, monster.portrait, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentMenu);
+					Helpers. LoadRef (entityImage, monster.portrait, UIController.Instance.CurrentMenu);
 				}
 				entityName.text = context.GetLocalizedText (monster.monsterName);
 				// The context is cast to MSM1.GameContext, so a monster like assumes an MSM1
@@ -42,13 +42,12 @@ public class MonsterInfoLikes : MonoBehaviour {
 				Debug.LogFormat ("Entity with id {0} is not a monster.", like);
 			}
 		} else { // Structure entity
-			// Holds a structure id despite the variable name.
-			monsterId = context.GetStructureFromEntity (like);
-			if (monsterId != -1) {
-				structure = context.Data.GetStructure (monsterId);
+			int structureId = context.GetStructureFromEntity (like);
+			if (structureId != -1) {
+				structure = context.Data.GetStructure (structureId);
 				if (structure != null) {
 					if (structure.graphic != null) {
-						Helpers. LoadRef (entityImage, structure.graphic, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentMenu);
+						Helpers. LoadRef (entityImage, structure.graphic, UIController.Instance.CurrentMenu);
 					}
 					entityName.text = context.GetLocalizedText (structure.structureName);
 				} else {

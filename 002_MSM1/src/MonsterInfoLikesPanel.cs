@@ -13,7 +13,7 @@ public class MonsterInfoLikesPanel : MenuPanel {
 		this.title.text = title;
 		foreach (int like in likes) {
 			MonsterInfoLikes likeInfo = GameObject.Instantiate(monsterLikesPrefab);
-			likeInfo.Init (like, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+			likeInfo.Init (like, UIController.Instance.CurrentContext);
 			likeInfo.transform.SetParent(contentRoot, false);
 		}
 	}

@@ -40,7 +40,7 @@ public class MonsterInfoMenu : MenuBehaviour {
 		if(args.ContainsKey("context")) {
 			// The passed context becomes the current context before any panel reads it, so every
 			// panel uses that context.
-			UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext = (IGameContext)args["context"];
+			UIController.Instance.CurrentContext = (IGameContext)args["context"];
 		}
 
 		// Get monster data from the menu arguments.
@@ -48,32 +48,32 @@ public class MonsterInfoMenu : MenuBehaviour {
 
 		// Add info panel
 		MonsterInfoPanel panel = Instantiate(monsterInfoPanelPrefab);
-		panel.Init(monsterData, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+		panel.Init(monsterData, UIController.Instance.CurrentContext);
 		panel.transform.SetParent(scrollRect.content, false);
 
 		// Add elements panel
 		MonsterElementsPanel elementsPanel = Instantiate(monsterElementsPanelPrefab);
-		elementsPanel.Init(monsterData, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+		elementsPanel.Init(monsterData, UIController.Instance.CurrentContext);
 		elementsPanel.transform.SetParent(scrollRect.content, false);
 
 		// Add description panel
 		MonsterDescriptionPanel descriptionPanel = Instantiate(monsterDescriptionPanelPrefab);
-		descriptionPanel.Init(monsterData, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+		descriptionPanel.Init(monsterData, UIController.Instance.CurrentContext);
 		descriptionPanel.transform.SetParent(scrollRect.content, false);
 
 		// Add boxed panel
 		if (monsterData.genes.Contains("U") || monsterData.genes.Contains("F") || monsterData.genes.Contains("T")) {
 			MonsterInfoBoxedPanel boxedPanel = Instantiate (monsterInfoBoxedPanelPrefab);
-			boxedPanel.Init (monsterData, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+			boxedPanel.Init (monsterData, UIController.Instance.CurrentContext);
 			boxedPanel.transform.SetParent (scrollRect.content, false);
 		}
 
 		// Add Earnings panel
-		if (UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext == UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.MSM1Context) {
-			var earningData = UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext.DB.Table<MSM1.EarningsLookup>().Where (x => x.monster == monsterData.id);
+		if (UIController.Instance.CurrentContext == UIController.Instance.MSM1Context) {
+			var earningData = UIController.Instance.CurrentContext.DB.Table<MSM1.EarningsLookup>().Where (x => x.monster == monsterData.id);
 			if (earningData.Count () > 0) {
 				MonsterEarningsPanel earningsPanel = Instantiate (monsterEarningsPanelPrefab);
-				earningsPanel.Init (monsterData, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+				earningsPanel.Init (monsterData, UIController.Instance.CurrentContext);
 				earningsPanel.transform.SetParent (scrollRect.content, false);
 			}
 		}
@@ -82,7 +82,7 @@ public class MonsterInfoMenu : MenuBehaviour {
 		else {
 			if (monsterData.animation_baby != null) {
 				MonsterInfoAdultPanel adultPanel = Instantiate (monsterInfoAdultPanelPrefab);
-				adultPanel.Init (monsterData, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+				adultPanel.Init (monsterData, UIController.Instance.CurrentContext);
 				adultPanel.transform.SetParent (scrollRect.content, false);
 			}
 		}
@@ -90,13 +90,13 @@ public class MonsterInfoMenu : MenuBehaviour {
 		// Add Likes panel
 		if (monsterData.likes.Count > 0 && !monsterData.genes.Contains("U") && !monsterData.genes.Contains("T")) {
 			MonsterInfoLikesPanel likesPanel = Instantiate(monsterInfoLikesPanelPrefab);
-			likesPanel.Init (UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString ("HEADING_LIKES"), monsterData.likes);
+			likesPanel.Init (SOLVEDEXLocalization.Instance.getString ("HEADING_LIKES"), monsterData.likes);
 			likesPanel.transform.SetParent(scrollRect.content, false);
 		}
 
 		// Add breeding panel
 		List<BreedingCombination> breedingCombinations =
-			UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext.GetBreedingCombinationsForMonster(monsterData.id);
+			UIController.Instance.CurrentContext.GetBreedingCombinationsForMonster(monsterData.id);
 		if (breedingCombinations.Count > 0) {
 			MonsterInfoBreedingPanel breedingPanel = Instantiate(monsterInfoBreedingPanelPrefab);
 			breedingPanel.Init(monsterData, breedingCombinations);
@@ -105,21 +105,21 @@ public class MonsterInfoMenu : MenuBehaviour {
 
 		// Add Islands panel
 		MonsterInfoIslandsPanel islandsPanel = Instantiate(monsterInfoIslandsPanelPrefab);
-		islandsPanel.Init (monsterData, UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext);
+		islandsPanel.Init (monsterData, UIController.Instance.CurrentContext);
 		islandsPanel.transform.SetParent(scrollRect.content, false);
 
 		// Add Box Monster panel
-		var boxMonsterRequirements = UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext.GetBoxMonsterRequirements(monsterData.id);
+		var boxMonsterRequirements = UIController.Instance.CurrentContext.GetBoxMonsterRequirements(monsterData.id);
 		// Only added when requirements exist, because the requirements panel loads its list from
 		// the same lookup.
 		if (boxMonsterRequirements != null && boxMonsterRequirements.Count > 0) {
-			MonsterInfoBoxMonsterRequirementsPanel boxMonsterRequirements_Panel = Instantiate(monsterInfoBoxMonsterRequirementsPanelPrefab);
-			boxMonsterRequirements_Panel.Init (monsterData);
-			boxMonsterRequirements_Panel.transform.SetParent(scrollRect.content, false);
+			MonsterInfoBoxMonsterRequirementsPanel boxMonsterRequirementsPanel = Instantiate(monsterInfoBoxMonsterRequirementsPanelPrefab);
+			boxMonsterRequirementsPanel.Init (monsterData);
+			boxMonsterRequirementsPanel.transform.SetParent(scrollRect.content, false);
 		}
 
 		// Add starchart menu
-		if (UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext == UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.MSM2Context
+		if (UIController.Instance.CurrentContext == UIController.Instance.MSM2Context
 			&& monsterData.genes.Contains("celestial")) {
 			// Instantiated directly under the content, unlike the other panels, which are parented
 			// after Init.
@@ -131,11 +131,11 @@ public class MonsterInfoMenu : MenuBehaviour {
 		// for getListColor.
 		MenuPanel[] panels = scrollRect.content.GetComponentsInChildren<MenuPanel> ();
 		for (int i = 0; i < panels.Length; i++) {
-			panels [i].SetBackgroundColor (UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.settings.getListColor (i));
+			panels [i].SetBackgroundColor (UIController.Instance.settings.getListColor (i));
 		}
 
 		// Compares references, so any context other than MSM1 uses the second placement.
-		string placement = (object) UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext == (object) UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.MSM1Context ? "msm_monster_tab" : "dof_monster_tab";
+		string placement = UIController.Instance.CurrentContext == UIController.Instance.MSM1Context ? "msm_monster_tab" : "dof_monster_tab";
 		AdSupport.showPlacement(placement);
 	}
 

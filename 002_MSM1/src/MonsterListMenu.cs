@@ -115,35 +115,35 @@ public class MonsterListMenu : MenuBehaviour
 		/// </summary>
 		private List<string> dofGeneConversion(List<string> genes)
 		{
-			List<string> reoderedGenes = new List<string>();
+			List<string> reorderedGenes = new List<string>();
 			foreach (string gene in genes)
 			{
 				switch (gene)
 				{
 					case "air":
-						reoderedGenes.Add("a");
+						reorderedGenes.Add("a");
 						break;
 					case "plant":
-						reoderedGenes.Add("b");
+						reorderedGenes.Add("b");
 						break;
 					case "earth":
-						reoderedGenes.Add("c");
+						reorderedGenes.Add("c");
 						break;
 					case "water":
-						reoderedGenes.Add("d");
+						reorderedGenes.Add("d");
 						break;
 					case "cold":
-						reoderedGenes.Add("e");
+						reorderedGenes.Add("e");
 						break;
 					case "fire":
-						reoderedGenes.Add("f");
+						reorderedGenes.Add("f");
 						break;
 					case "celestial":
-						reoderedGenes.Add("g");
+						reorderedGenes.Add("g");
 						break;
 				}
 			}	
-			return reoderedGenes;
+			return reorderedGenes;
 		}
 		
 		public int Compare(MonsterListItem m1, MonsterListItem m2) 
@@ -233,8 +233,8 @@ public class MonsterListMenu : MenuBehaviour
 			UIController.Instance.CurrentContext = (IGameContext)args["context"];
 
 		filterPopup.Init(UIController.Instance.CurrentContext);
-		filterPopup.onFilterOptionsChangedDelegate += new FilterPopup.OnFilterOptionsChangedDelegate(onFilterOptionsChanged);
-		filterPopup.onFilterOptionsChangedDelegate += new FilterPopup.OnFilterOptionsChangedDelegate(metrics.MetricsManager.OnFilterOptionsChanged);
+		filterPopup.onFilterOptionsChangedDelegate += onFilterOptionsChanged;
+		filterPopup.onFilterOptionsChangedDelegate += metrics.MetricsManager.OnFilterOptionsChanged;
 
 		nativeAds.Load(OnAdsLoaded);
 
@@ -306,7 +306,7 @@ public class MonsterListMenu : MenuBehaviour
 			// adsButton stays null and UpdateList never places one.
 			if (listIndex == adsPlacementIndex && nativeAds.HasAd())
 			{
-				GameObject ad = GameObject.Instantiate(monsterListAdsPrefab) as GameObject; 
+				GameObject ad = GameObject.Instantiate(monsterListAdsPrefab); 
 				ad.transform.SetParent(scrollRect.content, false);
 				adsButton = ad.GetComponent<SponsoredAdsButton>();
 				adsButton.SetBackgroundColor (UIController.Instance.settings.getListColor(listIndex));

@@ -23,16 +23,16 @@ public class NativeAdPlacement
 
         placementName = (string) ht["placement_name"];
             
-        // Each ad is re-encoded so NativeAd parses its own JSON; a missing "ad_list" leaves al
+        // Each ad is re-encoded so NativeAd parses its own JSON; a missing "ad_list" leaves adList
         // null and the foreach throws.
-        ArrayList al =(ArrayList)ht["ad_list"];
+        ArrayList adList =(ArrayList)ht["ad_list"];
         Debug.Log("placement name = "+ placementName);
 
-        foreach(var a in al)
+        foreach(var ad in adList)
         {
 
 
-            this.ads.Add(new NativeAd(MiniJSON.jsonEncode(a)));
+            this.ads.Add(new NativeAd(MiniJSON.jsonEncode(ad)));
 
         }
 

@@ -21,13 +21,13 @@ public class ObstacleListMenu : MenuBehaviour
     public override void Init(Dictionary<string, object> args) {
         base.Init(args);
         if(args.ContainsKey("context")) {
-            SingletonBehaviour<UIController>.Instance.CurrentContext = (IGameContext)args["context"];
+            UIController.Instance.CurrentContext = (IGameContext)args["context"];
         }
         
         // "option" must be present and boxed as an int, or the cast throws. 0 lists
         // non-decoration, non-obstacle structures; 1 lists decorations whose name text lacks
         // "OBSTACLE"; 2 lists obstacles.
-        this.LoadStructures(SingletonBehaviour<UIController>.Instance.CurrentContext, (int)args["option"]);
+        this.LoadStructures(UIController.Instance.CurrentContext, (int)args["option"]);
     }
 
     /// <summary>
@@ -36,11 +36,11 @@ public class ObstacleListMenu : MenuBehaviour
     /// </summary>
     private void UpdateList() {
         int colorIdx = 0;
-        foreach (StructureListItem obj in structures) {
+        foreach (StructureListItem item in structures) {
             // Set bg color of structureList Item
-            obj.bg.color = SingletonBehaviour<UIController>.Instance.settings.getListColor(colorIdx);
+            item.bg.color = UIController.Instance.settings.getListColor(colorIdx);
             colorIdx++;
-            obj.gameObject.SetActive(true);
+            item.gameObject.SetActive(true);
         }
     }
 
@@ -52,16 +52,16 @@ public class ObstacleListMenu : MenuBehaviour
             
             // Option 1 also tests the displayed name, so a decoration labelled with "OBSTACLE" is
             // excluded here even though its type is not "obstacle".
-            if(((option == 0) && (!structType.Equals("decoration") && !structType.Equals("obstacle"))) ||
-                    ((option == 1) && (structType.Equals("decoration") && !item.structureName.text.Contains("OBSTACLE"))) ||
-                    ((option == 2) && (structType.Equals("obstacle")))) 
+            if(((option == StructureSelectionMenu.STRUCTURES_MSM1) && (!structType.Equals("decoration") && !structType.Equals("obstacle"))) ||
+                    ((option == StructureSelectionMenu.DECORATIONS_MSM1) && (structType.Equals("decoration") && !item.structureName.text.Contains("OBSTACLE"))) ||
+                    ((option == StructureSelectionMenu.OBSTACLES_MSM1) && (structType.Equals("obstacle")))) 
             {
                 // Passing false keeps the item's local layout values rather than its world
                 // position, so it fits the scroll content.
                 item.transform.SetParent(scrollRect.content, false);
                 
                 // Set bg color of structureList Item
-                item.bg.color = SingletonBehaviour<UIController>.Instance.settings.getListColor(colorIdx);
+                item.bg.color = UIController.Instance.settings.getListColor(colorIdx);
                 colorIdx++;
                 Debug.LogFormat("Structure name: {0}", item.structureName.text);
                 this.structures.Add(item);
@@ -73,9 +73,9 @@ public class ObstacleListMenu : MenuBehaviour
     }
 
     private void onItemSelected(int structureId) {
-        IGameContext context = SingletonBehaviour<UIController>.Instance.CurrentContext;
+        IGameContext context = UIController.Instance.CurrentContext;
         
-        SingletonBehaviour<UIController>.Instance.PushMenu("StructureInfoMenu", new Dictionary<string, object> {
+        UIController.Instance.PushMenu("StructureInfoMenu", new Dictionary<string, object> {
             { "structure", context.Data.GetStructure(structureId)},
             { "context", context },
         });
@@ -104,8 +104,8 @@ public class ObstacleListMenu : MenuBehaviour
     public override void onExit() {
         base.onExit();
         // Moves every listed item back into shared storage so another menu can reparent it.
-        foreach (StructureListItem ich in structures) {
-            ich.transform.SetParent( SingletonBehaviour<UIController>.Instance.storage);
+        foreach (StructureListItem item in structures) {
+            item.transform.SetParent( UIController.Instance.storage);
         }
     }
 

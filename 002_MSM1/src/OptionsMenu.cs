@@ -19,13 +19,11 @@ public class OptionsMenu : MenuBehaviour
     public override void Init(Dictionary<string, object> args) {
         base.Init(args);
 
-        TitleText.text = UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString("TAB_OPTIONS");
+        TitleText.text = SOLVEDEXLocalization.Instance.getString("TAB_OPTIONS");
 
-        string versionText = string.Empty;
         // Example: with a client version string "1.2.3" and revision 45, the line reads
         // "<localized title> 1.2.3 (45)".
-        versionText += string.Format("{0} {1} ({2})", UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString("TITLE_CLIENT_VERSION"), ClientVersion.GetClientVersionString(), ClientVersion.Revision);
-        VersionText.text = versionText;
+        VersionText.text = string.Format("{0} {1} ({2})", SOLVEDEXLocalization.Instance.getString("TITLE_CLIENT_VERSION"), ClientVersion.GetClientVersionString(), ClientVersion.Revision);
 
         // Create options
         AddOption("CONTACT_SUPPORT", Support);
@@ -41,7 +39,7 @@ public class OptionsMenu : MenuBehaviour
     /// </summary>
     private void AddOption(string title, System.Action onClick) {
         OptionItem item = GameObject.Instantiate(optionItemPrefab);
-        item.text.text = UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString(title);
+        item.text.text = SOLVEDEXLocalization.Instance.getString(title);
         // The localized title is only the label; the click runs the given action directly.
         item.clickAction = onClick;
         item.transform.SetParent(optionHolder, false);
@@ -53,27 +51,27 @@ public class OptionsMenu : MenuBehaviour
     /// </summary>
     public void PrivacyPolicy() {
         MetricsManager.LogEvent(EventNames.OPTION_BUTTON_CLICK, "button", "PRIVACY_POLICY");
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString("URL_PRIVACY_POLICY"));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString("URL_PRIVACY_POLICY"));
     }
 
     public void TermsOfService() {
         MetricsManager.LogEvent(EventNames.OPTION_BUTTON_CLICK, "button", "TERMS_OF_SERVICE");
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString("URL_TERMS_OF_SERVICE"));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString("URL_TERMS_OF_SERVICE"));
     }
 
     public void Support() {
         MetricsManager.LogEvent(EventNames.OPTION_BUTTON_CLICK, "button", "SUPPORT");
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString("URL_SUPPORT"));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString("URL_SUPPORT"));
     }
 
     public void Facebook() {
         MetricsManager.LogEvent(EventNames.OPTION_BUTTON_CLICK, "button", "FACEBOOK");
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString("URL_MSM_FACEBOOK"));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString("URL_MSM_FACEBOOK"));
     }
 
     public void Twitter() {
         MetricsManager.LogEvent(EventNames.OPTION_BUTTON_CLICK, "button", "TWITTER");
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString("URL_MSM_TWITTER"));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString("URL_MSM_TWITTER"));
     }
 
     /// <summary>
@@ -81,27 +79,27 @@ public class OptionsMenu : MenuBehaviour
     /// key, giving "RATE_US_URL_STORE_ANDROID".
     /// </summary>
     public void RateUs() {
-        string platform = "URL_STORE_ANDROID";
+        string urlKey = "URL_STORE_ANDROID";
 
-        metrics.MetricsManager.LogEvent(metrics.EventNames.OPTION_BUTTON_CLICK, "button", "RATE_US_" + platform);
+        metrics.MetricsManager.LogEvent(metrics.EventNames.OPTION_BUTTON_CLICK, "button", "RATE_US_" + urlKey);
 
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString(platform));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString(urlKey));
     }
 
     public void MSM() {
-        string platform = "URL_MSM1_ANDROID";
+        string urlKey = "URL_MSM1_ANDROID";
 
-        metrics.MetricsManager.LogEvent(metrics.EventNames.OPTION_BUTTON_CLICK, "button", platform);
+        metrics.MetricsManager.LogEvent(metrics.EventNames.OPTION_BUTTON_CLICK, "button", urlKey);
 
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString(platform));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString(urlKey));
     }
 
     public void MSM2() {
-        string platform = "URL_MSM2_ANDROID";
+        string urlKey = "URL_MSM2_ANDROID";
 
-        metrics.MetricsManager.LogEvent(metrics.EventNames.OPTION_BUTTON_CLICK, "button", platform);
+        metrics.MetricsManager.LogEvent(metrics.EventNames.OPTION_BUTTON_CLICK, "button", urlKey);
 
-        Application.OpenURL(UnityCommon.Singleton.SingletonBehaviour<SOLVEDEXLocalization>.Instance.getString(platform));
+        Application.OpenURL(SOLVEDEXLocalization.Instance.getString(urlKey));
     }
 
     /// <summary>
@@ -109,8 +107,8 @@ public class OptionsMenu : MenuBehaviour
     /// </summary>
     public void Credits() {
         metrics.MetricsManager.LogEvent(metrics.EventNames.OPTION_BUTTON_CLICK, "button", "CREDITS");
-        IGameContext context = UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext;
-        UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.PushMenu("CreditsMenu", new Dictionary<string, object> {
+        IGameContext context = UIController.Instance.CurrentContext;
+        UIController.Instance.PushMenu("CreditsMenu", new Dictionary<string, object> {
             { "context", context },
         });
     }

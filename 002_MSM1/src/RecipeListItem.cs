@@ -127,7 +127,7 @@ public class RecipeListItem : MonoBehaviour {
 
                     if (spriteRef != null)
                     {
-                        Helpers.LoadRef(img, spriteRef, SingletonBehaviour<UIController>.Instance);
+                        Helpers.LoadRef(img, spriteRef, UIController.Instance);
                     }
                 }
                 else
@@ -146,32 +146,32 @@ public class RecipeListItem : MonoBehaviour {
         StructureData structureData = context.Data.GetStructure(recipeData.structureId);
         if (structureData != null && structureData.graphic != null) {
             Helpers.LoadRef(structureGraphic, context.Data.GetStructure(recipeData.structureId).graphic,
-                SingletonBehaviour<UIController>.Instance);
+                UIController.Instance);
         }
 
         if (recipeData.rewards.Count > 0) {
             
             // Same as inputs, using reward ids with rewardCounts.
-            foreach (int reqId in recipeData.rewards) {
+            foreach (int rewardId in recipeData.rewards) {
                 RecipeListItemImage item = GameObject.Instantiate(itemPrefab);
                 item.transform.SetParent(rewards, false);
-                item.Init(context.Data.GetItem(reqId), context);
+                item.Init(context.Data.GetItem(rewardId), context);
 
-                Text reqText = item.GetComponentInChildren<Text>();
+                Text rewardText = item.GetComponentInChildren<Text>();
 
-                if (reqText != null)
+                if (rewardText != null)
                 {
-                    int itemIndex = recipeData.rewards.IndexOf(reqId);
+                    int itemIndex = recipeData.rewards.IndexOf(rewardId);
                     if (itemIndex != -1)
                     {
                         int itemCount = recipeData.rewardCounts[itemIndex];
-                        reqText.text = itemCount.ToString();
+                        rewardText.text = itemCount.ToString();
 
-                        reqText.gameObject.SetActive(itemCount > 0);
+                        rewardText.gameObject.SetActive(itemCount > 0);
                     }
                     else
                     {
-                        reqText.gameObject.SetActive(false);
+                        rewardText.gameObject.SetActive(false);
                     }
                 }
 
@@ -179,11 +179,11 @@ public class RecipeListItem : MonoBehaviour {
 
                 if (img != null)
                 {
-                    SpriteRef spriteRef = LoadSprite(reqId);
+                    SpriteRef spriteRef = LoadSprite(rewardId);
 
                     if (spriteRef != null)
                     {
-                        Helpers.LoadRef(img, spriteRef, SingletonBehaviour<UIController>.Instance);
+                        Helpers.LoadRef(img, spriteRef, UIController.Instance);
                     }
                 }
                 else
@@ -202,8 +202,8 @@ public class RecipeListItem : MonoBehaviour {
     /// Tab 1 is requested on open.
     /// </summary>
     public void onStructureClicked() {
-        if (!SingletonBehaviour<UIController>.Instance.CurrentMenu.createInfo.name.Equals("StructureInfoMenu")) {
-            SingletonBehaviour<UIController>.Instance.PushMenu("StructureInfoMenu", new Dictionary<string, object> {
+        if (!UIController.Instance.CurrentMenu.createInfo.name.Equals("StructureInfoMenu")) {
+            UIController.Instance.PushMenu("StructureInfoMenu", new Dictionary<string, object> {
                 { "structure", context.Data.GetStructure(recipeData.structureId) },
                 { "context", context },
                 { "tab_id", 1 }

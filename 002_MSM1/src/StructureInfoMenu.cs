@@ -78,7 +78,7 @@ public class StructureInfoMenu : MenuBehaviour {
 
         Debug.LogFormat("structure name: {0}, id: {1}", this.structureData.structureName, this.structureData.id);
 
-        this.infoPanel = Instantiate(this.structureInfoPanelPrefab) as StructureInfoPanel;
+        this.infoPanel = Instantiate(this.structureInfoPanelPrefab);
         
         this.infoPanel.Init(this.structureData, UIController.Instance.CurrentContext);
         this.infoPanel.transform.SetParent(scrollRect.content, false);
@@ -88,7 +88,7 @@ public class StructureInfoMenu : MenuBehaviour {
         // added below when upgradesTo is nonzero.
         if (this.structureData.isUpgradable == 1)
         {
-            this.upgradePanel = Instantiate(this.structureUpgradeSliderPanelPrefab) as StructureUpgradeSliderPanel;
+            this.upgradePanel = Instantiate(this.structureUpgradeSliderPanelPrefab);
             this.upgradePanel.Init(this.structureData, UIController.Instance.CurrentContext, updateStructureInfoPanelMSM2);
             this.upgradePanel.transform.SetParent(scrollRect.content,false);
         }
@@ -99,7 +99,7 @@ public class StructureInfoMenu : MenuBehaviour {
         {
             if (string.Equals(this.structureData.structureType, "castle"))
             {
-                this.islandSlider = Instantiate(this.structureIslandSliderPanelPrefab) as StructureIslandSliderPanel;
+                this.islandSlider = Instantiate(this.structureIslandSliderPanelPrefab);
                 // Islands are listed in this order, not numerically, so the slider shows 6 and 11
                 // after 8; updateStructureInfoPanelMSM1 hides cost, XP and availability for those
                 // two.
@@ -108,14 +108,14 @@ public class StructureInfoMenu : MenuBehaviour {
             }
             else if (string.Equals(this.structureData.structureType, "torch"))
             {
-                this.islandSlider = Instantiate(this.structureIslandSliderPanelPrefab) as StructureIslandSliderPanel;
+                this.islandSlider = Instantiate(this.structureIslandSliderPanelPrefab);
                 this.torchIslands = new List<int> { 1, 2, 3, 4, 5, 7, 8};
                 this.islandSlider.Init(this.structureData, UIController.Instance.CurrentContext, this.torchIslands, updateTorchIsland);
                 this.islandSlider.transform.SetParent(scrollRect.content, false);
             }
             else if (this.structureData.structureName.Contains("STARROCKS"))
             {
-                this.islandSlider = Instantiate(this.structureIslandSliderPanelPrefab) as StructureIslandSliderPanel;
+                this.islandSlider = Instantiate(this.structureIslandSliderPanelPrefab);
                 this.islandSlider.Init(this.structureData, UIController.Instance.CurrentContext, new List<int> { 1, 2, 3, 4, 5 }, updateStarRocksIsland);
                 this.islandSlider.transform.SetParent(scrollRect.content, false);
             }
@@ -124,12 +124,12 @@ public class StructureInfoMenu : MenuBehaviour {
             {
                 if (string.Equals(this.structureData.structureType, "castle"))
                 {
-                    this.upgradePanel = Instantiate(this.structureUpgradeSliderPanelPrefab) as StructureUpgradeSliderPanel;
+                    this.upgradePanel = Instantiate(this.structureUpgradeSliderPanelPrefab);
                     this.upgradePanel.Init(this.structureData, UIController.Instance.CurrentContext, updateCastleLevel);
                     this.upgradePanel.transform.SetParent(scrollRect.content, false);
                 }
                 else { 
-                    this.upgradePanel = Instantiate(this.structureUpgradeSliderPanelPrefab) as StructureUpgradeSliderPanel;
+                    this.upgradePanel = Instantiate(this.structureUpgradeSliderPanelPrefab);
                     this.upgradePanel.Init(this.structureData, UIController.Instance.CurrentContext, updateStructureInfoPanelMSM1);
                     this.upgradePanel.transform.SetParent(scrollRect.content, false);
                 }
@@ -139,7 +139,7 @@ public class StructureInfoMenu : MenuBehaviour {
         //Description panel
         if (this.structureData.description != null)
         {
-            this.descriptionPanel = Instantiate(this.structureDescriptionPanelPrefab) as StructureDescriptionPanel;
+            this.descriptionPanel = Instantiate(this.structureDescriptionPanelPrefab);
             this.descriptionPanel.Init(this.structureData, UIController.Instance.CurrentContext);
             this.descriptionPanel.transform.SetParent(scrollRect.content, false);
         }
@@ -147,7 +147,7 @@ public class StructureInfoMenu : MenuBehaviour {
         //Bakery
         if (this.structureData.structureType.Equals("bakery") && this.structureData.bakeryExtraInfo != null && this.structureData.bakeryExtraInfo.Count > 0)
         {
-            this.foodPanel = Instantiate(this.bakeryFoodPanelPrefab) as BakeryFoodPanel;
+            this.foodPanel = Instantiate(this.bakeryFoodPanelPrefab);
             this.foodPanel.Init(this.structureData);
             this.foodPanel.transform.SetParent(scrollRect.content, false);
         }
@@ -155,41 +155,41 @@ public class StructureInfoMenu : MenuBehaviour {
         //MSM2 Wonder Mine mini game
         if (this.context == UIController.Instance.MSM2Context && this.structureData.id == 376) //376 starting structure for wonder mine
         {
-            WonderMinePanel wm = Instantiate(this.wonderMinePanelPrefab) as WonderMinePanel;
-            wm.Init(this.context);
-            wm.transform.SetParent(scrollRect.content, false);
+            WonderMinePanel wonderMinePanel = Instantiate(this.wonderMinePanelPrefab);
+            wonderMinePanel.Init(this.context);
+            wonderMinePanel.transform.SetParent(scrollRect.content, false);
         }
 
-        foreach (ExtraData ed in this.context.Data.extras)
+        foreach (ExtraData extra in this.context.Data.extras)
         {
             // Extras are shown in the order of the context's extras list, not the order in the
             // structure's own list.
-            if (this.structureData.extras.Contains(ed.id))
+            if (this.structureData.extras.Contains(extra.id))
             {
-                ExtraInfoPanel ip = Instantiate(extraInfoPanelPrefab) as ExtraInfoPanel;
-                ip.Init(ed, this.context);
-                ip.transform.SetParent(scrollRect.content, false);
+                ExtraInfoPanel extraPanel = Instantiate(extraInfoPanelPrefab);
+                extraPanel.Init(extra, this.context);
+                extraPanel.transform.SetParent(scrollRect.content, false);
             }
         }
 
         if (this.structureData.structureType.Equals("torch"))
         {
-            var panel = Instantiate(this.torchPanelPrefab) as MenuPanel;
+            var panel = Instantiate(this.torchPanelPrefab);
             panel.transform.SetParent(scrollRect.content, false);
         }
         //Liked By
         if (this.structureData.likedBy.Count > 0)
         {
-            MonsterInfoLikesPanel li = Instantiate(this.likedByPanelPrefab);
-            li.Init(SOLVEDEXLocalization.Instance.getString("HEADING_LIKED_BY"), this.structureData.likedBy);
-            li.transform.SetParent(scrollRect.content, false);
+            MonsterInfoLikesPanel likesPanel = Instantiate(this.likedByPanelPrefab);
+            likesPanel.Init(SOLVEDEXLocalization.Instance.getString("HEADING_LIKED_BY"), this.structureData.likedBy);
+            likesPanel.transform.SetParent(scrollRect.content, false);
         }
 
         //Recipe List
         if (this.structureData.recipes.Count > 0 && this.structureData.showRecipes)
         {
             Debug.Log("Loading Recipes!");
-            this.recipeList = Instantiate(itemInfoRecipeListPrefab) as ItemInfoRecipeList;
+            this.recipeList = Instantiate(itemInfoRecipeListPrefab);
             this.recipeList.Init(this.structureData, UIController.Instance.CurrentContext);
             this.recipeList.transform.SetParent(scrollRect.content,false);
         } else
@@ -233,7 +233,7 @@ public class StructureInfoMenu : MenuBehaviour {
             // the content, so row order and colours can shift after a level or island change.
             Destroy(this.foodPanel.gameObject);
 
-            this.foodPanel = Instantiate(this.bakeryFoodPanelPrefab) as BakeryFoodPanel;
+            this.foodPanel = Instantiate(this.bakeryFoodPanelPrefab);
             this.foodPanel.Init(this.context.Data.GetStructure(structureId));
             this.foodPanel.transform.SetParent(scrollRect.content, false);
         }

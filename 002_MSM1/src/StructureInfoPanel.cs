@@ -193,17 +193,17 @@ public class StructureInfoPanel: MenuPanel {
                 int diamondCost = ((MSM1.GameContext)this.context).GetDiamondCostForObstacle(data.id);
                 AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_COST"), diamondCost.ToString(), UIController.currencyType.DIAMONDS);
 
-                int cointCost = ((MSM1.GameContext)this.context).GetSellPriceCoinsForObstacle(data.id);
+                int coinCost = ((MSM1.GameContext)this.context).GetSellPriceCoinsForObstacle(data.id);
                 int ethCost = ((MSM1.GameContext)this.context).GetSellPriceEthForObstacle(data.id);
 
-                if (cointCost == 0)
+                if (coinCost == 0)
                 {
                     // Sell price is 75% of the context's price, truncated: 10 gives 7.
                     AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_SELL"), ((int)(ethCost * .75)).ToString(), UIController.currencyType.ETHEREAL);
                 }
                 else
                 {
-                    AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_SELL"), ((int)(cointCost * .75)).ToString(), UIController.currencyType.COINS);
+                    AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_SELL"), ((int)(coinCost * .75)).ToString(), UIController.currencyType.COINS);
                 }
 
                 // Shown as hours:minutes:seconds, with hours not wrapped: 3725 seconds gives
@@ -338,11 +338,11 @@ public class StructureInfoPanel: MenuPanel {
                                     for (int i = 0; i < r.requirements.Count; i++)
                                     {
                                         int reqId = r.requirements[i];
-                                        SpriteRef ss = context.Data.GetItem(reqId).graphic;
+                                        SpriteRef reqGraphic = context.Data.GetItem(reqId).graphic;
                                         int reqCost = r.requirementCounts[i];
                                         // Only the first requirement row carries the cost label;
                                         // the rest follow under it.
-                                        AddInfoItem(ss,
+                                        AddInfoItem(reqGraphic,
                                                     (i == 0 ? SOLVEDEXLocalization.Instance.getString("LABEL_COST") : string.Empty),
                                                     reqCost.ToString()
                                                    );
@@ -390,7 +390,7 @@ public class StructureInfoPanel: MenuPanel {
                 if (data.sell_price > 0 && !data.structureName.Contains("OBSTACLE"))
                 {
                     // Outside MSM1, sell_price is shown as is, not scaled.
-                    AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_SELL"), ((int)Mathf.Floor((float)data.sell_price)).ToString(), UIController.currencyType.COINS);
+                    AddInfoItem(SOLVEDEXLocalization.Instance.getString("LABEL_SELL"), ((int)Mathf.Floor(data.sell_price)).ToString(), UIController.currencyType.COINS);
                 }
             }
 

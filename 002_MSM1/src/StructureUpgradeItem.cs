@@ -17,7 +17,6 @@ public class StructureUpgradeItem : MonoBehaviour
     {
         onItemSelected = onSelected;
 
-        IGameContext context = UIController.Instance.CurrentContext;
         this.structureId = structureId;
 
         // The current menu is passed along with the sprite reference to Helpers.LoadRef.

@@ -20,15 +20,15 @@ public class TitleScreen : MonoBehaviour
 
     public void UpdateLoadStatus(string text, float numerator = 0.0f, float denominator = 0.0f)
     {
-        string temp = SOLVEDEXLocalization.Instance.getString( text );
+        string status = SOLVEDEXLocalization.Instance.getString( text );
         // A percentage is appended only for a positive denominator, and the ratio times 100 is
         // truncated to a whole number: 1 of 4 gives 25%.
         if (denominator > 0.0f)
         {
-            temp += string.Format(" {0}%", (int)(100 * numerator / denominator) );
+            status += string.Format(" {0}%", (int)(100 * numerator / denominator) );
         }
 
-        loadingStatus.text = temp;
+        loadingStatus.text = status;
     }
 
     public void ShowPrivacyPolicy()

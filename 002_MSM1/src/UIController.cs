@@ -372,8 +372,7 @@ public class UIController : SingletonBehaviour<UIController>
         }
 
         // Sorts the item list only; it does not reorder the children under the parent.
-        IComparer<RecipeListItem> comp = new RecipeListItemComparer();
-        recipes.Sort(comp);
+        recipes.Sort(new RecipeListItemComparer());
     }
 
     void onRecipeSelected(int recipeId)

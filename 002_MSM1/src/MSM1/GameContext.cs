@@ -84,7 +84,7 @@ namespace MSM1 {
 
         public GameData Data {
             get {
-                return SingletonScriptableObjectWithPath<AllData>.Instance.msm1;
+                return AllData.Instance.msm1;
             }
         }
 
@@ -465,11 +465,11 @@ namespace MSM1 {
                 }
                 
             } else {
-                List<BreedingCombinationLookup> bcl = DB.Table<BreedingCombinationLookup>()
+                List<BreedingCombinationLookup> lookups = DB.Table<BreedingCombinationLookup>()
                 .Where(x => x.result == monsterId && x.monster1 != monsterId && x.monster2 != monsterId)
                 .ToList();
             
-                foreach (BreedingCombinationLookup lookup in bcl) {
+                foreach (BreedingCombinationLookup lookup in lookups) {
                     if(lookup.simpleChance != 0)
                     {
                         combinations.Add(new BreedingCombination() {
@@ -660,7 +660,7 @@ namespace MSM1 {
             // GetMonstersForIsland and not from the lookup table.
             List<int> islands = (from x in DB.Table<MonsterIslandLookup>().Where(x => x.monster == id).ToList() select x.island).ToList();
             if (GetMonstersForIsland(11).Contains(id)) {
-                islands.AddUnique((int)11);
+                islands.AddUnique(11);
             }
             // The loop runs over a copy, because mirror ids are added to the same list during
             // iteration.
@@ -832,8 +832,7 @@ namespace MSM1 {
 							SELECT monster_2 as monster FROM monsters_rare_mapping WHERE simple_chance != 0							
 							ORDER BY monster";
 
-            List<int> si = (from x in DB.Query<IslandMonsterLookup>(query) select x.monster).ToList();
-            return si;
+            return (from x in DB.Query<IslandMonsterLookup>(query) select x.monster).ToList();
         }
 
         public class UniqueTeleportLookup { public int island { get; set; } }
@@ -841,8 +840,7 @@ namespace MSM1 {
             string query = @"SELECT dest_island as island FROM monster_island_2_island_map
 							WHERE dest_monster = ? AND source_monster <> dest_monster
 							ORDER BY dest_monster";
-            List<int> si = (from x in DB.Query<UniqueTeleportLookup>(query, id) select x.island).ToList();
-            return si;
+            return (from x in DB.Query<UniqueTeleportLookup>(query, id) select x.island).ToList();
         }
 
         public List<string> GetGenesForIsland(int id)

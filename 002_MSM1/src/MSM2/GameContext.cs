@@ -510,8 +510,8 @@ namespace MSM2
 				SQLArgs.Add(SOLVEDEXLocalization.LanguageMap[SystemLanguage.English]);
 			}
 
-			string SQLQuery = string.Format(SQLquery, SQLFilter);
-			return DB.Query<MonsterQueryResult>(SQLQuery, SQLArgs.ToArray()).Select(x => x.id).ToList();
+			string finalQuery = string.Format(SQLquery, SQLFilter);
+			return DB.Query<MonsterQueryResult>(finalQuery, SQLArgs.ToArray()).Select(x => x.id).ToList();
 		}
 		
 		private class MonsterQueryResult {

@@ -14,8 +14,7 @@ namespace Util
         /// </summary>
         public static void Destroy(this GameObject go)
         {
-            bool playing = Application.isPlaying;
-            if (playing)
+            if (Application.isPlaying)
             {
                 go.transform.SetParent(null);
                 GameObject.Destroy(go);
@@ -40,9 +39,8 @@ namespace Util
 
         public static void DestroyChild(this Transform t, int idx)
         {
-            bool playing = Application.isPlaying;
             var child = t.GetChild(idx);
-            if (playing)
+            if (Application.isPlaying)
             {
                 child.SetParent(null);
                 GameObject.Destroy(child.gameObject);
@@ -70,11 +68,11 @@ namespace Util
 
         public static void TintChildren(this CanvasGroup g, Color c)
         {
-            var graphs = g.GetComponentsInChildren<Graphic>();
-            foreach (var graph in graphs)
+            var graphics = g.GetComponentsInChildren<Graphic>();
+            foreach (var graphic in graphics)
             {
                 // A zero duration applies the tint at once; alpha is not changed.
-                graph.CrossFadeColor(c, 0, false, false);
+                graphic.CrossFadeColor(c, 0, false, false);
             }
         }
 

@@ -323,8 +323,8 @@ namespace metrics
 				return;
 			}
 			MetricsManager.LogEvent(EventNames.BREEDING_COMBO, new Dictionary<string, string> {
-				{ "monster_1", UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext.Data.GetMonster(monster_1).monsterName },
-				{ "monster_2", UnityCommon.Singleton.SingletonBehaviour<UIController>.Instance.CurrentContext.Data.GetMonster(monster_2).monsterName }
+				{ "monster_1", UIController.Instance.CurrentContext.Data.GetMonster(monster_1).monsterName },
+				{ "monster_2", UIController.Instance.CurrentContext.Data.GetMonster(monster_2).monsterName }
 			});
 		}
 

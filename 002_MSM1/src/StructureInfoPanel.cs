@@ -532,7 +532,7 @@ public class StructureInfoPanel: MenuPanel {
         switch (currency)
         {
             case UIController.currencyType.NONE:
-                AddInfoItem(key, val, ((Sprite)null));
+                AddInfoItem(key, val, null);
                 break;
             case UIController.currencyType.COINS:
                 if (UIController.Instance.CurrentContext == UIController.Instance.MSM1Context)
